@@ -101,6 +101,8 @@ namespace DormeVan
                 isFirstByte = false;
                 return;
             }
+            byte crcLo0 = getLoByte();
+            byte crcHi0 = getHiByte();
             update(data);
             crcLo2 = getLoByte();
             crcHi2 = getHiByte();
@@ -114,11 +116,12 @@ namespace DormeVan
             }
             else
             {
-                // No match, so the CRC that includes the current byte becomes the new candidate.
-                crcLo1 = crcLo2;
-                crcHi1 = crcHi2;
-                if (data == crcLo1) matched = 1;
+                // No match, so the current byte may start the CRC of the bytes before it;
+                // otherwise the CRC that includes the current byte becomes the new candidate.
+                if (data == crcLo0) matched = 1;
                 else matched = 0;
+                crcLo1 = (matched == 1) ? crcLo0 : crcLo2;
+                crcHi1 = (matched == 1) ? crcHi0 : crcHi2;
             }   
         }
 

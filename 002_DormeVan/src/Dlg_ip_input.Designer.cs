@@ -1,3 +1,5 @@
+using myLibrary.yForms;
+
 namespace DormeVan
 {
     partial class Dlg_ip_input

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using publicData = myLibrary.myFiles__General;
 using myClass = myLibrary.yForms;
 namespace DormeVan
 {
@@ -45,6 +44,21 @@ namespace DormeVan
                 // though it also leaves the handler.
                 throw new Exception("TCP Console Click:" + ex.Message);
             }
+        }
+
+        private void cascadeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            LayoutMdi(MdiLayout.Cascade);
+        }
+
+        private void horizontalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            LayoutMdi(MdiLayout.TileHorizontal);
+        }
+
+        private void verticalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            LayoutMdi(MdiLayout.TileVertical);
         }
 
         private void Form_LogParent_FormClosing(object sender, FormClosingEventArgs e)

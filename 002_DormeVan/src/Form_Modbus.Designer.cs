@@ -2,7 +2,6 @@ using System;
 
 using myLibrary.yForms;
 using myLibrary.galnoNo;
-using myLibrary.yTool.protocol;
 using myLibrary.yFiles;
 
 namespace DormeVan

@@ -6,7 +6,6 @@ using System.IO.Ports;
 
 using myLibrary.yForms;
 using myLibrary.galnoNo;
-using myLibrary.yTool.protocol;
 using myLibrary.yFiles;
 
 namespace DormeVan
@@ -85,8 +84,9 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                // Invoke fails only once the window is gone, so the text goes to the console.
                 dbg_str = "generic_update_UI Exception: " + e.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                Console.WriteLine(dbg_str);
             }
         }
 
@@ -845,8 +845,8 @@ namespace DormeVan
         }
 
         /// <summary>
-        /// Decodes the Modbus PDU starting at offset, reading at most 8 bytes. Byte 0 is the unit
-        /// ID and byte 1 the function code. Returns the position, relative to offset, of the last
+        /// Decodes the Modbus PDU starting at offset, reading at most 8 bytes (all registers of an
+        /// 0x03 reply). Byte 0 is the unit ID and byte 1 the function code. Returns the position, relative to offset, of the last
         /// byte decoded, or -1 if the data ran out first. The TCP, RTU and ASCII callers use this
         /// return value to find the checksum.
         /// </summary>
@@ -883,7 +883,7 @@ namespace DormeVan
                             dataGridView_analyzer.Rows.Add(rstr);
                             return idx;
                         }
-                        else if (func_code == 0x01 || func_code == 0x02)
+                        else if (func_code == 0x01 || func_code == 0x02 || func_code == 0x03)
                         {
                             byte_cnt = sbuf[index];
                             rstr = "Byte count: 0x" + sbuf[index].ToString("X2");
@@ -913,12 +913,24 @@ namespace DormeVan
                             }
                             return idx;
                         }
+                        else if (func_code == 0x03)
+                        {
+                            // Each register is a big-endian 16-bit value, for example 10 01 becomes
+                            // 0x1001. Returns the position of the last register byte.
+                            for (i = 0; i < byte_cnt / 2 && index + 1 < len; i++, index += 2)
+                            {
+                                rstr = "Register[" + i + "]: 0x" + ((sbuf[index] << 8) + sbuf[index + 1]).ToString("X4");
+                                dataGridView_analyzer.Rows.Add(rstr);
+                            }
+                            return idx + i * 2 - 1;
+                        }
                         else
                         {
                             // Bytes 2-3 and 4-5 are big-endian 16-bit fields. For example, 00 10
                             // becomes 0x0010. The "Starting Address", "Quantity" and similar
                             // labels exist only for 0x05 and 0x0F.
                             data += sbuf[index];
+                            rstr = "";
                             if (func_code == 0x0F)
                             {
                                 rstr = "Starting Address: ";
@@ -936,6 +948,7 @@ namespace DormeVan
                         break;
                     case 5:
                         data += sbuf[index];
+                        rstr = "";
                         if (func_code == 0x0F)
                         {
                             rstr = "Quantity: ";
@@ -1125,7 +1138,8 @@ namespace DormeVan
             dataGridView_analyzer.Rows.Clear();
             change_led(0, 0, 0);
 
-            if (s.Equals(""))
+            // Under Mono RowEnter fires inside Rows.Add before the value is set, so s can be null.
+            if (s == null || s.Equals(""))
             {
                 return;
             }

@@ -1,3 +1,5 @@
+using myLibrary.yForms;
+
 namespace DormeVan
 {
     partial class Form_Modbus_User

@@ -6,7 +6,7 @@ namespace DormeVan
     using myLibrary.galnoNo;
     using myLibrary.yTool;
     using myLibrary.yForms;
-    using myLibrary.yProtocol.publicData;
+    using static DormeVan.publicData;
     using System.IO.Ports;
     using System.Threading;
     using myLibrary.yProtocol;
@@ -48,7 +48,7 @@ namespace DormeVan
         private Modbus_rtu mb_rtu = null;
         private Modbus_ascii mb_ascii = null;
         private TCPClientSettings tcpclient_cfg = new TCPClientSettings("");
-        private myLibrary.yProtocol.publicData.COMSettings serial_cfg = new myLibrary.yProtocol.publicData.COMSettings("");
+        private publicData.COMSettings serial_cfg = new publicData.COMSettings("");
 
         public Form_Modbus_User(show_dbg_msg showCallback)
         {
@@ -81,9 +81,9 @@ namespace DormeVan
             }
             catch (Exception ex)
             {
-                // Failures are reported as debug text through the same path.
+                // Invoke fails only once the window is gone, so the text goes to the console.
                 dbg_str = "generic_update_UI Exception: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                Console.WriteLine(dbg_str);
             }
         }
 

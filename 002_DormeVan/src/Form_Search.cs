@@ -108,8 +108,9 @@ namespace DormeVan
 								config.Close();
 						}
 					}
-					dataGridView_devList.Rows.Clear();
-					dev_list.clear_select_idx();
+					// Rows.Clear on the bound grid leaves the list behind; clearing the list clears
+					// the grid with it.
+					dev_list.clear();
 				}
 				else if (type == (int)UI_TYPE.SEARCH_STOP)
 				{

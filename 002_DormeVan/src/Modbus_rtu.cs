@@ -1,7 +1,7 @@
 using System;
 using System.IO.Ports;
 
-using publicData = myLibrary.myFiles__General;
+using publicData = DormeVan.publicData;
 using myClass = myLibrary.yTool.myGeneral;
 
 namespace DormeVan

@@ -112,12 +112,14 @@ namespace DormeVan
                 for (int i = 0; i < fsDir.Length; i++)
                 {
                     // Recurses into subdirectories. Only files with the Archive attribute are
-                    // collected, so files without that flag are left out of the image.
+                    // collected, so files without that flag are left out of the image. Unix file
+                    // systems (Mono) have no Archive flag, so there every file is collected.
                     if ((fsDir[i].Attributes & FileAttributes.Directory) == FileAttributes.Directory)
                     {
                         get_filenames(fsDir[i].FullName);
                     }
-                    else if ((fsDir[i].Attributes & FileAttributes.Archive) == FileAttributes.Archive)
+                    else if ((fsDir[i].Attributes & FileAttributes.Archive) == FileAttributes.Archive
+                        || Environment.OSVersion.Platform == PlatformID.Unix)
                     {
                         file_list.Add(fsDir[i].FullName);
                     }

@@ -1,16 +1,17 @@
 using System;
 
-using publicData = myLibrary.myFiles__General;
 using myClass = myLibrary.yTool.myGeneral;
 
 namespace DormeVan
 {
     /// <summary>
-    /// Thread-process wrapper that resets one device to factory settings over TCP. The caller sets
-    /// the device properties before run_process.
+    /// Thread-process wrapper that resets one device to factory settings over TCP (enter_config
+    /// reads its settings instead). The caller sets the device properties before run_process.
     /// </summary>
     class enter_command : myLibrary.yForms.Interface_ThreadProcess
     {
+        // Set by enter_config: read the settings instead of resetting the device.
+        protected bool read_settings = false;
         private bool _run_flag = true;
         private bool _run_status; public bool run_status { get { return _run_status; } }
 
@@ -106,13 +107,14 @@ namespace DormeVan
 
                 // A non-zero result is failure. Its error text is returned as the result message
                 // rather than thrown.
-                if (tcp_cmd_func.reset_default() != 0)
+                int ret = read_settings ? tcp_cmd_func.get_settings(ref _dev_settings) : tcp_cmd_func.reset_default();
+                if (ret != 0)
                 {
                     _run_status = false;
                     return tcp_cmd_func.error_msg;
                 }
                 _run_status = false;
-                return "Reset default settings Finished";
+                return read_settings ? "Get device settings Finished" : "Reset default settings Finished";
 
 
             }
@@ -138,6 +140,17 @@ namespace DormeVan
             {
                 throw new Exception("enter_config:stop_process:" + ex.Message);
             }
+        }
+    }
+
+    /// <summary>
+    /// Reads all settings of one device over TCP into dev_settings, for Form_Config.
+    /// </summary>
+    class enter_config : enter_command
+    {
+        public enter_config()
+        {
+            read_settings = true;
         }
     }
 }

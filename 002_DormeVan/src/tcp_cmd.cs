@@ -173,7 +173,7 @@ namespace DormeVan
 
                     j = 0;
                     d_set.alarm_di_list[i].enable = Convert.ToInt16(tok_arr[j++], 16);
-                    d_set.alarm_di_list[i].di_no = Convert.ToInt16(tok_arr[j++], 16);
+                    d_set.alarm_di_list[i].di_no = Convert.ToInt16(tok_arr[j++], 10);
                     d_set.alarm_di_list[i].type = Convert.ToInt16(tok_arr[j++], 16);
                     k = Convert.ToInt16(tok_arr[j++], 16);  // action enable
                     l = Convert.ToInt16(tok_arr[j++], 16) + 1;  // relay num
@@ -208,7 +208,7 @@ namespace DormeVan
 
                     j = 0;
                     d_set.alarm_ai_list[i].enable = Convert.ToInt16(tok_arr[j++], 16);
-                    d_set.alarm_ai_list[i].ai_no = Convert.ToInt16(tok_arr[j++], 16);
+                    d_set.alarm_ai_list[i].ai_no = Convert.ToInt16(tok_arr[j++], 10);
                     d_set.alarm_ai_list[i].float_value = tok_arr[j++];
                     d_set.alarm_ai_list[i].type = Convert.ToInt16(tok_arr[j++], 16);
                     k = Convert.ToInt16(tok_arr[j++], 16);  // action enable
@@ -244,7 +244,7 @@ namespace DormeVan
 
                     j = 0;
                     d_set.alarm_tc_list[i].enable = Convert.ToInt16(tok_arr[j++], 16);
-                    d_set.alarm_tc_list[i].tc_no = Convert.ToInt16(tok_arr[j++], 16);
+                    d_set.alarm_tc_list[i].tc_no = Convert.ToInt16(tok_arr[j++], 10);
                     d_set.alarm_tc_list[i].float_value = tok_arr[j++];
                     d_set.alarm_tc_list[i].type = Convert.ToInt16(tok_arr[j++], 16);
                     k = Convert.ToInt16(tok_arr[j++], 16);  // action enable
@@ -589,7 +589,7 @@ namespace DormeVan
                 {
                     d_set.ntp_app.enable = i;
                 }
-                else if (name.Equals("cmb_cmd_en"))
+                else if (name.Equals("cmb_tcmd_en"))
                 {
                     d_set.CommandPortEn = i;
                 }
@@ -1818,7 +1818,7 @@ namespace DormeVan
             }
             catch (Exception e1)
             {
-                local_bind_ip = myGeneral.system_ip;
+                local_bind_ip = myGeneral.get_system_ip();
                 for (i = 0; i < local_bind_ip.Length && _run_flag; i++)
                 {
                     try

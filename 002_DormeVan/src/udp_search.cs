@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using publicData = myLibrary.myFiles__General;
 using myClass = myLibrary.yTool.myGeneral;
 using myConvert = myLibrary.yTool.myConvert;
 
@@ -47,7 +46,7 @@ namespace DormeVan
                     return 0;
 
                 // Only IPv4 addresses are used, because the socket is created for InterNetwork.
-                IPAddress[] ipAddr = myClass.system_ip;
+                IPAddress[] ipAddr = myClass.get_system_ip();
                 for (int i = 0; i < ipAddr.Length; i++)
                 {
                     if (ipAddr[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)

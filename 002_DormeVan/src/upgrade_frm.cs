@@ -296,7 +296,7 @@ namespace DormeVan
 
                 IPEndPoint recvIPEP = (IPEndPoint)udp_api.recv_ep;
                 // Subsequent packets go to the port the device replied from, not to port 69.
-                udp_api.send_ipep_port = recvIPEP.Port;
+                udp_api.set_send_ipep_port(recvIPEP.Port);
 
                 if (_run_flag == false)
                 {

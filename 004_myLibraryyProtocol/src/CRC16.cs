@@ -103,6 +103,8 @@ namespace myLibrary.yProtocol
             }
             else
             {
+                byte crcLo0 = getLoByte();
+                byte crcHi0 = getHiByte();
                 update(data);
                 crcLo2 = getLoByte();
                 crcHi2 = getHiByte();
@@ -119,11 +121,11 @@ namespace myLibrary.yProtocol
                 }
                 else
                 {
-                    crcLo1 = crcLo2;
-                    crcHi1 = crcHi2;
                     // If there is no match here, the current byte may itself be the start of the
-                    // next CRC, so it is checked against the low byte that was just updated.
-                    matched = (data == crcLo1) ? 1 : 0;
+                    // next CRC, so it is checked against the CRC of the bytes before it.
+                    matched = (data == crcLo0) ? 1 : 0;
+                    crcLo1 = (matched == 1) ? crcLo0 : crcLo2;
+                    crcHi1 = (matched == 1) ? crcHi0 : crcHi2;
                 }
             }
         }

@@ -195,7 +195,7 @@ namespace myLibrary.yTool
 					}
 					else
 					{
-						if(j > 0) j = 0;
+						if(j > 0) { i -= j; j = 0; }
 					}
 				}
 	
@@ -259,7 +259,7 @@ namespace myLibrary.yTool
 					}
 					else
 					{
-						if(i > 0) i = 0;
+						if(i > 0) { j -= i; i = 0; }
 					}
 				}
 				

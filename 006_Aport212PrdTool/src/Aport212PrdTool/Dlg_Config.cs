@@ -503,7 +503,7 @@ namespace Aport212PrdTool
                         else if (id_str.Equals("ldf")) ft_idx = 3;
                         else if (id_str.Equals("mgf")) ft_idx = 4;
 
-                        return myLibrary.yTool.myGeneral.check_artila_file_type(f_tmp.FullName, ft_idx);
+                        return myLibrary.yTool.myGeneral.check_brivevia_file_type(f_tmp.FullName, ft_idx);
                     }
                 }
 

@@ -150,7 +150,7 @@ namespace Aport212PrdTool
                     _curr_int++;
                     // The int holds the last 3 bytes only, so for example 0x00002A+1 gives
                     // "...:00:00:2B" with the first three bytes unchanged.
-                    myConvert.mac_int2str(ref _curr_str, _curr_int, ':');
+                    myConvert.mac_int2str(ref _curr_str, 9, _curr_int, ':');
                     set_storeMAC();
                     return ret_str;
                 }

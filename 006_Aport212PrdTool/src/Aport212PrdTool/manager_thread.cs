@@ -48,7 +48,7 @@ namespace Aport212PrdTool
             }
         }
 
-        public delegate void callback_update_UI(int type, object argv);
+        public delegate void callback_update_UI(Form_Main.UI_TYPE type, object argv);
         private callback_update_UI update_main_ui;
 
         public App_Settings app_cfg= new App_Settings();
@@ -86,7 +86,7 @@ namespace Aport212PrdTool
                 }
                 for (int i = 0; i < factory_worker_list.Count; i++)
                 {
-                    update_main_ui((int)Form_Main.update_ui_type.EVENT_THREAD_UPDATE, factory_worker_list[i].status_arg);
+                    update_main_ui(Form_Main.UI_TYPE.GRID_UPDATE, factory_worker_list[i].status_arg);
                     // Cleared after each push so a debug line is shown once.
                     factory_worker_list[i].status_arg.dbg_str = null;
                 }
@@ -125,7 +125,7 @@ namespace Aport212PrdTool
                         fwork.fworkFinish += new EventHandler(mthread_event_finish);
                         fwork.fworkWaitMAC += new EventHandler(mthread_event_waitMAC);
                         factory_worker_list.Add(fwork);
-                        update_main_ui((int)Form_Main.update_ui_type.CFG_THREAD_ADD, fwork.status_arg.item_name);
+                        update_main_ui(Form_Main.UI_TYPE.GRID_ADD, fwork.status_arg.item_name);
                     }
                 }
                 Console.Write("factory_worker_list:" + factory_worker_list.Count + "\r\n");
@@ -145,7 +145,7 @@ namespace Aport212PrdTool
                     throw new Exception("mthread_start:already run");
                 }
 
-                update_main_ui((int)Form_Main.update_ui_type.CFG_THREAD_CLR, 0);
+                update_main_ui(Form_Main.UI_TYPE.GRID_CLEAR, 0);
 
                 mthread_add();
                 _run_flag = true;
@@ -192,10 +192,10 @@ namespace Aport212PrdTool
             try
             {
                 factorywork.fworkEventArgs args = (factorywork.fworkEventArgs)e;
-                update_main_ui((int)Form_Main.update_ui_type.EVENT_THREAD_UPDATE, factory_worker_list[args.index].status_arg);
+                update_main_ui(Form_Main.UI_TYPE.GRID_UPDATE, factory_worker_list[args.index].status_arg);
                 if (factory_worker_list[args.index].status_arg.exception != null)
                 {
-                    update_main_ui((int)Form_Main.update_ui_type.MAIN_UI_ERROR, "[" + args.index + "]:" + factory_worker_list[args.index].status_arg.exception);
+                    update_main_ui(Form_Main.UI_TYPE.SHOW_MSG_BOX, "[" + args.index + "]:" + factory_worker_list[args.index].status_arg.exception);
                 }
 
                 Console.Write("fw:" + args.index + " finished\r\n");
@@ -218,9 +218,9 @@ namespace Aport212PrdTool
                     // addresses.
                     if (app_mode.prg_mac != 0)
                     {
-                        update_main_ui((int)Form_Main.update_ui_type.MAC_NOW_CHANGE, 0);
+                        update_main_ui(Form_Main.UI_TYPE.SHOW_MAC, 0);
                     }
-                    update_main_ui((int)Form_Main.update_ui_type.CFG_RUN_BTN_CHANGE, true);
+                    update_main_ui(Form_Main.UI_TYPE.BTN_START, true);
                 }
             }
             catch (Exception ee)
@@ -254,8 +254,8 @@ namespace Aport212PrdTool
                 }
 
                 // all thread are ready
-                update_main_ui((int)Form_Main.update_ui_type.CFG_RUN_BTN_ENABLE, false);
-                update_main_ui((int)Form_Main.update_ui_type.MAC_STORE_ENABLE, false);
+                update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, false);
+                update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, false);
                 // Gives each device time to show its waiting flash before the ready flash starts.
                 Thread.Sleep(2500);
                 for (i = 0; i < factory_worker_list.Count; i++)
@@ -275,8 +275,8 @@ namespace Aport212PrdTool
                         }
                     }
                 }
-                update_main_ui((int)Form_Main.update_ui_type.CFG_RUN_BTN_ENABLE, true);
-                update_main_ui((int)Form_Main.update_ui_type.MAC_STORE_ENABLE, true);
+                update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, true);
+                update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, true);
             }
             catch (Exception ee)
             {

@@ -55,7 +55,7 @@ namespace Aport212PrdTool
                         return -1;
                     }
 
-                    ip_add = myLibrary.yTool.myGeneral.system_ip;
+                    ip_add = myLibrary.yTool.myGeneral.get_system_ip();
 
                     for (cnt = 0; cnt < ip_add.Length; cnt++)
                     {

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using DormeVan;
+using Xunit;
+
+namespace DormeVanTests
+{
+    [Collection("device")]
+    public class ConsoleTests
+    {
+        /// <summary>
+        /// console_tcp as Form_child_log uses it: connect, read the device's lines, append them to
+        /// the log file, and see the closed peer.
+        /// </summary>
+        [Fact]
+        public void console_receives_lines_logs_them_and_reports_the_closed_peer()
+        {
+            string log = Path.Combine(Path.GetTempPath(), "dv_cns_" + Guid.NewGuid().ToString("N") + ".log");
+            console_tcp cns = new console_tcp("127.0.0.1", "6001", log);
+            byte[] buf = new byte[1024];
+            string got = "";
+            int n = 0;
+            using (new DeviceStub("--console-interval", "100"))
+            {
+                Assert.True(cns.run_process().IndexOf("Finished") > 0);
+                Assert.True(cns.cnn_flag);
+                for (int i = 0; i < 50 && got.IndexOf("line 2 ") < 0; i++)
+                {
+                    n = cns.recv_process(buf, buf.Length);
+                    if (n > 0)
+                    {
+                        got += Encoding.UTF8.GetString(buf, 0, n);
+                        cns.write_log(Encoding.UTF8.GetString(buf, 0, n));
+                    }
+                    Thread.Sleep(100);
+                }
+            }
+            Assert.Contains(": line 1 uptime", got);
+            Assert.Equal(got, File.ReadAllText(log));
+
+            for (int i = 0; i < 50 && (n = cns.recv_process(buf, buf.Length)) >= 0; i++)
+                Thread.Sleep(100);
+            Assert.True(n < 0);
+            cns.stop_process();
+            cns.stop_process();
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DormeVan;
+using Xunit;
+
+namespace DormeVanTests
+{
+    /// <summary>
+    /// One FC 03 request and its reply through each of DormeVan's transports against the device
+    /// stand-in's Modbus slave (registers 0x1001, 0x0002), and the FC 03 decode in Form_Modbus.
+    /// The serial ones run over a socat pty pair (LD_PRELOAD of stubs/serial/ptyioctl.so).
+    /// </summary>
+    [Collection("device")]
+    public class ModbusTests
+    {
+        static readonly string[] request = "01 03 00 00 00 02 ".Split(' ');     // as Form_Modbus splits it
+
+        static void nothing(int type, object argv) { }
+
+        /// <summary>Sends the request and collects the reply until recv_process gives a frame.</summary>
+        static byte[] exchange(Interface_modbus mb, byte[] expect_sent)
+        {
+            byte[] tx = new byte[560];
+            int len = mb.protocol_process(request, ref tx);
+            Assert.Equal(expect_sent, tx.Take(len));
+            mb.start_process();
+            try
+            {
+                mb.send_process(tx, len);
+                byte[] rx = new byte[1024];
+                int rlen = 0;
+                for (int i = 0; i < 30; i++)
+                {
+                    if (mb.recv_process(ref rx, rx.Length, ref rlen) > 0 && rlen > 0)
+                        return rx.Take(rlen).ToArray();
+                    Thread.Sleep(100);
+                }
+                return new byte[0];
+            }
+            finally
+            {
+                mb.stop_process();
+            }
+        }
+
+        static byte[] hex(string s)
+        {
+            return s.Split(' ').Select(t => Convert.ToByte(t, 16)).ToArray();
+        }
+
+        [Fact]
+        public void tcp_request_and_reply()
+        {
+            using (new DeviceStub("--registers", "0x1001,0x0002"))
+            {
+                Modbus_tcp mb = new Modbus_tcp(nothing);
+                publicData.TCPClientSettings cfg = new publicData.TCPClientSettings("");
+                cfg.RemoteIP = "127.0.0.1";
+                cfg.RemotePort = "5502";
+                mb.change_config_process(cfg);
+                Assert.Equal(hex("00 01 00 00 00 07 01 03 04 10 01 00 02"),
+                    exchange(mb, hex("00 01 00 00 00 06 01 03 00 00 00 02")));
+            }
+        }
+
+        static void serial(string mode, Interface_modbus mb, byte[] expect_sent, byte[] expect_reply)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dv_mb_" + Guid.NewGuid().ToString("N"))).FullName;
+            Process socat = Process.Start(new ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=" + dir + "/host pty,raw,echo=0,link=" + dir + "/dev") { UseShellExecute = false });
+            try
+            {
+                for (int i = 0; i < 50 && !File.Exists(dir + "/dev"); i++)
+                    Thread.Sleep(100);
+                using (new DeviceStub("--registers", "0x1001,0x0002", "--serial", dir + "/dev", "--serial-mode", mode))
+                {
+                    publicData.COMSettings cfg = new publicData.COMSettings(dir + "/host");
+                    cfg.Parity = "NONE";
+                    mb.change_config_process(cfg);
+                    Assert.Equal(expect_reply, exchange(mb, expect_sent));
+                }
+            }
+            finally
+            {
+                socat.Kill();
+                socat.WaitForExit(5000);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void rtu_request_with_crc_and_reply()
+        {
+            serial("rtu", new Modbus_rtu(nothing), hex("01 03 00 00 00 02 C4 0B"), hex("01 03 04 10 01 00 02 2E F2"));
+        }
+
+        [Fact]
+        public void ascii_request_with_lrc_and_reply()
+        {
+            serial("ascii", new Modbus_ascii(nothing), Encoding.ASCII.GetBytes(":010300000002BA\r\n"),
+                Encoding.ASCII.GetBytes(":0103041001000254\r\n"));
+        }
+
+        /// <summary>
+        /// A received RTU row as Form_Modbus lists it: the row keeps its text under Mono and the
+        /// FC 03 reply decodes to byte count and registers; after the window is gone an update
+        /// from a worker returns instead of calling itself without end.
+        /// </summary>
+        [Fact]
+        public void fc03_reply_row_is_kept_and_decoded()
+        {
+            Form_Modbus form = new Form_Modbus((t, a) => { });
+            BindingFlags nf = BindingFlags.NonPublic | BindingFlags.Instance;
+            form.Show();
+            typeof(Form_Modbus).GetField("mb_obj", nf).SetValue(form, typeof(Form_Modbus).GetField("mb_rtu", nf).GetValue(form));
+            MethodInfo update = typeof(Form_Modbus).GetMethod("generic_update_UI", nf);
+            update.Invoke(form, new object[] { 1, "01 03 04 10 01 00 02 2E F2 " });
+
+            DataGridView recv = (DataGridView)typeof(Form_Modbus).GetField("dataGridView_recv", nf).GetValue(form);
+            DataGridView ana = (DataGridView)typeof(Form_Modbus).GetField("dataGridView_analyzer", nf).GetValue(form);
+            Assert.Equal("01 03 04 10 01 00 02 2E F2 ", recv.Rows[0].Cells[0].Value);
+            Assert.Equal(new[] { "Unit ID: 0x01", "Function Code: 0x03", "Byte count: 0x04", "Register[0]: 0x1001",
+                "Register[1]: 0x0002", "CRC16: 0x2EF2" }, ana.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+
+            form.Close();
+            Thread worker = new Thread(() => update.Invoke(form, new object[] { 5, 0 }));
+            worker.Start();
+            Assert.True(worker.Join(5000));
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using DormeVan;
+using myLibrary.yTool;
+using Xunit;
+
+namespace DormeVanTests
+{
+    [Collection("device")]
+    public class UpgradeTests
+    {
+        static string file(string dir, string name, int size, byte type)
+        {
+            byte[] b = new byte[size];
+            new Random(size).NextBytes(b);
+            b[0] = 0x55; b[1] = 0xAA; b[2] = type;
+            string path = Path.Combine(dir, name);
+            File.WriteAllBytes(path, b);
+            return path;
+        }
+
+        [Fact]
+        public void upgrade_sends_the_file_by_tftp()
+        {
+            string src = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dv_upg_src")).FullName;
+            string dst = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dv_upg_dst")).FullName;
+            using (Dv.device("--tftp-dir", dst))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result);
+                // 2048 is two whole 1024-byte blocks: the end is an empty block.
+                foreach (int size in new[] { 2048, 3000 })
+                {
+                    string f = file(src, "fw" + size + ".aff", size, 0x1E);
+                    string type = "";
+                    Assert.True(myGeneral.check_brivevia_upg_file(f, ref type));
+                    upgrade_frm upg = new upgrade_frm(ref ds);
+                    upg.upgrade_filename = f;
+                    Assert.Contains("Transmit file Finished", upg.run_process());
+                    Assert.Equal(File.ReadAllBytes(f), File.ReadAllBytes(Path.Combine(dst, Path.GetFileName(f))));
+                }
+            }
+            // The check Upgrade runs before anything is sent.
+            string bad = Path.Combine(src, "bad.aff");
+            File.WriteAllBytes(bad, new byte[] { 0x12, 0x34, 0x1E, 0, 0, 0, 0, 0 });
+            string t = "";
+            Assert.False(myGeneral.check_brivevia_upg_file(bad, ref t) || myGeneral.check_brivevia_file_type(bad, 2));
+        }
+
+        [Fact]
+        public void log_save_writes_every_record_and_reset_restores()
+        {
+            string log = Path.Combine(Path.GetTempPath(), "dv_device.log");
+            File.Delete(log);
+            using (Dv.device("--model", "RIO-2010-A", "--log-count", "3"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result, null, "RIO-2010-A");
+                log_file_process save = new log_file_process(ref ds);
+                save.filename = log;
+                save.cmd_type = 0;
+                Assert.Equal("Save log Finished", save.run_process());
+                string[] lines = File.ReadAllLines(log);
+                Assert.Equal("log sum:3", lines[0]);
+                for (int i = 1; i <= 3; i++)
+                    Assert.Contains("power on #" + i, string.Join("\n", lines));
+
+                exec_config proc = new exec_config(ref ds);
+                proc.set_dev_settings("txt_dn", "DEV2");
+                proc.cmd_mode = 0;
+                Assert.Contains("Finished", proc.run_process());
+
+                enter_command reset = new enter_command();
+                reset.rip = "127.0.0.1";
+                reset.rport = 6000;
+                reset.mac = "00-11-22-33-44-55";
+                reset.cmd_set = 1;
+                reset.model_name = "RIO-2010-A";
+                Assert.Equal("Reset default settings Finished", reset.run_process());
+                Assert.Equal("DEV1", Dv.read(out result, null, "RIO-2010-A").Device_Name);
+            }
+        }
+    }
+}
