@@ -529,7 +529,7 @@ namespace myLibrary.yProtocol
                 int i;
                 for (i = 0; i < tlen; i++)
                 {
-                    package.ByteData[i] = temp[i];
+                    package.ByteData[PacketDataIndex + i] = temp[PacketDataIndex + i];
                 }
                 int po = PacketDataIndex + tlen;
 
