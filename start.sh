@@ -23,7 +23,9 @@ pids=""
 trap 'kill $pids 2>/dev/null' EXIT
 case "$prog" in
 DormeVan)
-    $inns python3 stubs/device/device.py --ip 0.0.0.0 --serial /dev/ttyUSB1 --serial-mode rtu &
+    mkdir -p /tmp/devlab-tftp
+    $inns python3 stubs/device/device.py --ip 10.77.0.1 --bind 0.0.0.0 --tftp-dir /tmp/devlab-tftp \
+        --serial /dev/ttyUSB1 --serial-mode rtu &
     pids="$pids $!"
     dir=002_DormeVan/bin/Debug/net48
     ;;

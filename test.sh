@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
 # Builds everything and runs the tests under Mono and Xvfb, with the stand-ins of stubs/ ready:
-# pty pairs for the serial ports, the pty ioctl library, and the cmd.exe stand-in on PATH.
+# the pty ioctl library (each test makes its own pty pair), and the cmd.exe stand-in on PATH.
 set -uo pipefail
 cd "$(dirname "$0")"
-stubs/serial/ports.sh 4 || exit 1
+gcc -shared -fPIC -O2 -o stubs/serial/ptyioctl.so stubs/serial/ptyioctl.c -ldl || exit 1
 export MONO_IOMAP=all
 export PATH="$PWD/stubs:$PATH"
 dotnet build Tools.sln || exit 1

@@ -65,7 +65,8 @@ namespace DormeVan
                 search_form = new Form_Search(new Form_Search.show_dbg_msg(this.generic_update_UI));
                 modbus_form = new Form_Modbus(new Form_Modbus.show_dbg_msg(this.generic_update_UI));
                 modbus_usr_form = new Form_Modbus_User(new Form_Modbus_User.show_dbg_msg(this.generic_update_UI));
-                log_parent_form = new Form_LogParent();
+                // Built on the UI thread: under Mono, menus built on this thread never draw.
+                log_parent_form = (Form_LogParent)this.Invoke(new Func<Form_LogParent>(() => new Form_LogParent()));
                 myGeneral.check_rd_key("rd.key");
                 // Must stay last: it enables the toolbar, which is only valid once every form
                 // above has been built.

@@ -66,8 +66,7 @@ namespace DormeVan
 
         /// <summary>
         /// Protocol objects and worker threads call this method. Invoke runs func_update_UI on the
-        /// UI thread and blocks the caller until it finishes. A failure is reported as debug text
-        /// through this same method.
+        /// UI thread and blocks the caller until it finishes. A failure is written to the console.
         /// </summary>
         private void generic_update_UI(int type, object argv)
         {

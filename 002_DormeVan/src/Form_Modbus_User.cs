@@ -512,9 +512,9 @@ namespace DormeVan
             {
                 generic_update_UI((int)UI_TYPE.SEND_BTN, false);
 
-                // Multiline TextBox lines end in "\r\n". Blank lines and repeated spaces are
-                // dropped.
-                argv2 = Txt_send.Text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                // Multiline TextBox lines end in "\r\n" (Windows) or "\n" (Mono). Blank lines and
+                // repeated spaces are dropped.
+                argv2 = Txt_send.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 if (argv2 == null || argv2.Length == 0)
                 {
                     show_dbg_msg_callback(1, "Invalid command.");

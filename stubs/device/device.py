@@ -63,7 +63,7 @@ class Device:
             s = self.s
             r = b'\xaa'
             r += tlv(1, bytes.fromhex(self.a.mac.replace(':', '').replace('-', '')))
-            # Bound to every address (--ip 0.0.0.0), the searcher takes the reply's source address.
+            # With --ip 0.0.0.0 the reply carries no IP, and the searcher takes its source address.
             r += (tlv(2, ip4(self.a.ip)) if self.a.ip != '0.0.0.0' else b'') + tlv(3, ip4(s['ip_nm'])) + tlv(4, ip4(s['ip_gw']))
             r += tlv(6, self.a.model.encode('utf-8')) + tlv(7, s.get('txt_dn', '').encode('utf-8'))
             r += tlv(8, bytes([1 if self.password else 0]))
@@ -286,7 +286,7 @@ class Device:
 
     def tftp_transfer(self, pkt, peer):
         s = socket.socket(socket.AF_INET, socket.SOCK_DGRAM)
-        s.bind((self.a.ip, 0))
+        s.bind((self.a.bind, 0))
         s.settimeout(3)
         try:
             op = struct.unpack('>H', pkt[:2])[0] if len(pkt) >= 2 else 0
@@ -352,7 +352,8 @@ class Device:
 
 def main():
     p = argparse.ArgumentParser(description='device stand-in for DormeVan')
-    p.add_argument('--ip', default='127.0.0.1')
+    p.add_argument('--ip', default='127.0.0.1', help='the device address in its settings and search reply')
+    p.add_argument('--bind', default=None, help='address the sockets bind (default: --ip)')
     p.add_argument('--mac', default='00:11:22:33:44:55')
     p.add_argument('--model', default='Aport-212')
     p.add_argument('--name', default='DEV1')
@@ -378,6 +379,7 @@ def main():
     p.add_argument('--registers', default='', help='comma-separated start values of holding registers')
     p.add_argument('--verbose', action='store_true')
     a = p.parse_args()
+    a.bind = a.bind or a.ip
 
     signal.signal(signal.SIGTERM, lambda *_: stop.set())
     signal.signal(signal.SIGINT, lambda *_: stop.set())
@@ -386,13 +388,13 @@ def main():
 
     def udp(port):
         u = socket.socket(socket.AF_INET, socket.SOCK_DGRAM)
-        u.bind((a.ip, port))
+        u.bind((a.bind, port))
         return u
 
     def tcp(port):
         t = socket.socket(socket.AF_INET, socket.SOCK_STREAM)
         t.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
-        t.bind((a.ip, port))
+        t.bind((a.bind, port))
         t.listen(8)
         return t
 
