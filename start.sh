@@ -30,7 +30,8 @@ DormeVan)
     dir=002_DormeVan/bin/Debug/net48
     ;;
 Aport212PrdTool)
-    $inns python3 stubs/serial_device/serial_device.py --port /dev/ttyUSB1 &
+    $inns python3 stubs/serial_device/serial_device.py --port /dev/ttyUSB1 \
+        --eeprom 006_Aport212PrdTool/images/Aport212_user_eedata.bin &
     pids="$pids $!"
     dir=006_Aport212PrdTool/bin/Debug/net48
     ;;

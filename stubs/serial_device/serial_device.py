@@ -9,12 +9,15 @@ It does what the board does for the tool's serial_download:
   A, U, P, E, W + uuencoded lines + checksum, C), writing a flash image (isp_<n>.bin);
 - command lines "X:name=value\\r\\n" answered "A:...\\r\\n" or "E:...\\r\\n":
   S:led=<n>, S:jump=<n>, G:mac=, S:test=<item>, S:rtc=<yyyy-MM-dd HH:mm:ss>.
-  Its MAC is bytes 4..9 of the last eeprom image received (file header 55 AA 1F 80/81);
+  Its eeprom holds, from power-on, the --eeprom file or 256 erased bytes, and then the eeprom
+  image received (file header 55 AA 1F 80/81). Its MAC is bytes 4..9 of the eeprom; the eeprom
+  test fails when the eeprom lacks that header or the MAC is unset;
 - after S:jump=1 the firmware answers the UDP search (55 01 AA to port 5000) with that MAC.
   Only run that inside a network namespace.
---fail <name> makes the device answer E: to that command or test item.
+Each run is a new board on the jig: the ISP sync '?', or the first file after the firmware was
+started, puts the stand-in back to its power-on state.
 
-Usage: serial_device.py --port /dev/ttyUSB1 [--save-dir DIR] [--fail ITEM] [--udp-port 5000]
+Usage: serial_device.py --port /dev/ttyUSB1 [--save-dir DIR] [--eeprom FILE] [--udp-port 5000]
 Prints "ready" once the port is open.
 """
 import argparse
@@ -51,12 +54,20 @@ class Device:
         tty.setraw(self.fd)
         self.buf = bytearray()
         self.files = 0
-        self.eeprom = None        # last eeprom image received
+        self.udp = None
+        self.power_eeprom = b'\xff' * 256
+        if args.eeprom:
+            with open(args.eeprom, 'rb') as f:
+                self.power_eeprom = f.read()
+        self.power_on()
+
+    def power_on(self):
+        """A new board on the jig: nothing of the run before is left."""
+        self.eeprom = self.power_eeprom
         self.firmware = False     # a firmware image has been received
         self.running = False      # firmware started by S:jump
         self.clock_offset = datetime.timedelta(0)
         self.led = None
-        self.udp = None
         # XMODEM receive state
         self.xfer = None          # bytearray while a file comes in
         self.blk = 1
@@ -129,8 +140,7 @@ class Device:
                 size = 1024 if b == STX else 128
                 if len(self.buf) < size + 5:
                     if self.xfer is None:
-                        self.xfer = bytearray()
-                        self.blk = 1
+                        self.new_file()
                     if self.frame_start == 0:
                         self.frame_start = time.time()
                     self.last_frame = time.time()
@@ -148,6 +158,7 @@ class Device:
                 continue
             if b == ord('?') and self.w_data is None:
                 del self.buf[:1]
+                self.power_on()
                 self.isp = 'sync'
                 self.reply('Synchronized\r\n')
                 continue
@@ -160,10 +171,9 @@ class Device:
 
     # ---- XMODEM-1K receiver ----
     def frame(self, fr, size):
-        self.last_frame = time.time()
         if self.xfer is None:
-            self.xfer = bytearray()
-            self.blk = 1
+            self.new_file()
+        self.last_frame = time.time()
         data = bytes(fr[3:3 + size])
         crc = (fr[3 + size] << 8) | fr[4 + size]
         if fr[1] != (~fr[2] & 0xFF) or crc16(data) != crc:
@@ -179,6 +189,13 @@ class Device:
         self.blk += 1
         self.write(bytes([ACK]))
 
+    def new_file(self):
+        # A file after the firmware was started comes from the next board on the jig.
+        if self.running:
+            self.power_on()
+        self.xfer = bytearray()
+        self.blk = 1
+
     def end_of_file(self):
         data = bytes(self.xfer)
         self.xfer = None
@@ -186,8 +203,6 @@ class Device:
         self.files += 1
         name = 'xmodem_%d.bin' % self.files
         self.save(name, data)
-        # A board just put on the jig: whatever ran before is gone.
-        self.running = False
         if data[:3] == b'\x55\xaa\x1f' and data[3] in (0x80, 0x81):
             self.eeprom = data
             kind = 'eeprom mac ' + self.mac()
@@ -213,10 +228,7 @@ class Device:
     def command(self, line):
         kind, _, body = line.partition(':')
         name, _, value = body.partition('=')
-        item = value if name == 'test' else name
         log('cmd ' + line)
-        if self.args.fail and item == self.args.fail:
-            return self.reply('E:%s=%s failed\r\n' % (name, item))
         if kind == 'S' and name == 'led':
             self.led = value
             return self.reply('A:led=%s\r\n' % value)
@@ -229,8 +241,6 @@ class Device:
                 self.start_udp()
             return self.reply('A:jump=%s\r\n' % value)
         if kind == 'G' and name == 'mac':
-            if self.eeprom is None:
-                return self.reply('E:mac=no eeprom data\r\n')
             return self.reply('A:mac=%s\r\n' % self.mac())
         if kind == 'S' and name == 'test':
             if not self.running:
@@ -239,8 +249,8 @@ class Device:
                 # The command and its answer crossing this UART is the test.
                 return self.reply('A:test=uart232\r\n')
             if value == 'eeprom':
-                if self.eeprom is None:
-                    return self.reply('E:test=eeprom no data\r\n')
+                if self.eeprom[:3] != b'\x55\xaa\x1f' or self.eeprom[3] not in (0x80, 0x81):
+                    return self.reply('E:test=eeprom no eeprom header\r\n')
                 mac = self.eeprom[4:10]
                 if mac in (b'\x00' * 6, b'\xff' * 6):
                     return self.reply('E:test=eeprom mac not set\r\n')
@@ -353,7 +363,7 @@ class Device:
     def udp_loop(self):
         while True:
             data, addr = self.udp.recvfrom(1024)
-            if data[:3] == b'\x55\x01\xaa' and self.running and self.eeprom is not None:
+            if data[:3] == b'\x55\x01\xaa' and self.running:
                 self.udp.sendto(b'\xaa\x01\x06' + bytes(self.eeprom[4:10]) + b'\x55', addr)
                 log('udp search from %s:%d' % addr)
 
@@ -362,7 +372,7 @@ def main():
     ap = argparse.ArgumentParser()
     ap.add_argument('--port', required=True)
     ap.add_argument('--save-dir')
-    ap.add_argument('--fail')
+    ap.add_argument('--eeprom')
     ap.add_argument('--udp-port', type=int, default=5000)
     Device(ap.parse_args()).run()
 
