@@ -1,3 +1,7 @@
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
 using DormeVan;
 using Xunit;
 
@@ -10,6 +14,11 @@ namespace DormeVanTests
         {
             proc.cmd_mode = mode;
             return proc.run_process();
+        }
+
+        static T field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         /// <summary>Class 5 (Bluemix) sends every kind of setting, alarms included.</summary>
@@ -40,6 +49,89 @@ namespace DormeVanTests
                 Assert.Contains("Finished", run(proc, 1));
                 Assert.Contains("Finished", run(proc, 2));
                 Assert.Equal("DEV1", Dv.read(out result, "pw", "RIO-2010-A").Device_Name);
+            }
+        }
+
+        /// <summary>
+        /// Change Password as Form_Config does it: Dlg_chg_passwd's OK keeps the dialog open until
+        /// both entries agree and fit 8 characters, and the next Save sends the new password.
+        /// </summary>
+        [Fact]
+        public void changed_password_is_needed_at_the_next_login()
+        {
+            using (Dv.device("--password", "pw"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result, "pw");
+                Dlg_chg_passwd dlg = new Dlg_chg_passwd((t, a) => { });
+                dlg.Show();
+                string[][] typed = { new[] { "new1", "new2" }, new[] { "new123456", "new123456" }, new[] { "new1", "new1" } };
+                for (int i = 0; i < typed.Length; i++)
+                {
+                    field<TextBox>(dlg, "textBox_new").Text = typed[i][0];
+                    field<TextBox>(dlg, "textBox_confirm").Text = typed[i][1];
+                    field<Button>(dlg, "btn_ok").PerformClick();
+                    Assert.Equal(i < 2 ? DialogResult.None : DialogResult.OK, dlg.DialogResult);
+                }
+                ds.NewPassword = dlg.get_input();
+                dlg.Close();
+                Assert.Contains("Finished", run(new exec_config(ref ds), 0));
+
+                Dv.read(out result, "pw");
+                Assert.StartsWith("E:", result);
+                Dv.read(out result, "new1");
+                Assert.Contains("Finished", result);
+            }
+        }
+
+        /// <summary>
+        /// Disconnect as Form_Config does it: mode 4 reads the session list, Dlg_disconnect lists
+        /// the sessions off the command port, and mode 3 sends the picked one, which the device
+        /// then closes.
+        /// </summary>
+        [Fact]
+        public void disconnect_closes_the_picked_session()
+        {
+            using (Dv.device())
+            using (TcpClient session = new TcpClient("127.0.0.1", 6001))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result);
+                exec_config proc = new exec_config(ref ds);
+                Assert.Contains("Finished", run(proc, 4));
+
+                Dlg_disconnect dlg = new Dlg_disconnect(proc.msg, ds.CommandPort);
+                dlg.Show();
+                CheckedListBox list = field<CheckedListBox>(dlg, "checkedListBox_cnn");
+                Assert.Equal(new object[] { "127.0.0.1:" + ((System.Net.IPEndPoint)session.Client.LocalEndPoint).Port + " -> port 6001" },
+                    new System.Collections.ArrayList(list.Items).ToArray());
+                list.SetItemChecked(0, true);
+                field<Button>(dlg, "btn_ok").PerformClick();
+                proc.arg_str_list = dlg.cmd_list;
+                dlg.Close();
+                Assert.Contains("Finished", run(proc, 3));
+
+                // The device closed it: the console stream ends.
+                session.ReceiveTimeout = 3000;
+                Stream st = session.GetStream();
+                byte[] buf = new byte[1024];
+                while (st.Read(buf, 0, buf.Length) > 0) { }
+            }
+        }
+
+        /// <summary>Confirm (class 5): mode 5 sends the DO values, which the device keeps.</summary>
+        [Fact]
+        public void bluemix_confirm_sends_the_do_values()
+        {
+            using (Dv.device("--model", "RIO-2010-A", "--op", "5"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result, null, "RIO-2010-A");
+                ds.do_bm_value[0] = 1;
+                ds.do_bm_value[1] = 2;
+                Assert.Contains("Finished", run(new exec_config(ref ds), 5));
+                ds = Dv.read(out result, null, "RIO-2010-A");
+                Assert.Equal(new[] { 1, 2 }, new[] { ds.do_bm_value[0], ds.do_bm_value[1] });
             }
         }
     }

@@ -133,5 +133,45 @@ namespace DormeVanTests
             worker.Start();
             Assert.True(worker.Join(5000));
         }
+
+        static void until(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>
+        /// Modbus User Define Test over TCP with the window's own buttons: a request typed over two
+        /// lines (Mono's TextBox ends lines with "\n") is sent as one, and the reply is listed.
+        /// </summary>
+        [Fact]
+        public void user_test_sends_a_request_typed_over_two_lines()
+        {
+            using (new DeviceStub("--registers", "0x1001,0x0002"))
+            {
+                string refused = null;
+                Form_Modbus_User form = new Form_Modbus_User((t, a) => { if (t == 1) refused = (string)a; });
+                Func<string, object> f = n => typeof(Form_Modbus_User).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                form.Show();
+                Application.DoEvents();
+                ((Control)f("rip_input")).Controls[0].Text = "127.0.0.1";
+                ((TextBox)f("textBox_rport")).Text = "5502";
+                Button connect = (Button)f("btn_connect"), send = (Button)f("btn_send");
+                connect.PerformClick();
+                until(() => connect.Text == "Disconnect" && send.Enabled);
+                ((TextBox)f("Txt_send")).Text = "01 03 00 00\n00 02";
+                send.PerformClick();
+                DataGridView recv = (DataGridView)f("dataGridView_recv");
+                until(() => recv.Rows.Count >= 2 || refused != null);
+                Assert.Null(refused);
+                Assert.Equal("00 01 00 00 00 07 01 03 04 10 01 00 02 ",
+                    string.Concat(recv.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value)));
+                connect.PerformClick();
+                form.Close();
+            }
+        }
     }
 }

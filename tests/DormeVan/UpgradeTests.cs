@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DormeVan;
 using myLibrary.yTool;
 using Xunit;
@@ -78,6 +79,26 @@ namespace DormeVanTests
                 reset.model_name = "RIO-2010-A";
                 Assert.Equal("Reset default settings Finished", reset.run_process());
                 Assert.Equal("DEV1", Dv.read(out result, null, "RIO-2010-A").Device_Name);
+            }
+        }
+
+        /// <summary>Clear All Log (Dlg_log_file): the device holds no record afterwards.</summary>
+        [Fact]
+        public void log_clear_empties_the_device_log()
+        {
+            string log = Path.Combine(Path.GetTempPath(), "dv_device_cleared.log");
+            File.Delete(log);
+            using (Dv.device("--model", "RIO-2010-A", "--log-count", "3"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result, null, "RIO-2010-A");
+                log_file_process clear = new log_file_process(ref ds);
+                clear.cmd_type = 1;
+                Assert.Equal("Clear log Finished", clear.run_process());
+                log_file_process save = new log_file_process(ref ds);
+                save.filename = log;
+                Assert.Equal("Save log Finished", save.run_process());
+                Assert.Equal(new[] { "log sum:0" }, File.ReadAllLines(log).Where(l => l != "").ToArray());
             }
         }
     }

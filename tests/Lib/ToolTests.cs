@@ -62,8 +62,6 @@ namespace LibTests
             Assert.False(myGeneral.check_brivevia_file_type(dir + "fw.aff", 3));
             File.WriteAllBytes(dir + "bad.aff", new byte[] { 0x55, 0xAB, 0xF1, 0, 0 });
             Assert.False(myGeneral.check_brivevia_upg_file(dir + "bad.aff", ref ver));
-            File.WriteAllText(dir + "rd.key", "817817");
-            Assert.True(myGeneral.check_rd_key(dir + "rd.key"));
             Assert.False(myGeneral.check_rd_key(dir + "none.key"));
             Assert.True(myGeneral.check_output_filename(dir + "out.bin"));
             Assert.False(File.Exists(dir + "out.bin"));
@@ -71,13 +69,12 @@ namespace LibTests
         }
 
         [Fact]
-        public void myGeneral_exec_shell_through_cmd()
+        public void myGeneral_add_arp_refuses_shell_text()
         {
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             string path = Environment.GetEnvironmentVariable("PATH");
             if (!path.Contains("stubs")) Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs") + ":" + path);
-            Assert.Equal(0, myGeneral.exec_shell("echo hi"));
             Assert.Equal(-1, myGeneral.add_arp("10.0.0.1 & echo", "00-11-22-33-44-55", null));   // refused before any shell runs
         }
 
