@@ -19,6 +19,7 @@ namespace AportTests
     {
         public readonly string Dir, Host, Dev;
         readonly Process socat;
+        Process board;
 
         public SerialJig()
         {
@@ -33,16 +34,16 @@ namespace AportTests
         }
 
         /// <summary>
-        /// Starts the device stand-in on Dev, saving what it receives in save_dir; its eeprom holds
-        /// the eeprom file, or erased bytes.
+        /// Starts the device stand-in on Dev in place of the one before, saving what it receives
+        /// in save_dir; its eeprom holds the eeprom file, or erased bytes.
         /// </summary>
-        public Process Device(string save_dir, string eeprom = null)
+        public void Device(string save_dir, string eeprom = null)
         {
             string args = "\"" + Path.Combine(DeviceStub.Root, "stubs", "serial_device", "serial_device.py")
                 + "\" --port " + Dev + " --save-dir " + save_dir + (eeprom != null ? " --eeprom " + eeprom : "");
-            Process p = Process.Start(new ProcessStartInfo("python3", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            Assert.Equal("ready", p.StandardOutput.ReadLine());
-            return p;
+            StopBoard();
+            board = Process.Start(new ProcessStartInfo("python3", args) { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Equal("ready", board.StandardOutput.ReadLine());
         }
 
         public string NewDir()
@@ -50,8 +51,14 @@ namespace AportTests
             return Directory.CreateDirectory(Path.Combine(Dir, Guid.NewGuid().ToString("N"))).FullName;
         }
 
+        void StopBoard()
+        {
+            try { if (board != null && !board.HasExited) { board.Kill(); board.WaitForExit(5000); } } catch (InvalidOperationException) { }
+        }
+
         public void Dispose()
         {
+            StopBoard();
             try { socat.Kill(); socat.WaitForExit(5000); } catch (InvalidOperationException) { }
             Directory.Delete(Dir, true);
         }
@@ -127,23 +134,20 @@ namespace AportTests
             byte[] eeprom = Image(300, 0x55, 0xAA, 0x1F, 0x80);
             App_Settings cfg = DeviceJob(img, eeprom, App_Settings.PMAC_TYPE.AUTO_INC);
 
-            using (Process dev = jig.Device(save))
+            jig.Device(save);
+            for (int run = 0; run < 2; run++)
             {
-                for (int run = 0; run < 2; run++)
-                {
-                    factorywork fw = Work(cfg);
-                    byte mac = (byte)(0x2A + run);
-                    Assert.True(fw.status_arg.run_stat == (int)manager_thread.RUN_TYPE.FINISHED, fw.log_str);
-                    Assert.Equal("00:13:48:00:00:" + mac.ToString("X2") + " OK", fw.status_arg.curr_doing);
-                    // XMODEM pads the last packet with zeros.
-                    byte[] got = File.ReadAllBytes(Path.Combine(save, "xmodem_" + (2 * run + 1) + ".bin"));
-                    new byte[] { 0x00, 0x13, 0x48, 0x00, 0x00, mac }.CopyTo(eeprom, 4);
-                    Assert.Equal(eeprom, got.Take(eeprom.Length).ToArray());
-                    Assert.All(got.Skip(eeprom.Length), b => Assert.Equal(0, b));
-                    got = File.ReadAllBytes(Path.Combine(save, "xmodem_" + (2 * run + 2) + ".bin"));
-                    Assert.Equal(File.ReadAllBytes(Path.Combine(img, "A212_fwf.bin")), got.Take(2100).ToArray());
-                }
-                dev.Kill();
+                factorywork fw = Work(cfg);
+                byte mac = (byte)(0x2A + run);
+                Assert.True(fw.status_arg.run_stat == (int)manager_thread.RUN_TYPE.FINISHED, fw.log_str);
+                Assert.Equal("00:13:48:00:00:" + mac.ToString("X2") + " OK", fw.status_arg.curr_doing);
+                // XMODEM pads the last packet with zeros.
+                byte[] got = File.ReadAllBytes(Path.Combine(save, "xmodem_" + (2 * run + 1) + ".bin"));
+                new byte[] { 0x00, 0x13, 0x48, 0x00, 0x00, mac }.CopyTo(eeprom, 4);
+                Assert.Equal(eeprom, got.Take(eeprom.Length).ToArray());
+                Assert.All(got.Skip(eeprom.Length), b => Assert.Equal(0, b));
+                got = File.ReadAllBytes(Path.Combine(save, "xmodem_" + (2 * run + 2) + ".bin"));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(img, "A212_fwf.bin")), got.Take(2100).ToArray());
             }
             Assert.StartsWith("00:13:48:00:00:2C", File.ReadAllText("storedMAC.txt"));
         }
@@ -157,12 +161,8 @@ namespace AportTests
         {
             string img = jig.NewDir(), save = jig.NewDir();
             App_Settings cfg = DeviceJob(img, Image(200, 0x55, 0xAA, 0x1F, 0x00), App_Settings.PMAC_TYPE.AUTO_INC);
-            factorywork fw;
-            using (Process dev = jig.Device(save))
-            {
-                fw = Work(cfg);
-                dev.Kill();
-            }
+            jig.Device(save);
+            factorywork fw = Work(cfg);
 
             Assert.Equal((int)manager_thread.RUN_TYPE.FAILED, fw.status_arg.run_stat);
             Assert.Equal("Test:eeprom Failed:-1", fw.status_arg.curr_doing);
@@ -184,26 +184,23 @@ namespace AportTests
             File.WriteAllBytes(Path.Combine(img, "A212_mgb.bin"), files[1]);
             App_Settings cfg = Cfg(App_Settings.LD_MODE_TYPE.CPU_LD, img, App_Settings.PMAC_TYPE.NONE, "loader", "merge");
 
-            using (Process dev = jig.Device(save, eeprom))
+            jig.Device(save, eeprom);
+            for (int run = 0; run < 2; run++)
             {
-                for (int run = 0; run < 2; run++)
+                factorywork fw = Work(cfg);
+                Assert.True(fw.status_arg.run_stat == (int)manager_thread.RUN_TYPE.FINISHED, fw.log_str);
+                Assert.Equal("00:13:48:12:34:56 OK", fw.status_arg.curr_doing);
+                for (int k = 0; k < 2; k++)
                 {
-                    factorywork fw = Work(cfg);
-                    Assert.True(fw.status_arg.run_stat == (int)manager_thread.RUN_TYPE.FINISHED, fw.log_str);
-                    Assert.Equal("00:13:48:12:34:56 OK", fw.status_arg.curr_doing);
-                    for (int k = 0; k < 2; k++)
-                    {
-                        byte[] flash = File.ReadAllBytes(Path.Combine(save, "isp_" + (2 * run + k + 1) + ".bin"));
-                        uint sum = 0;
-                        for (int w = 0; w < 32; w += 4)
-                            sum += BitConverter.ToUInt32(flash, w);
-                        Assert.Equal(0u, sum);
-                        Assert.Equal(files[k].Take(28).Concat(files[k].Skip(32)), flash.Take(28).Concat(flash.Skip(32).Take(files[k].Length - 32)));
-                        Assert.Equal((files[k].Length + 511) / 512 * 512, flash.Length);
-                        Assert.All(flash.Skip(files[k].Length), b => Assert.Equal(0xFF, b));
-                    }
+                    byte[] flash = File.ReadAllBytes(Path.Combine(save, "isp_" + (2 * run + k + 1) + ".bin"));
+                    uint sum = 0;
+                    for (int w = 0; w < 32; w += 4)
+                        sum += BitConverter.ToUInt32(flash, w);
+                    Assert.Equal(0u, sum);
+                    Assert.Equal(files[k].Take(28).Concat(files[k].Skip(32)), flash.Take(28).Concat(flash.Skip(32).Take(files[k].Length - 32)));
+                    Assert.Equal((files[k].Length + 511) / 512 * 512, flash.Length);
+                    Assert.All(flash.Skip(files[k].Length), b => Assert.Equal(0xFF, b));
                 }
-                dev.Kill();
             }
         }
 
@@ -220,29 +217,26 @@ namespace AportTests
             manager_thread mgr = new manager_thread((t, a) => { if (t == Form_Main.UI_TYPE.GRID_UPDATE) last = (manager_thread.status_class)a; });
             mgr.app_cfg = DeviceJob(img, eeprom, App_Settings.PMAC_TYPE.BARCODE);
 
-            using (Process dev = jig.Device(save))
+            jig.Device(save);
+            mgr.mthread_start();
+            Dlg_MAC_Input dlg = null;
+            for (int i = 0; i < 200 && dlg == null; i++)
             {
-                mgr.mthread_start();
-                Dlg_MAC_Input dlg = null;
-                for (int i = 0; i < 200 && dlg == null; i++)
-                {
-                    Thread.Sleep(100);
-                    dlg = Application.OpenForms.OfType<Dlg_MAC_Input>().FirstOrDefault();
-                }
-                Assert.NotNull(dlg);
-                // The dialog runs modally on the manager's thread: it is typed into there.
-                Func<string, DialogResult> type = mac => (DialogResult)dlg.Invoke(new Func<DialogResult>(() =>
-                {
-                    field<TextBox>(dlg, "txtBox_mac").Text = mac;
-                    field<Button>(dlg, "btn_ok").PerformClick();
-                    return dlg.DialogResult;
-                }));
-                Assert.Equal(DialogResult.None, type("00:13:48:AB:CD"));
-                Assert.Equal(DialogResult.OK, type("00:13:48:ab:cd:ef"));
-                for (int i = 0; i < 600 && mgr.run_flag; i++)
-                    Thread.Sleep(100);
-                dev.Kill();
+                Thread.Sleep(100);
+                dlg = Application.OpenForms.OfType<Dlg_MAC_Input>().FirstOrDefault();
             }
+            Assert.NotNull(dlg);
+            // The dialog runs modally on the manager's thread: it is typed into there.
+            Func<string, DialogResult> type = mac => (DialogResult)dlg.Invoke(new Func<DialogResult>(() =>
+            {
+                field<TextBox>(dlg, "txtBox_mac").Text = mac;
+                field<Button>(dlg, "btn_ok").PerformClick();
+                return dlg.DialogResult;
+            }));
+            Assert.Equal(DialogResult.None, type("00:13:48:AB:CD"));
+            Assert.Equal(DialogResult.OK, type("00:13:48:ab:cd:ef"));
+            for (int i = 0; i < 600 && mgr.run_flag; i++)
+                Thread.Sleep(100);
             Assert.True(last.run_stat == (int)manager_thread.RUN_TYPE.FINISHED, mgr.get_thread_log(0));
             Assert.Equal("00:13:48:AB:CD:EF OK", last.curr_doing);
             Assert.Equal(new byte[] { 0x00, 0x13, 0x48, 0xAB, 0xCD, 0xEF }, File.ReadAllBytes(Path.Combine(save, "xmodem_1.bin")).Skip(4).Take(6));

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
@@ -115,7 +116,10 @@ namespace DormeVanTests
                 session.ReceiveTimeout = 3000;
                 Stream st = session.GetStream();
                 byte[] buf = new byte[1024];
-                while (st.Read(buf, 0, buf.Length) > 0) { }
+                int n = 1;
+                for (DateTime end = DateTime.Now.AddSeconds(5); n > 0 && DateTime.Now < end; )
+                    n = st.Read(buf, 0, buf.Length);
+                Assert.Equal(0, n);
             }
         }
 
