@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Xunit;
 
@@ -70,4 +71,13 @@ public sealed class DeviceStub : IDisposable
 [CollectionDefinition("device", DisableParallelization = true)]
 public class DeviceCollection
 {
+}
+
+/// <summary>Reads a form's private control or field, as the tests drive the forms' own handlers.</summary>
+public static class Fields
+{
+    public static T field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
 }

@@ -43,6 +43,11 @@ def crc16(data):
     return crc
 
 
+def is_eeprom(data):
+    """An eeprom image starts 55 AA 1F 80 (factory) or 55 AA 1F 81 (user)."""
+    return data[:3] == b'\x55\xaa\x1f' and data[3] in (0x80, 0x81)
+
+
 def log(msg):
     print(msg, flush=True)
 
@@ -203,7 +208,7 @@ class Device:
         self.files += 1
         name = 'xmodem_%d.bin' % self.files
         self.save(name, data)
-        if data[:3] == b'\x55\xaa\x1f' and data[3] in (0x80, 0x81):
+        if is_eeprom(data):
             self.eeprom = data
             kind = 'eeprom mac ' + self.mac()
         elif data[:3] == b'\x55\xaa\xf1':
@@ -249,7 +254,7 @@ class Device:
                 # The command and its answer crossing this UART is the test.
                 return self.reply('A:test=uart232\r\n')
             if value == 'eeprom':
-                if self.eeprom[:3] != b'\x55\xaa\x1f' or self.eeprom[3] not in (0x80, 0x81):
+                if not is_eeprom(self.eeprom):
                     return self.reply('E:test=eeprom no eeprom header\r\n')
                 mac = self.eeprom[4:10]
                 if mac in (b'\x00' * 6, b'\xff' * 6):

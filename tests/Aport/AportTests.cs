@@ -2,11 +2,11 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Aport212PrdTool;
 using Xunit;
+using static Fields;
 
 namespace AportTests
 {
@@ -110,11 +110,6 @@ namespace AportTests
             for (int i = 0; i < 600 && !fw.stop_flag; i++)
                 Thread.Sleep(100);
             return fw;
-        }
-
-        static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         static byte[] Image(int len, params byte[] head)

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using DormeVan;
 using Xunit;
+using static Fields;
 
 namespace DormeVanTests
 {
@@ -15,11 +15,6 @@ namespace DormeVanTests
         {
             proc.cmd_mode = mode;
             return proc.run_process();
-        }
-
-        static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         /// <summary>Class 5 (Bluemix) sends every kind of setting, alarms included.</summary>

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using DormeVan;
 using myLibrary.yForms;
 using Xunit;
+using static Fields;
 
 namespace DormeVanTests
 {
@@ -19,11 +19,6 @@ namespace DormeVanTests
     public class WebTests
     {
         const int web_base = 0x10000;
-
-        static T field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
 
         /// <summary>Fills the window's fields, presses the button and returns the message shown.</summary>
         static string press(string button, string src, string out_file, string upload)

@@ -71,10 +71,7 @@ namespace LibTests
         [Fact]
         public void myGeneral_add_arp_refuses_shell_text()
         {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            string path = Environment.GetEnvironmentVariable("PATH");
-            if (!path.Contains("stubs")) Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs") + ":" + path);
+            DormeVanTests.Dv.init();
             Assert.Equal(-1, myGeneral.add_arp("10.0.0.1 & echo", "00-11-22-33-44-55", null));   // refused before any shell runs
         }
 
