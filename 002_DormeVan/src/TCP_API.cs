@@ -144,6 +144,8 @@ namespace DormeVan
             }
             catch (Exception exp)
             {
+                // The socket of the failed attempt is closed, so a retry does not leak it.
+                close_connect();
                 System.Console.WriteLine("tcp_api connect: " + exp.Message);
                 dbg_str = "tcp_api connect: " + exp.Message + "\r\n";
                 change_main_ui_callback(0, dbg_str);
@@ -172,11 +174,18 @@ namespace DormeVan
                 if (socket_fd != null)
                 {
                     // Shutdown and Disconnect run only when connect() set status to 1; a socket
-                    // taken from accept() leaves status at 0 and is only closed.
+                    // taken from accept() leaves status at 0 and is only closed. On a link the
+                    // peer has reset they throw, and the socket is still closed below.
                     if (_status == 1)
                     {
-                        socket_fd.Shutdown(SocketShutdown.Both);
-                        socket_fd.Disconnect(false);
+                        try
+                        {
+                            socket_fd.Shutdown(SocketShutdown.Both);
+                            socket_fd.Disconnect(false);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                     _status = 0;
                     // Any exception from the steps above is swallowed, so close never throws and
@@ -199,10 +208,17 @@ namespace DormeVan
             {
                 if (socket_fd != null)
                 {
+                    // A dropped link makes these throw; the sockets are still closed below.
                     if (_status == 1)
                     {
-                        socket_fd.Shutdown(SocketShutdown.Both);
-                        socket_fd.Disconnect(false);
+                        try
+                        {
+                            socket_fd.Shutdown(SocketShutdown.Both);
+                            socket_fd.Disconnect(false);
+                        }
+                        catch (Exception)
+                        {
+                        }
                     }
                     _status = 0;
                     socket_fd.Close();
