@@ -331,7 +331,7 @@ namespace DormeVan
                 {
                     d_set.support_opmode = value;
                     Console.WriteLine("opmode:" + d_set.support_opmode);
-                    if (value.IndexOf("0+1+2") > 0)
+                    if (value.IndexOf("0+1+2") >= 0)
                     {
                         d_set.type_class = 0;
                     }
@@ -1263,6 +1263,14 @@ namespace DormeVan
                             ret = res;
                     }
                 }
+
+                // a token that ends the response is applied here
+                if (bmt_token.Length > 0)
+                {
+                    res = set_dev_settings("txt_bmtoken", bmt_token);
+                    if (res != 0)
+                        ret = res;
+                }
             }
             catch (Exception e)
             {
@@ -1921,6 +1929,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:get_settings:" + e.Message);
             }
             return ret;
@@ -1961,7 +1970,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "S:reboot=1\r\n"
@@ -1976,6 +1985,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:reboot_device:" + e.Message);
             }
             return ret;
@@ -2017,7 +2027,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "S:save=2&reboot=1\r\n"
@@ -2032,6 +2042,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:reboot_device:" + e.Message);
             }
             return ret;
@@ -2077,13 +2088,15 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
-                        // loop to send commands
+                        // loop to send commands; a failed one keeps the result failed
+                        ret = 0;
                         for (int i = 0; i < cmd_list.Count; i++)
                         {
-                            ret = send_cmd_set_1((string)cmd_list[i]);
+                            if (send_cmd_set_1((string)cmd_list[i]) != 0)
+                                ret = -1;
                         }   // end of for
                         break;
                     default:
@@ -2095,6 +2108,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:reboot_device:" + e.Message);
             }
             return ret;
@@ -2137,7 +2151,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "S:dbgt_tcnn=0\r\n"
@@ -2155,12 +2169,13 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:reboot_device:" + e.Message);
             }
             return ret;
         }
 
-        // Function: get log entries sum, the connection stays open
+        // Function: get log entries sum, the connection stays open on success
         // Input:   resp_str_output(output) - response str
         // Return:  0: success
         //          <0: failed
@@ -2197,7 +2212,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "G:log_sum=0\r\n"
@@ -2211,6 +2226,8 @@ namespace DormeVan
                         _error_msg = "Command set not supported";
                         break;
                 }
+                if (ret != 0)
+                    cmd_exit();
             }
             catch (Exception e)
             {
@@ -2245,7 +2262,7 @@ namespace DormeVan
             }
         }
 
-        // Function: clear the log, the connection stays open
+        // Function: clear the log, the connection stays open on success
         // return:  0: success
         //          <0: failed
         //          -12: command set not supported
@@ -2281,7 +2298,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "S:log_clear=0\r\n"
@@ -2293,6 +2310,8 @@ namespace DormeVan
                         _error_msg = "Command set not supported";
                         break;
                 }
+                if (ret != 0)
+                    cmd_exit();
             }
             catch (Exception e)
             {
@@ -2336,7 +2355,7 @@ namespace DormeVan
                         {
                             ret = login_set_1();
                             if (ret != 0)
-                                return ret;
+                                break;      // the connection is closed after the switch
                         }
 
                         // send command "S:reboot=2\r\n"
@@ -2351,6 +2370,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:enter_upgrade_mode:" + e.Message);
             }
             return ret;
@@ -2399,6 +2419,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:save_settings:" + e.Message);
             }
             return ret;
@@ -2450,6 +2471,7 @@ namespace DormeVan
             }
             catch (Exception e)
             {
+                cmd_exit();
                 throw new System.Exception("tcp_cmd:save_settings:" + e.Message);
             }
             return ret;

@@ -26,7 +26,7 @@ CLASS_OP = {'0': '0+1+2+3+4+5', '1': '6+7+8', '2': '9', '3': '6', '4': 'a', '5':
 
 def op_class(op):
     """The device class DormeVan derives from txt_spt_op (tcp_cmd.set_txt_settings)."""
-    if op.find('0+1+2') > 0:
+    if '0+1+2' in op:
         return 0
     if '6+7+8' in op:
         return 1

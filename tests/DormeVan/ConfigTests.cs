@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DormeVan;
 using Xunit;
@@ -45,6 +48,52 @@ namespace DormeVanTests
                 Assert.Contains("Finished", run(proc, 1));
                 Assert.Contains("Finished", run(proc, 2));
                 Assert.Equal("DEV1", Dv.read(out result, "pw", "RIO-2010-A").Device_Name);
+            }
+        }
+
+        /// <summary>An op-mode list that starts with the gateway modes 0+1+2 reads as class 0.</summary>
+        [Fact]
+        public void op_list_starting_with_gateway_modes_reads_as_class_0()
+        {
+            using (Dv.device("--op", "0+1+2+6+7+8"))
+            {
+                string result;
+                Assert.Equal(0, Dv.read(out result).type_class);
+            }
+        }
+
+        /// <summary>A link the device resets during a read is closed by the client too.</summary>
+        [Fact]
+        public void read_ended_by_a_reset_link_closes_the_socket()
+        {
+            Dv.init();
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 6000);
+            peer.Start();
+            Thread t = new Thread(() =>
+            {
+                using (Socket s = peer.AcceptSocket())
+                {
+                    s.Receive(new byte[1024]);
+                    s.LingerState = new LingerOption(true, 0);
+                }
+            });
+            t.Start();
+            try
+            {
+                tcp_cmd cmd = new tcp_cmd();
+                cmd.remote_ip = "127.0.0.1";
+                cmd.remote_port = 6000;
+                cmd.dev_mac = "00-11-22-33-44-55";
+                cmd.cmd_set = 1;
+                Device_Settings ds = new Device_Settings();
+                ds.Model_Name = "Aport-212";
+                Assert.ThrowsAny<Exception>(() => cmd.get_settings(ref ds));
+                Assert.Throws<ObjectDisposedException>(() => field<Socket>(cmd, "socket_fd").Available);
+            }
+            finally
+            {
+                t.Join(5000);
+                peer.Stop();
             }
         }
 
@@ -118,6 +167,52 @@ namespace DormeVanTests
             }
         }
 
+        /// <summary>
+        /// Disconnect with two picked sessions, the first already gone: the second is still
+        /// closed, and the result shows the failure.
+        /// </summary>
+        [Fact]
+        public void disconnect_with_a_gone_session_reports_failure()
+        {
+            using (Dv.device())
+            using (TcpClient session = new TcpClient("127.0.0.1", 6001))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result);
+                exec_config proc = new exec_config(ref ds);
+                proc.arg_str_list = new System.Collections.ArrayList { "S:dbgt_tdcn=6001_127.0.0.1_1\r\n",
+                    "S:dbgt_tdcn=6001_127.0.0.1_" + ((IPEndPoint)session.Client.LocalEndPoint).Port + "\r\n" };
+                Assert.DoesNotContain("Finished", run(proc, 3));
+                Assert.Contains("Finished", run(proc, 4));
+                Assert.Equal("A:dbgt_tcnn=0", proc.msg.Trim());
+            }
+        }
+
+        /// <summary>A refused login ends the session: after Reboot with a wrong password no session stays open.</summary>
+        [Fact]
+        public void refused_login_leaves_no_session_open()
+        {
+            using (Dv.device("--password", "pw"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result, "pw");
+                ds.OrgPassword = "bad";
+                exec_config refused = new exec_config(ref ds);
+                Assert.StartsWith("E:", run(refused, 1));
+
+                ds.OrgPassword = "pw";
+                exec_config proc = new exec_config(ref ds);
+                for (DateTime end = DateTime.Now.AddSeconds(2); ; Thread.Sleep(100))
+                {
+                    Assert.Contains("Finished", run(proc, 4));
+                    if (proc.msg.Trim() == "A:dbgt_tcnn=0" || DateTime.Now > end)
+                        break;
+                }
+                Assert.Equal("A:dbgt_tcnn=0", proc.msg.Trim());
+                GC.KeepAlive(refused);
+            }
+        }
+
         /// <summary>Confirm (class 5): mode 5 sends the DO values, which the device keeps.</summary>
         [Fact]
         public void bluemix_confirm_sends_the_do_values()
@@ -132,6 +227,18 @@ namespace DormeVanTests
                 ds = Dv.read(out result, null, "RIO-2010-A");
                 Assert.Equal(new[] { 1, 2 }, new[] { ds.do_bm_value[0], ds.do_bm_value[1] });
             }
+        }
+
+        /// <summary>A Bluemix token that ends a G: reply is kept, '&' in it included.</summary>
+        [Fact]
+        public void token_at_the_end_of_a_reply_is_kept()
+        {
+            Device_Settings ds = new Device_Settings();
+            tcp_cmd cmd = new tcp_cmd();
+            cmd.get_input_dev_set_str(ref ds);
+            byte[] reply = Encoding.ASCII.GetBytes("A:txt_bmorg=org1&txt_bmtoken=tok&en\r\n");
+            Assert.Equal(0, cmd.parse_resp(reply, reply.Length));
+            Assert.Equal("tok&en", ds.blmix_app.token);
         }
     }
 }
