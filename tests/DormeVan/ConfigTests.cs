@@ -188,7 +188,10 @@ namespace DormeVanTests
             }
         }
 
-        /// <summary>A refused login ends the session: after Reboot with a wrong password no session stays open.</summary>
+        /// <summary>
+        /// A refused login ends the session: after Reboot with a wrong password no session stays
+        /// open.
+        /// </summary>
         [Fact]
         public void refused_login_leaves_no_session_open()
         {
