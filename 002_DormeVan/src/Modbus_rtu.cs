@@ -148,8 +148,14 @@ namespace DormeVan
                         crc_16.matcher_update(read_buf[i]);
                         if (crc_16.isMatched() == true)
                         {
-                            recv_frame_data_cnt += myClass.byte_memcpy(ref rbuf, data_buf, data_buf_idx);
-                            recv_frame_cnt++;
+                            // Each frame follows the ones before it in rbuf; one that would pass
+                            // maxlen is dropped.
+                            if (recv_frame_data_cnt + data_buf_idx <= maxlen)
+                            {
+                                Array.Copy(data_buf, 0, rbuf, recv_frame_data_cnt, data_buf_idx);
+                                recv_frame_data_cnt += data_buf_idx;
+                                recv_frame_cnt++;
+                            }
                             buf_init();
                         }
                     }

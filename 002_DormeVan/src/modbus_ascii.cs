@@ -193,10 +193,14 @@ namespace DormeVan
                         }
                         if (frameBuf[i] == 0x0A) 
                         {
-                            // Each completed frame, including its ':' and CR LF, goes into rbuf
-                            // through myGeneral.byte_memcpy; no offset into rbuf is passed.
-                            rlen1 += myGeneral.byte_memcpy(ref rbuf, data_buf, data_buf_idx);
-                            len++;
+                            // Each completed frame, including its ':' and CR LF, follows the
+                            // ones before it in rbuf; one that would pass maxlen is dropped.
+                            if (rlen1 + data_buf_idx <= maxlen)
+                            {
+                                Array.Copy(data_buf, 0, rbuf, rlen1, data_buf_idx);
+                                rlen1 += data_buf_idx;
+                                len++;
+                            }
 
                             buf_init();
                         }
@@ -230,6 +234,8 @@ namespace DormeVan
         public int protocol_process(String[] cmd_buf, ref byte[] pro_buf)
         {
             int len = 0;
+            byte[] data_bytes = new byte[cmd_buf.Length];
+            int data_len = 0;
 
             try
             {
@@ -244,13 +250,14 @@ namespace DormeVan
                     }
 
                     myConvert.ascii_str2byte(cmd_buf[i], ref pro_buf, len, 2);
+                    data_bytes[data_len++] = Convert.ToByte(cmd_buf[i], 16);
 
                     len += 2;
                 }
 
-                // The LRC is taken over the ASCII characters after the ':', since len is used as
-                // the end index.
-                int lrcVal = LRC(pro_buf, 1, len);
+                // The LRC is taken over the data bytes (address and PDU), not over their hex
+                // characters.
+                int lrcVal = LRC(data_bytes, 0, data_len);
                 String lrcStr = lrcVal.ToString("X2");
 
                 myConvert.ascii_str2byte(lrcStr, ref pro_buf, len, 2);

@@ -141,9 +141,9 @@ namespace DormeVan
                 pro_buf[len++] = 0x01;
                 pro_buf[len++] = 0x00;
                 pro_buf[len++] = 0x00;
-                // The length field counts every entry except one, assuming one entry per byte;
-                // skipped empty entries still count. For example, 6 entries give a length of 5.
-                int tmp_len = cmd_buf.Length - 1;
+                // The length field counts the bytes that follow it, one per non-empty entry. For
+                // example, "01 03 00 00 00 02" gives a length of 6.
+                int tmp_len = Array.FindAll(cmd_buf, s => s != "" && s != null).Length;
                 pro_buf[len++] = (byte)((tmp_len & 0xFF00) >> 8);
                 pro_buf[len++] = (byte)(tmp_len & 0x00FF);
 

@@ -82,9 +82,9 @@ def crc16(data):
     return crc
 
 
-def lrc_ascii(chars):
-    """DormeVan's LRC: two's complement of the byte sum of the ASCII hex characters."""
-    return (-sum(chars)) & 0xff
+def lrc(data):
+    """Modbus ASCII LRC: two's complement of the 8-bit sum of the data bytes (address + PDU)."""
+    return (-sum(data)) & 0xff
 
 
 def serve_tcp_conn(slave, conn, stop):
@@ -102,9 +102,7 @@ def serve_tcp_conn(slave, conn, stop):
             rest = len(buf) - 6
             if rest < ln:
                 break
-            # DormeVan's Modbus_tcp puts the byte count minus one in the length field: a chunk
-            # one byte longer than the length says is taken whole.
-            n = 6 + (rest if rest in (ln, ln + 1) else ln)
+            n = 6 + ln
             frame, buf = buf[:n], buf[n:]
             if len(frame) < 8:
                 continue
@@ -182,14 +180,14 @@ class SerialSlave(threading.Thread):
                         continue
                     body = line[s + 1:-2]
                     try:
-                        ok = lrc_ascii(body) == int(line[-2:], 16)
                         req = bytes.fromhex(body.decode('ascii'))
+                        ok = lrc(req) == int(line[-2:], 16)
                     except ValueError:
                         continue
                     rep = self.answer(req) if ok else None
                     if rep:
                         hx = rep.hex().upper().encode('ascii')
-                        out = b':' + hx + ('%02X' % lrc_ascii(hx)).encode('ascii') + b'\r\n'
+                        out = b':' + hx + ('%02X' % lrc(rep)).encode('ascii') + b'\r\n'
                     else:
                         out = None
                 if out:

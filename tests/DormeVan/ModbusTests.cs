@@ -23,16 +23,23 @@ namespace DormeVanTests
 
         static void nothing(int type, object argv) { }
 
-        /// <summary>Sends the request and collects the reply until recv_process gives a frame.</summary>
-        static byte[] exchange(Interface_modbus mb, byte[] expect_sent)
+        /// <summary>
+        /// Sends the request (frames copies in one write) and collects the reply until
+        /// recv_process gives a frame; with several, all replies are in before the first read.
+        /// </summary>
+        static byte[] exchange(Interface_modbus mb, byte[] expect_sent, int frames = 1)
         {
             byte[] tx = new byte[560];
             int len = mb.protocol_process(request, ref tx);
             Assert.Equal(expect_sent, tx.Take(len));
+            for (int i = 1; i < frames; i++)
+                Array.Copy(tx, 0, tx, i * len, len);
             mb.start_process();
             try
             {
-                mb.send_process(tx, len);
+                mb.send_process(tx, len * frames);
+                if (frames > 1)
+                    Thread.Sleep(500);
                 byte[] rx = new byte[1024];
                 int rlen = 0;
                 for (int i = 0; i < 30; i++)
@@ -69,7 +76,16 @@ namespace DormeVanTests
             }
         }
 
-        static void serial(string mode, Interface_modbus mb, byte[] expect_sent, byte[] expect_reply)
+        /// <summary>A full send box has no trailing space, so its split has no empty last entry.</summary>
+        [Fact]
+        public void tcp_length_counts_the_bytes_of_a_full_send_box()
+        {
+            byte[] tx = new byte[560];
+            int len = new Modbus_tcp(nothing).protocol_process("01 03 00 00 00 02".Split(' '), ref tx);
+            Assert.Equal(hex("00 01 00 00 00 06 01 03 00 00 00 02"), tx.Take(len));
+        }
+
+        static void serial(string mode, Interface_modbus mb, byte[] expect_sent, byte[] expect_reply, int frames = 1)
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dv_mb_" + Guid.NewGuid().ToString("N"))).FullName;
             Process socat = Process.Start(new ProcessStartInfo("socat",
@@ -83,7 +99,7 @@ namespace DormeVanTests
                     publicData.COMSettings cfg = new publicData.COMSettings(dir + "/host");
                     cfg.Parity = "NONE";
                     mb.change_config_process(cfg);
-                    Assert.Equal(expect_reply, exchange(mb, expect_sent));
+                    Assert.Equal(expect_reply, exchange(mb, expect_sent, frames));
                 }
             }
             finally
@@ -100,11 +116,45 @@ namespace DormeVanTests
             serial("rtu", new Modbus_rtu(nothing), hex("01 03 00 00 00 02 C4 0B"), hex("01 03 04 10 01 00 02 2E F2"));
         }
 
+        /// <summary>Two replies in one read are given one after the other.</summary>
+        [Fact]
+        public void rtu_two_replies_in_one_read()
+        {
+            byte[] reply = hex("01 03 04 10 01 00 02 2E F2");
+            serial("rtu", new Modbus_rtu(nothing), hex("01 03 00 00 00 02 C4 0B"), reply.Concat(reply).ToArray(), 2);
+        }
+
+        /// <summary>
+        /// The frame ends at its CRC although its last data byte equals the low byte of the CRC
+        /// that includes that byte.
+        /// </summary>
+        [Fact]
+        public void crc_matcher_finds_the_end_of_a_reply()
+        {
+            CRC16 crc = new CRC16();
+            byte[] frame = hex("01 03 04 28 1B 00 02 02 55");
+            for (int i = 0; i < frame.Length; i++)
+            {
+                Assert.False(crc.isMatched());
+                crc.matcher_update(frame[i]);
+            }
+            Assert.True(crc.isMatched());
+        }
+
+        /// <summary>The LRC is taken over the bytes 01 03 00 00 00 02, not their hex characters.</summary>
         [Fact]
         public void ascii_request_with_lrc_and_reply()
         {
-            serial("ascii", new Modbus_ascii(nothing), Encoding.ASCII.GetBytes(":010300000002BA\r\n"),
-                Encoding.ASCII.GetBytes(":0103041001000254\r\n"));
+            serial("ascii", new Modbus_ascii(nothing), Encoding.ASCII.GetBytes(":010300000002FA\r\n"),
+                Encoding.ASCII.GetBytes(":01030410010002E5\r\n"));
+        }
+
+        [Fact]
+        public void ascii_two_replies_in_one_read()
+        {
+            byte[] reply = Encoding.ASCII.GetBytes(":01030410010002E5\r\n");
+            serial("ascii", new Modbus_ascii(nothing), Encoding.ASCII.GetBytes(":010300000002FA\r\n"),
+                reply.Concat(reply).ToArray(), 2);
         }
 
         /// <summary>
