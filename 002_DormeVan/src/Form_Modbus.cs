@@ -674,6 +674,10 @@ namespace DormeVan
 
                 exec_process.EndInvoke(iar);
 
+                // A Disconnect during the connect phase has cleared _cnn_flag. The receive loop
+                // then does not start, and the finally stops the protocol that has just connected.
+                if (_cnn_flag == false)
+                    return;
                 _cnn_flag = false;
 
                 generic_update_UI(0, "Ready\r\n");

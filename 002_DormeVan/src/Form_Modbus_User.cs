@@ -382,6 +382,12 @@ namespace DormeVan
                     Thread.Sleep(500);
                 }
                 exec_process.EndInvoke(iResult);
+                // A Disconnect during the connect phase has cleared _cnn_flag. The receive loop
+                // then does not start, and the finally stops the protocol that has just connected.
+                if (!_cnn_flag)
+                {
+                    return;
+                }
                 _cnn_flag = false;
                 generic_update_UI(0, "Ready\r\n");
                 generic_update_UI((int)UI_TYPE.SEND_BTN, true);

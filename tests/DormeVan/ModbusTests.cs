@@ -193,6 +193,49 @@ namespace DormeVanTests
             }
         }
 
+        /// <summary>A transport whose connect waits for the test; it counts the receive polls.</summary>
+        class SlowConnect : Interface_modbus
+        {
+            public ManualResetEvent connected = new ManualResetEvent(false);
+            public int polls;
+            public int start_process() { connected.WaitOne(5000); return 0; }
+            public int stop_process() { return 0; }
+            public int get_status() { return 1; }
+            public int send_process(byte[] sbuf, int slen) { return slen; }
+            public int recv_process(ref byte[] rbuf, int maxlen, ref int rlen) { polls++; rlen = 0; return 0; }
+            public int protocol_process(string[] cmd_buf, ref byte[] pro_buf) { return 0; }
+            public int change_config_process(object in_settings) { return 0; }
+        }
+
+        /// <summary>
+        /// Disconnect clicked while the connect is pending, which then succeeds: in both Modbus
+        /// windows the connect thread ends without polling for replies.
+        /// </summary>
+        [Fact]
+        public void disconnect_while_connecting_starts_no_receive_loop()
+        {
+            foreach (Form form in new Form[] { new Form_Modbus((t, a) => { }), new Form_Modbus_User((t, a) => { }) })
+            {
+                SlowConnect mb = new SlowConnect();
+                BindingFlags nf = BindingFlags.NonPublic | BindingFlags.Instance;
+                form.Show();
+                form.GetType().GetField("mb_obj", nf).SetValue(form, mb);
+                form.GetType().GetMethod("start_thread").Invoke(form, null);
+                Button connect = (Button)form.GetType().GetField("btn_connect", nf).GetValue(form);
+                until(() => connect.Text == "Disconnect");
+                connect.PerformClick();
+                mb.connected.Set();
+                Thread start = (Thread)form.GetType().GetField("exec_start_thread", nf).GetValue(form);
+                until(() => !start.IsAlive);
+                bool ended = !start.IsAlive;
+                form.GetType().GetField("_run_flag", nf).SetValue(form, false);
+                form.Close();
+                Assert.True(ended, form.Name);
+                Assert.Equal(0, mb.polls);
+                Assert.Equal("Connect", connect.Text);
+            }
+        }
+
         /// <summary>
         /// Modbus User Define Test over TCP with the window's own buttons: a request typed over two
         /// lines (Mono's TextBox ends lines with "\n") is sent as one, and the reply is listed.
