@@ -473,35 +473,36 @@ namespace DormeVan
                         return;
                 }
 
-                dbg_str = mTextBox_uid.Text;
+                // A local string, since the receive and send threads write dbg_str meanwhile.
+                string cmd_str = mTextBox_uid.Text;
 
                 switch (cmbBox_func_code.SelectedIndex)
                 {
                     case 0:
-                        dbg_str += "01" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
+                        cmd_str += "01" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
                         break;
                     case 1:
-                        dbg_str += "02" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
+                        cmd_str += "02" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
                         break;
                     case 2:
-                        dbg_str += "03" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
+                        cmd_str += "03" + mTextBox_f1_start_addr.Text + mTextBox_f1_qty.Text;
                         break;
                     case 3:
-                        dbg_str += "05" + mTextBox_f5_addr.Text;
+                        cmd_str += "05" + mTextBox_f5_addr.Text;
                         if (cmbBox_ov.SelectedIndex == 0)
-                            dbg_str += "FF00";
+                            cmd_str += "FF00";
                         else
-                            dbg_str += "0000";
+                            cmd_str += "0000";
                         break;
                     case 4:
                         // For 0x0F the output value is always four hex digits, that is two bytes,
                         // whatever Byte Count holds.
-                        dbg_str += "0F" + mTextBox_f15_addr.Text + mTextBox_f15_qty.Text
+                        cmd_str += "0F" + mTextBox_f15_addr.Text + mTextBox_f15_qty.Text
                         + mTextBox_f15_bytecnt.Text + mTextBox_f15_value.Text;
                         break;
                 }
 
-                maskedTxt_send.Text = dbg_str;
+                maskedTxt_send.Text = cmd_str;
             }
             catch (Exception ex)
             {
@@ -798,13 +799,13 @@ namespace DormeVan
                 // txData is large enough for protocol_process to add its framing around the typed
                 // bytes. The number of bytes written comes back as send_len.
                 int send_len = mb_obj.protocol_process(t_num, ref txData);
-                dbg_str = "send: ";
+                string send_str = "send: ";
                 for (int i = 0; i < send_len; i++)
                 {
-                    dbg_str += txData[i].ToString("X2") + ",";
+                    send_str += txData[i].ToString("X2") + ",";
                 }
-                dbg_str += "\r\n";
-                generic_update_UI(0, dbg_str);
+                send_str += "\r\n";
+                generic_update_UI(0, send_str);
                 mb_obj.send_process(txData, send_len);
             }
             catch (Exception ex)
@@ -1135,7 +1136,8 @@ namespace DormeVan
         void protocol_analyzer(string s)
         {
             string[] t_num = null;
-            byte[] data = new byte[560];
+            // As large as start's receive buffer, which one row can fill.
+            byte[] data = new byte[1024];
 
             //帧格式
             dataGridView_analyzer.Rows.Clear();

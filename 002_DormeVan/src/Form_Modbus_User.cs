@@ -807,7 +807,8 @@ namespace DormeVan
         void protocol_analyzer(string s)
         {
             string[] tSplit = null;
-            byte[] rPDU = new byte[560];
+            // As large as start's receive buffer, which one row can fill.
+            byte[] rPDU = new byte[1024];
 
             dataGridView_analyzer.Rows.Clear();
             if (s.Equals(""))
