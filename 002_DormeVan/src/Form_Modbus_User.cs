@@ -62,6 +62,7 @@ namespace DormeVan
             mb_tcp = new Modbus_tcp(generic_update_UI);
             mb_rtu = new Modbus_rtu(generic_update_UI);
             mb_ascii = new Modbus_ascii(generic_update_UI);
+            FormClosing += Form_Modbus_User_FormClosing;
         }
 
         private void generic_update_UI(int type, Object argv)
@@ -453,6 +454,18 @@ namespace DormeVan
             {
                 dbg_str = "stop: " + ex.Message + "\r\n";
                 generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
+            }
+        }
+
+        /// <summary>
+        /// Closing the window while connected stops the receive loop and the connection, as
+        /// Disconnect does.
+        /// </summary>
+        private void Form_Modbus_User_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (_run_flag)
+            {
+                stop();
             }
         }
 

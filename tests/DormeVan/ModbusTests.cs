@@ -236,6 +236,26 @@ namespace DormeVanTests
             }
         }
 
+        /// <summary>Closing the Modbus User Define Test window while connected ends its receive loop.</summary>
+        [Fact]
+        public void user_test_closed_while_connected_stops_receiving()
+        {
+            Form_Modbus_User form = new Form_Modbus_User((t, a) => { });
+            SlowConnect mb = new SlowConnect();
+            mb.connected.Set();
+            BindingFlags nf = BindingFlags.NonPublic | BindingFlags.Instance;
+            form.Show();
+            typeof(Form_Modbus_User).GetField("mb_obj", nf).SetValue(form, mb);
+            form.start_thread();
+            until(() => mb.polls > 0);
+            form.Close();
+            Thread start = (Thread)typeof(Form_Modbus_User).GetField("exec_start_thread", nf).GetValue(form);
+            until(() => !start.IsAlive);
+            bool ended = !start.IsAlive;
+            typeof(Form_Modbus_User).GetField("_run_flag", nf).SetValue(form, false);
+            Assert.True(ended);
+        }
+
         /// <summary>
         /// Modbus User Define Test over TCP with the window's own buttons: a request typed over two
         /// lines (Mono's TextBox ends lines with "\n") is sent as one, and the reply is listed.
