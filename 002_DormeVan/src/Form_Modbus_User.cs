@@ -62,6 +62,7 @@ namespace DormeVan
             mb_tcp = new Modbus_tcp(generic_update_UI);
             mb_rtu = new Modbus_rtu(generic_update_UI);
             mb_ascii = new Modbus_ascii(generic_update_UI);
+            FormClosing += Form_Modbus_User_FormClosing;
         }
 
         private void generic_update_UI(int type, Object argv)
@@ -382,6 +383,12 @@ namespace DormeVan
                     Thread.Sleep(500);
                 }
                 exec_process.EndInvoke(iResult);
+                // A Disconnect during the connect phase has cleared _cnn_flag. The receive loop
+                // then does not start, and the finally stops the protocol that has just connected.
+                if (!_cnn_flag)
+                {
+                    return;
+                }
                 _cnn_flag = false;
                 generic_update_UI(0, "Ready\r\n");
                 generic_update_UI((int)UI_TYPE.SEND_BTN, true);
@@ -447,6 +454,18 @@ namespace DormeVan
             {
                 dbg_str = "stop: " + ex.Message + "\r\n";
                 generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
+            }
+        }
+
+        /// <summary>
+        /// Closing the window while connected stops the receive loop and the connection, as
+        /// Disconnect does.
+        /// </summary>
+        private void Form_Modbus_User_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (_run_flag)
+            {
+                stop();
             }
         }
 
@@ -801,7 +820,8 @@ namespace DormeVan
         void protocol_analyzer(string s)
         {
             string[] tSplit = null;
-            byte[] rPDU = new byte[560];
+            // As large as start's receive buffer, which one row can fill.
+            byte[] rPDU = new byte[1024];
 
             dataGridView_analyzer.Rows.Clear();
             if (s.Equals(""))
