@@ -1896,10 +1896,11 @@ namespace DormeVan
 						add_combox_row(dataGridView_dev_settings, "Stop Bits", serial_stopbits_set, dev_settings.uart_cfg[0].stopbits - 1, "sb_u1", "Stopbits");
 						// This class offers only NONE and XON/XOFF. The device code 2 (XON/XOFF in
 						// the full list) is shown at index 1 here, and cmb_select_chg maps 1 back
-						// to 2 on change.
-						if(dev_settings.uart_cfg[0].flowctl == 2)
-							dev_settings.uart_cfg[0].flowctl -= 1;
-						add_combox_row(dataGridView_dev_settings, "Flow Control", serial_flowctl_set_485, dev_settings.uart_cfg[0].flowctl, "cmb_u1fc", "Flow Control");
+						// to 2 on change; the stored code itself stays 2.
+						sel = dev_settings.uart_cfg[0].flowctl;
+						if(sel == 2)
+							sel -= 1;
+						add_combox_row(dataGridView_dev_settings, "Flow Control", serial_flowctl_set_485, sel, "cmb_u1fc", "Flow Control");
 						toggle_mb_io(dev_settings.uart_cfg[0].opmode);
 						
 						add_text_row(dataGridView_dev_settings, "DO Power on Value", "", 0, "", "");

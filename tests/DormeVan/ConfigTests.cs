@@ -49,6 +49,32 @@ namespace DormeVanTests
         }
 
         /// <summary>
+        /// Save from Form_Config (class 1) with the flow control combo left alone: XON/XOFF stays
+        /// XON/XOFF on the device.
+        /// </summary>
+        [Fact]
+        public void config_form_save_keeps_an_untouched_flow_control()
+        {
+            using (Dv.device("--op", "1"))
+            {
+                string result;
+                Device_Settings ds = Dv.read(out result);
+                ds.uart_cfg[0].opmode = 7;
+                ds.uart_cfg[0].flowctl = 2;
+                Assert.Contains("Finished", run(new exec_config(ref ds), 0));
+
+                ds = Dv.read(out result);
+                Form_Config form = new Form_Config((t, a) => { }, ds, 0);
+                form.Show();
+                Application.DoEvents();
+                Assert.True((bool)typeof(Form_Config).GetMethod("check_settings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, null));
+                Assert.Contains("Finished", run(new exec_config(ref ds), 0));
+                form.Close();
+                Assert.Equal(2, Dv.read(out result).uart_cfg[0].flowctl);
+            }
+        }
+
+        /// <summary>
         /// Change Password as Form_Config does it: Dlg_chg_passwd's OK keeps the dialog open until
         /// both entries agree and fit 8 characters, and the next Save sends the new password.
         /// </summary>
