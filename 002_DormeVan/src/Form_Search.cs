@@ -69,8 +69,9 @@ namespace DormeVan
 			}
 			catch (Exception ee)
 			{
+				// Invoke fails only once the window is gone, so the text goes to the console.
 				dbg_str = "generic_update_UI Exception: " + ee.Message + "\r\n";
-				generic_update_UI((int)Form_Search.UI_TYPE.SCH_DBG_WND, dbg_str);
+				Console.WriteLine(dbg_str);
 			}
 		}
 

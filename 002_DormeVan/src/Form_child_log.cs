@@ -93,7 +93,8 @@ namespace DormeVan
             }
             catch (Exception ex)
             {
-                generic_update_UI((int)UI_TYPE.SHOW_MSG_BOX, "generic_update_UI Exception: " + ex.Message + "\r\n");
+                // Invoke fails only once the window is gone, so the text goes to the console.
+                Console.WriteLine("generic_update_UI Exception: " + ex.Message + "\r\n");
             }
 
         }

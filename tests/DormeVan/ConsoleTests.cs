@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using DormeVan;
@@ -45,6 +46,22 @@ namespace DormeVanTests
             Assert.True(n < 0);
             cns.stop_process();
             cns.stop_process();
+        }
+
+        /// <summary>
+        /// An update that a worker posts after the console window is gone returns instead of
+        /// calling itself without end.
+        /// </summary>
+        [Fact]
+        public void console_update_after_the_window_is_gone_returns()
+        {
+            Form_child_log form = new Form_child_log("127.0.0.1", "6001", Path.Combine(Path.GetTempPath(), "dv_cns.log"));
+            Assert.NotEqual(IntPtr.Zero, form.Handle);
+            form.Dispose();
+            MethodInfo update = typeof(Form_child_log).GetMethod("generic_update_UI", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread worker = new Thread(() => update.Invoke(form, new object[] { (int)Form_child_log.UI_TYPE.STATUS_MSG, "Disconnected" }));
+            worker.Start();
+            Assert.True(worker.Join(5000));
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using DormeVan;
 using Xunit;
 
@@ -69,6 +71,22 @@ namespace DormeVanTests
                     string.Join("|", i.IP, i.MAC, i.Model_Name, i.Device_Name, i.PasswordFlag, i.ID, i.CommandPort,
                         i.CommandSet, i.CommandEnable, i.supportUserWeb));
             }
+        }
+
+        /// <summary>
+        /// Progress that the search worker reports after the Devices list is gone returns instead
+        /// of calling itself without end.
+        /// </summary>
+        [Fact]
+        public void progress_after_the_list_is_gone_returns()
+        {
+            Form_Search form = new Form_Search((t, a) => { });
+            Assert.NotEqual(IntPtr.Zero, form.Handle);
+            form.Dispose();
+            MethodInfo update = typeof(Form_Search).GetMethod("generic_update_UI", BindingFlags.NonPublic | BindingFlags.Instance);
+            Thread worker = new Thread(() => update.Invoke(form, new object[] { (int)Form_Search.UI_TYPE.PRG_BAR, 0 }));
+            worker.Start();
+            Assert.True(worker.Join(5000));
         }
     }
 }
