@@ -100,8 +100,9 @@ namespace DormeVan
                 }
             }catch(Exception e)
             {
+                // Invoke fails only once the window is gone, so the text goes to the console.
                 dbg_str = "generic_update_UI Exception: " + e.Message + "\r\n";
-                generic_update_UI((int)UI_TYPE.DBG_WND, dbg_str);
+                Console.WriteLine(dbg_str);
             }            
         }
         /// <summary>
@@ -134,8 +135,10 @@ namespace DormeVan
                 }
             }catch(Exception e)
             {
+                // The debug window may be what failed (it is null until system_init builds it),
+                // so the text goes to the console.
                 dbg_str = "func_update_UI Exception: " + e.Message + "\r\n";
-                generic_update_UI((int)UI_TYPE.DBG_WND, dbg_str);
+                Console.WriteLine(dbg_str);
             }            
         }
         private void Form_Main_DragEnter(object sender, DragEventArgs e)
@@ -239,12 +242,12 @@ namespace DormeVan
         /// </summary>
         private void Form_Main_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if(modbus_form.Visible)
+            if(modbus_form != null && modbus_form.Visible)
             {
                 generic_update_UI((int)UI_TYPE.SHOW_MSG_BOX, "Please close Modbus Test Utility.");
                 e.Cancel = true;
             }           
-            if(log_parent_form.Visible)
+            if(log_parent_form != null && log_parent_form.Visible)
             {
                 generic_update_UI((int)UI_TYPE.SHOW_MSG_BOX, "Please close Log Utility.");
                 e.Cancel = true;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using DormeVan;
 using Xunit;
 
@@ -62,6 +63,30 @@ namespace DormeVanTests
             Thread worker = new Thread(() => update.Invoke(form, new object[] { (int)Form_child_log.UI_TYPE.STATUS_MSG, "Disconnected" }));
             worker.Start();
             Assert.True(worker.Join(5000));
+        }
+
+        /// <summary>
+        /// Closing the main window before its start-up has built the Modbus and Log windows (the
+        /// Log window is built on the UI thread, so not before the window is shown) is let through.
+        /// </summary>
+        [Fact]
+        public void main_window_closes_before_its_forms_exist()
+        {
+            MethodInfo closing = typeof(Form_Main).GetMethod("Form_Main_FormClosing", BindingFlags.NonPublic | BindingFlags.Instance);
+            Form_Main form = new Form_Main();
+            FormClosingEventArgs e = new FormClosingEventArgs(CloseReason.UserClosing, false);
+            closing.Invoke(form, new object[] { form, e });
+            Assert.False(e.Cancel);
+            // The start-up thread builds the Log window through the shown window; it ends there.
+            form.Show();
+            ToolStrip bar = Fields.field<ToolStrip>(form, "toolStrip_Main");
+            for (int i = 0; i < 100 && !bar.Enabled; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(bar.Enabled);
+            form.Close();
         }
     }
 }
