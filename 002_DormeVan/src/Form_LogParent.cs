@@ -34,15 +34,13 @@ namespace DormeVan
                     logChild.MdiParent = this;
                     logChild.Show();
                 }
-
+                dlgLogTcp.Dispose();
             }
             catch (Exception ex)
             {
+                // The error ends here: the user sees it and the Log window stays open.
                 myMsgBox.show_msg("TCP Console Click:" + ex.Message);
                 myMsgBox.ShowDialog();
-                // The message box is shown before the rethrow, so the user sees the error even
-                // though it also leaves the handler.
-                throw new Exception("TCP Console Click:" + ex.Message);
             }
         }
 
