@@ -180,7 +180,7 @@ namespace DormeVan
             String content_str = null;
             try
             {
-                txt_writer = new txt_write(_cfg_filename, false, "ASCII");
+                txt_writer = new txt_write(_cfg_filename, false, "UTF-8");
                 content_str = "[Source Dir]:" + _src_dir;
                 txt_writer.write_line(content_str);
                 content_str = "[Output File]:" + _output_file;

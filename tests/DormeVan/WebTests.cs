@@ -117,6 +117,15 @@ namespace DormeVanTests
             Assert.Equal(files.Keys.OrderBy(n => n), names.OrderBy(n => n));
         }
 
+        /// <summary>A source folder with a non-ASCII name loads back from app_cfg.txt as typed.</summary>
+        [Fact]
+        public void convert_keeps_a_non_ascii_source_folder()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dv_w\u00e9b_" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "index.htm"), "<html>home</html>");
+            Assert.Equal("Convert Finished", press("btn_convert", dir, dir + ".aff", ""));
+        }
+
         [Fact]
         public void upload_sends_the_image_to_the_device()
         {
