@@ -19,14 +19,16 @@ namespace DormeVan
 
         /// <summary>
         /// Reports the live tcp_cmd progress. When a command fails, tcp_cmd_func is set to null and
-        /// the local fields are returned instead.
+        /// the local fields are returned instead; the field is read once, as the worker may clear
+        /// it at any time.
         /// </summary>
         public int get_process()
         {
             try
             {
-                if (tcp_cmd_func != null)
-                    return tcp_cmd_func.prg_value;
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
+                    return cmd_func.prg_value;
                 return prg_value;
             }
             catch (System.Exception ex)
@@ -39,8 +41,9 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
-                    return tcp_cmd_func.prg_max;
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
+                    return cmd_func.prg_max;
                 return prg_max;
             }
             catch (System.Exception ex)
@@ -53,8 +56,9 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
-                    return tcp_cmd_func.status_str;
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
+                    return cmd_func.status_str;
                 return msg;
             }
             catch (System.Exception ex)
@@ -73,7 +77,7 @@ namespace DormeVan
                 _run_status = true;
                 tcp_cmd_func.remote_ip = dev_set.OrgIP;
                 _rip = dev_set.OrgIP;
-                tcp_cmd_func.remote_port = Convert.ToInt16(dev_set.OrgCmdPort);
+                tcp_cmd_func.remote_port = Convert.ToInt32(dev_set.OrgCmdPort);
                 tcp_cmd_func.dev_mac = dev_set.MAC;
                 tcp_cmd_func.cmd_set = dev_set.CommandSet;
                 tcp_cmd_func.get_input_dev_set_str(ref dev_set);
@@ -145,8 +149,9 @@ namespace DormeVan
             }
             finally
             {
-                // Always ends the command session and closes the file, on success and on error
+                // Always ends the run, the command session and the file, on success and on error
                 // alike.
+                _run_status = false;
                 if (tcp_cmd_func != null)
                     tcp_cmd_func.cmd_exit();
                 if (log_file != null)
@@ -176,8 +181,9 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
-                    tcp_cmd_func.abort();
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
+                    cmd_func.abort();
                 _run_flag = false;
             }
             catch (System.Exception ex)

@@ -61,6 +61,7 @@ namespace DormeVanTests
                 save.filename = log;
                 save.cmd_type = 0;
                 Assert.Equal("Save log Finished", save.run_process());
+                Assert.False(save.run_status);
                 string[] lines = File.ReadAllLines(log);
                 Assert.Equal("log sum:3", lines[0]);
                 for (int i = 1; i <= 3; i++)
