@@ -222,8 +222,8 @@ namespace DormeVan
 
         /// <summary>
         /// Needs a successful send_request first, for the stream, socket and remote_port. Each
-        /// block gets 3 tries. Returns -4 if a block is never acknowledged, or 0 after the short
-        /// last block is acknowledged. Resources are always released.
+        /// block gets 3 tries. Returns -4 if a block is never acknowledged, -3 if aborted, or 0
+        /// after the short last block is acknowledged. Resources are always released.
         /// </summary>
         public int put_file()
         {
@@ -293,6 +293,11 @@ namespace DormeVan
                             change_main_ui_callback((int)udp_tftp.UI_TYPE.WAIT_TEXT, dbg_str);
                         }
                         catch { }                    
+
+                        // abort() clears the flag and closes the socket. The pending receive then
+                        // fails and the block is not sent again.
+                        if (_run_flag == false)
+                            break;
                     }
                     // retry reaches 3 only when no matching ACK broke the loop.
                     if (retry >= 3) // Fail to put file
@@ -302,7 +307,8 @@ namespace DormeVan
                     }
                 }
                 gc();
-                return 0;
+                // An abort ends the loop before the last block is acknowledged.
+                return (_run_flag == false) ? -3 : 0;
             }
             catch (System.Exception e)
             {

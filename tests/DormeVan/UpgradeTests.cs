@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using DormeVan;
 using myLibrary.yTool;
 using Xunit;
@@ -46,6 +49,29 @@ namespace DormeVanTests
             File.WriteAllBytes(bad, new byte[] { 0x12, 0x34, 0x1E, 0, 0, 0, 0, 0 });
             string t = "";
             Assert.False(myGeneral.check_brivevia_upg_file(bad, ref t) || myGeneral.check_brivevia_file_type(bad, 2));
+        }
+
+        /// <summary>udp_tftp: an abort while block 1 waits for its ACK stops the transfer with -3.</summary>
+        [Fact]
+        public void tftp_abort_while_a_block_waits_for_its_ack_returns_aborted()
+        {
+            string f = file(Path.GetTempPath(), "dv_abort.aff", 3000, 0x1E);
+            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 69)))
+            {
+                udp_tftp tftp = new udp_tftp((t, a) => { }, 1);
+                tftp.remote_ip = "127.0.0.1";
+                tftp.filename = f;
+                Task<int> write = Task.Run(() => tftp.write_file());
+                IPEndPoint from = null;
+                byte[] wrq = peer.Receive(ref from);
+                // The OACK repeats the options that follow the name and the mode.
+                int opts = Array.IndexOf(wrq, (byte)0, Array.IndexOf(wrq, (byte)0, 2) + 1) + 1;
+                byte[] oack = new byte[] { 0, 6 }.Concat(wrq.Skip(opts)).ToArray();
+                peer.Send(oack, oack.Length, from);
+                Assert.Equal(new byte[] { 0, 3, 0, 1 }, peer.Receive(ref from).Take(4));
+                tftp.abort();
+                Assert.Equal(-3, write.Result);
+            }
         }
 
         [Fact]
