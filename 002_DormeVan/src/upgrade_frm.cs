@@ -91,7 +91,7 @@ namespace DormeVan
 
                 tcp_cmd_func.remote_ip = dev_set.OrgIP;
                 _rip = dev_set.OrgIP;
-                tcp_cmd_func.remote_port = Convert.ToInt16(dev_set.OrgCmdPort);
+                tcp_cmd_func.remote_port = Convert.ToInt32(dev_set.OrgCmdPort);
                 tcp_cmd_func.dev_mac = dev_set.MAC;
                 tcp_cmd_func.cmd_set = dev_set.CommandSet;
                 tcp_cmd_func.get_input_dev_set_str(ref dev_set);
@@ -149,9 +149,10 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
                 {
-                    tcp_cmd_func.abort();                   
+                    cmd_func.abort();                   
                 }
                 if (tftp_func != null)
                 {
@@ -168,15 +169,17 @@ namespace DormeVan
 
         /// <summary>
         /// Reports progress from whichever stage is active: the command stage first, then TFTP,
-        /// then the stored message.
+        /// then the stored message. tcp_cmd_func is read once, as run_process may clear it at any
+        /// time.
         /// </summary>
         public String get_process_msg()
         {
             try
             {
-                if (tcp_cmd_func != null)
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
                 {
-                    return tcp_cmd_func.status_str;
+                    return cmd_func.status_str;
                 }
                 else if (tftp_func != null)
                 {
@@ -197,9 +200,10 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
                 {
-                    return tcp_cmd_func.prg_max;
+                    return cmd_func.prg_max;
                 }
                 else if (tftp_func != null)
                 {
@@ -220,9 +224,10 @@ namespace DormeVan
         {
             try
             {
-                if (tcp_cmd_func != null)
+                tcp_cmd cmd_func = tcp_cmd_func;
+                if (cmd_func != null)
                 {
-                    return tcp_cmd_func.prg_value;
+                    return cmd_func.prg_value;
                 }
                 else if (tftp_func != null)
                 {
