@@ -310,9 +310,9 @@ namespace DormeVan
             {
                 get_filenames(_src_dir);
 
-                // An empty folder makes this divide by zero. The steps add up to at most 90 of the
-                // 100 progress units.
-                prg_step = 90 / file_list.Count;
+                // An empty folder gives no step and an image of the header alone. The steps add up
+                // to at most 90 of the 100 progress units.
+                prg_step = (file_list.Count > 0) ? 90 / file_list.Count : 0;
                 if (_web_base == 0)
                     fsIdx = (long)LEN_MAX.BASE_ADDR;
                 else
