@@ -99,9 +99,10 @@ namespace DormeVan
             int resp_len;
             byte[] resp = new byte[1024];
             EndPoint ripep = new IPEndPoint(IPAddress.Any, 0);
+            Socket udp_client = null;
             try
             {
-                Socket udp_client = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                udp_client = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
                 // Broadcast is enabled only for 255.255.255.255. The same flag later decides
                 // whether to wait for more replies.
@@ -167,6 +168,9 @@ namespace DormeVan
             }
             catch (Exception ex)
             {
+                // A failed bind, address or send closes the socket before the error goes on.
+                if (udp_client != null)
+                    udp_client.Close();
                 throw ex;
             }
         }
@@ -180,7 +184,7 @@ namespace DormeVan
             int i, len;
             bool go_flag;
             string dbg_str = "";
-            if (resp[0] != 0xAA || resp[resp_len - 1] != 0x55)
+            if (resp_len == 0 || resp[0] != 0xAA || resp[resp_len - 1] != 0x55)
                 return false;
             // The sender's address is the IP by default, and a 4-byte tag 2 record replaces it.
             dev_info.IP = ripep.Address.ToString();
