@@ -53,7 +53,7 @@ namespace DormeVanTests
 
         /// <summary>udp_tftp: an abort while block 1 waits for its ACK stops the transfer with -3.</summary>
         [Fact]
-        public void tftp_abort_while_a_block_waits_for_its_ack_returns_aborted()
+        public async Task tftp_abort_while_a_block_waits_for_its_ack_returns_aborted()
         {
             string f = file(Path.GetTempPath(), "dv_abort.aff", 3000, 0x1E);
             using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 69)))
@@ -70,7 +70,7 @@ namespace DormeVanTests
                 peer.Send(oack, oack.Length, from);
                 Assert.Equal(new byte[] { 0, 3, 0, 1 }, peer.Receive(ref from).Take(4));
                 tftp.abort();
-                Assert.Equal(-3, write.Result);
+                Assert.Equal(-3, await write);
             }
         }
 
