@@ -76,6 +76,23 @@ namespace DormeVanTests
             }
         }
 
+        /// <summary>A link the slave resets is closed: status reads disconnected after the failed receive.</summary>
+        [Fact]
+        public void tcp_link_reset_by_the_slave_is_closed()
+        {
+            var lis = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            lis.Start();
+            tcp_api tcp = new tcp_api(nothing);
+            tcp.remote_ip = "127.0.0.1";
+            tcp.remote_port = ((System.Net.IPEndPoint)lis.LocalEndpoint).Port;
+            tcp.connect();
+            using (var peer = lis.AcceptSocket())
+                peer.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+            lis.Stop();
+            Assert.ThrowsAny<Exception>(() => tcp.recv(new byte[16], 16));
+            Assert.Equal(0, tcp.status);
+        }
+
         /// <summary>A full send box has no trailing space, so its split has no empty last entry.</summary>
         [Fact]
         public void tcp_length_counts_the_bytes_of_a_full_send_box()
