@@ -279,6 +279,38 @@ namespace AportTests
             }
         }
 
+        /// <summary>
+        /// save_cfg keeps an Ethernet interface, a folder with non-ASCII characters, the factory
+        /// tests and the commands for the next get_cfg.
+        /// </summary>
+        [Fact]
+        public void Save_cfg_keeps_interface_folder_tests_and_commands()
+        {
+            string kept = File.Exists("app_cfg.txt") ? File.ReadAllText("app_cfg.txt") : null;
+            try
+            {
+                App_Settings cfg = new App_Settings();
+                cfg.device_loader.itface = (int)App_Settings.LD_IF_TYPE.IF_ETHERNET;
+                cfg.device_loader.itemlist.Add("firmware");
+                cfg.device_loader.file_dir = "/tmp/bilder_ä/";
+                cfg.host_COM_list.Add("/dev/ttyS8");
+                cfg.factoryTestItemlist.Add("uart232");
+                cfg.cmdItemlist.Add("rtc");
+                cfg.save_cfg();
+
+                App_Settings back = new App_Settings();
+                back.get_cfg();
+                Assert.Equal((int)App_Settings.LD_IF_TYPE.IF_ETHERNET, back.device_loader.itface);
+                Assert.Equal("/tmp/bilder_ä/", back.device_loader.file_dir);
+                Assert.Equal(new object[] { "uart232" }, back.factoryTestItemlist.ToArray());
+                Assert.Equal(new object[] { "rtc" }, back.cmdItemlist.ToArray());
+            }
+            finally
+            {
+                if (kept != null) File.WriteAllText("app_cfg.txt", kept);
+            }
+        }
+
         [Fact]
         public void Mac_range_is_handed_out_in_order_and_refused_past_its_end()
         {

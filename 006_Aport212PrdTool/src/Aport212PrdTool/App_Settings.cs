@@ -356,9 +356,8 @@ namespace Aport212PrdTool
                 // growing, so calling get_cfg twice duplicates every port and item.
                 this.factoryTestItemlist.Clear();
                 this.cmdItemlist.Clear();
-                // The file is read as UTF-8 even though save_cfg writes it as ASCII; ASCII text
-                // reads the same either way, but non-ASCII characters in a folder name come back
-                // as '?' after a save and reload.
+                // Read as UTF-8, the encoding save_cfg writes, so a non-ASCII folder name
+                // survives a save and reload.
                 txt_reader = new txt_read(this._cfg_filename, "UTF-8");
                 txt_reader.read_line(read_callback);
                 return (0);
@@ -382,10 +381,8 @@ namespace Aport212PrdTool
             try
             {
                 string str;
-                // The interface is always written as Serial, so an Ethernet setting read from the
-                // file comes back as Serial after a save and reload.
                 str = "interface=";
-                str += "Serial";
+                str += (mode.itface == (int)LD_IF_TYPE.IF_ETHERNET) ? "Ethernet" : "Serial";
                 str += ",items=";
                 for (int index = 0; index < mode.itemlist.Count; index++)
                 {
@@ -424,10 +421,10 @@ namespace Aport212PrdTool
 
             try
             {
-                // Overwrites the file (append is false) with only the loader mode, the device
-                // loader and the host ports; CPU loader, device net, factory test and command
+                // Overwrites the file (append is false) with the loader mode, the device loader,
+                // the host ports, the factory tests and the commands; CPU loader and device net
                 // lines already in the file are lost on save.
-                txt_writer = new txt_write(this._cfg_filename,false,"ASCII");
+                txt_writer = new txt_write(this._cfg_filename,false,"UTF-8");
                 // The mode is always written as Device Loader, whatever loader_mode holds, so a
                 // saved file always reloads in device-loader mode.
                 str = "[Loader Mode]:Device Loader";
@@ -444,6 +441,28 @@ namespace Aport212PrdTool
                 {
                     str += host_COM_list[index].ToString();
                     if (index != host_COM_list.Count - 1)
+                    {
+                        str += ",";
+                    }
+                }
+                txt_writer.write_line(str);
+
+                str = "[Factory Test]:";
+                for (int index = 0; index < factoryTestItemlist.Count; index++)
+                {
+                    str += factoryTestItemlist[index].ToString();
+                    if (index != factoryTestItemlist.Count - 1)
+                    {
+                        str += ",";
+                    }
+                }
+                txt_writer.write_line(str);
+
+                str = "[Command]:";
+                for (int index = 0; index < cmdItemlist.Count; index++)
+                {
+                    str += cmdItemlist[index].ToString();
+                    if (index != cmdItemlist.Count - 1)
                     {
                         str += ",";
                     }
