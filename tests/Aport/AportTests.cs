@@ -324,5 +324,14 @@ namespace AportTests
             Assert.Equal(-3, new manager_mac().get_storeMAC());
             Assert.StartsWith("00:13:48:00:01:00", File.ReadAllText("storedMAC.txt"));
         }
+
+        [Fact]
+        public void Mac_range_with_a_foreign_prefix_is_refused()
+        {
+            File.WriteAllText("storedMAC.txt", "00:11:22:00:00:01\n00:11:22:00:00:05\n");
+            manager_mac mgr = new manager_mac();
+            Assert.Equal(-2, mgr.get_storeMAC());
+            Assert.Null(mgr.assign_mac());
+        }
     }
 }

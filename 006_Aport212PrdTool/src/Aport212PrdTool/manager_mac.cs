@@ -51,12 +51,11 @@ namespace Aport212PrdTool
             {
                 cfg_file = new txt_read(_cfg_filename, "UTF-8");
                 cfg_file.read_line(new txt_read.callback(read_callback));
-                if (_curr_str == null)
+                if (_curr_str == null || _end_str == null)
                 {
                     return -1;
                 }
-                // Substring(0, 9) is "XX:XX:XX:", the first three bytes. With only one line in the
-                // file, _end_str is still null and this throws.
+                // Substring(0, 9) is "XX:XX:XX:", the first three bytes.
                 if (_curr_str.Substring(0, 9).Equals(_end_str.Substring(0, 9)) == false)
                 {
                     _curr_str = null;
@@ -66,7 +65,8 @@ namespace Aport212PrdTool
                 _def_end_int = myConvert.mac_str2int(_define_end_str.Substring(9), ":");
                 _curr_int = myConvert.mac_str2int(_curr_str.Substring(9), ":");
                 _end_int = myConvert.mac_str2int(_end_str.Substring(9), ":");
-                if (_def_start_int > _curr_int || _def_end_int < _end_int)
+                if (_define_start_str.Substring(0, 9).Equals(_curr_str.Substring(0, 9)) == false
+                    || _def_start_int > _curr_int || _def_end_int < _end_int)
                 {
                     _curr_str = null;
                     return -2;
