@@ -237,6 +237,64 @@ namespace AportTests
             Assert.Equal(new byte[] { 0x00, 0x13, 0x48, 0xAB, 0xCD, 0xEF }, File.ReadAllBytes(Path.Combine(save, "xmodem_1.bin")).Skip(4).Take(6));
         }
 
+        /// <summary>A cancelled MAC dialog ends that port's run as failed.</summary>
+        [Fact]
+        public void Barcode_mac_cancelled_fails_the_run()
+        {
+            string img = jig.NewDir(), save = jig.NewDir();
+            manager_thread.status_class last = null;
+            manager_thread mgr = new manager_thread((t, a) => { if (t == Form_Main.UI_TYPE.GRID_UPDATE) last = (manager_thread.status_class)a; });
+            mgr.app_cfg = DeviceJob(img, Image(300, 0x55, 0xAA, 0x1F, 0x80), App_Settings.PMAC_TYPE.BARCODE);
+
+            jig.Device(save);
+            mgr.mthread_start();
+            Dlg_MAC_Input dlg = null;
+            for (int i = 0; i < 200 && dlg == null; i++)
+            {
+                Thread.Sleep(100);
+                dlg = Application.OpenForms.OfType<Dlg_MAC_Input>().FirstOrDefault();
+            }
+            Assert.NotNull(dlg);
+            dlg.Invoke(new Action(() => field<Button>(dlg, "btn_cancel").PerformClick()));
+            for (int i = 0; i < 100 && mgr.run_flag; i++)
+                Thread.Sleep(100);
+            Assert.False(mgr.run_flag, mgr.get_thread_log(0));
+            Assert.Equal((int)manager_thread.RUN_TYPE.FAILED, last.run_stat);
+            Assert.Equal("get assign mac failed", last.curr_doing);
+        }
+
+        /// <summary>
+        /// Form_Main's start-up worker changes the window only through the UI thread: nothing
+        /// moves before that thread runs its messages, then the run button reads Start.
+        /// </summary>
+        [Fact]
+        public void Start_up_changes_the_window_only_on_the_ui_thread()
+        {
+            string kept = File.Exists("app_cfg.txt") ? File.ReadAllText("app_cfg.txt") : null;
+            File.WriteAllText("app_cfg.txt", "[Loader Mode]:Device Loader\n[Host COM]:/dev/ttyS8\n");
+            File.WriteAllText("storedMAC.txt", "00:13:48:00:00:2A\n00:13:48:00:00:2F\n");
+            Form_Main.mac_mgr = new manager_mac();
+            try
+            {
+                using (Form_Main form = new Form_Main())
+                {
+                    Button run = field<Button>(form, "btn_run");
+                    Thread.Sleep(1000);
+                    Assert.Equal("Stop", run.Text);
+                    for (int i = 0; i < 200 && run.Text != "Start"; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    Assert.Equal("Start", run.Text);
+                }
+            }
+            finally
+            {
+                if (kept != null) File.WriteAllText("app_cfg.txt", kept);
+            }
+        }
+
         /// <summary>
         /// Settings: Dlg_Config shows app_cfg.txt, a port is deleted, items and barcode MAC are
         /// ticked, and OK writes a file that get_cfg reads back with those choices.

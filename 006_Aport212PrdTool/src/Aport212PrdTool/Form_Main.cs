@@ -82,6 +82,9 @@ namespace Aport212PrdTool
             handle_update_ui = new callback_update_UI(func_update_UI);
             thread_mgr = new manager_thread(new manager_thread.callback_update_UI(generic_update_UI));
 
+            // The window handle is made here, before the worker starts, so its InvokeRequired is
+            // true and its Invoke waits for the message loop.
+            CreateHandle();
             db_operate_thread = new Thread(new ThreadStart(system_init));
             db_operate_thread.Start();
 
@@ -115,11 +118,11 @@ namespace Aport212PrdTool
             catch (Exception err)
             {
                 // Initialization failure is fatal: the message is shown from the worker thread and
-                // the form is closed, with any error from Close ignored.
+                // the form is closed on the UI thread, with any error from Close ignored.
                 MessageBox.Show(err.Message);
                 try
                 {
-                    this.Close();
+                    this.Invoke(new MethodInvoker(this.Close));
                 }
                 catch
                 {
@@ -453,11 +456,13 @@ namespace Aport212PrdTool
 
                 // app_cfg is passed by ref so the dialog edits the manager's live configuration; a
                 // restart is required for it to take effect, hence the close on OK.
-                cfg_dlg = new Dlg_Config(ref thread_mgr.app_cfg);
-                if (cfg_dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                using (cfg_dlg = new Dlg_Config(ref thread_mgr.app_cfg))
                 {
-                    generic_update_UI(UI_TYPE.SHOW_MSG_BOX, "Tool need to be restart.");
-                    this.Close();
+                    if (cfg_dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    {
+                        generic_update_UI(UI_TYPE.SHOW_MSG_BOX, "Tool need to be restart.");
+                        this.Close();
+                    }
                 }
             }
             catch (Exception err)

@@ -234,9 +234,8 @@ namespace Aport212PrdTool
                                     fworkEventArgs args = new fworkEventArgs(status_arg.work_id);
                                     fworkWaitMAC(this, args);
                                     // Blocks until the manager sets this port's auto-reset handle
-                                    // after the dialog returns OK. If the dialog is cancelled,
-                                    // nothing sets it and this worker waits until the program
-                                    // ends.
+                                    // after the dialog, or stop() sets it; with the dialog
+                                    // cancelled or the run stopped, _mac_input stays null.
                                     manager_thread.weh[status_arg.work_id].WaitOne();
 
                                     temp = _mac_input;//from manual dialog
@@ -546,9 +545,8 @@ namespace Aport212PrdTool
         }
 
         /// <summary>
-        /// Called from the UI thread. Interrupts the transfer, then spins until do_work_exit has
-        /// run, so the caller blocks until the worker ends. A worker blocked in the manual MAC wait
-        /// never reaches exit, so this loop would not end.
+        /// Called from the UI thread. Interrupts the transfer and releases the manual MAC wait,
+        /// then spins until do_work_exit has run, so the caller blocks until the worker ends.
         /// </summary>
         public void stop()
         {
@@ -561,6 +559,10 @@ namespace Aport212PrdTool
                         download_proc.stop();
                     }
                     _run_flag = false;
+                    if (fworkWaitMAC != null)
+                    {
+                        manager_thread.weh[status_arg.work_id].Set();
+                    }
                     while (_stop_flag == false)
                     {
                         Thread.Sleep(1);

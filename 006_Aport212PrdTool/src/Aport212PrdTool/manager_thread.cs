@@ -62,6 +62,11 @@ namespace Aport212PrdTool
         /// while the manual MAC is entered. Static so workers reach it directly.
         /// </summary>
         public static EventWaitHandle[] weh;
+        /// <summary>
+        /// Held from the all-ready check to the last dialog, so workers arriving together show the
+        /// dialogs only once.
+        /// </summary>
+        private object lockWaitMACObj = new object();
 
         public manager_thread(callback_update_UI main_ui_callback)
         {
@@ -241,42 +246,49 @@ namespace Aport212PrdTool
 
                 Console.Write("recv MAC event:" + args.index + ",name:" + factory_worker_list[args.index].status_arg.item_name + "\r\n");
 
-                int i;
-                for (i = 0; i < factory_worker_list.Count; i++)
+                lock (lockWaitMACObj)
                 {
-                    // A worker that has not reached the wait and has not failed makes this return;
-                    // its own later event repeats the check.
-                    if ((factory_worker_list[i].status_arg.curr_doing.Equals("wait MAC input") != true)
-                        && (factory_worker_list[i].status_arg.run_stat != (int)manager_thread.RUN_TYPE.FAILED))
+                    int i;
+                    for (i = 0; i < factory_worker_list.Count; i++)
                     {
-                        return;// not all theads is ready
-                    }
-                }
-
-                // all thread are ready
-                update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, false);
-                update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, false);
-                // Gives each device time to show its waiting flash before the ready flash starts.
-                Thread.Sleep(2500);
-                for (i = 0; i < factory_worker_list.Count; i++)
-                {
-                    if (factory_worker_list[i].status_arg.curr_doing.Equals("wait MAC input") == true)
-                    {
-                        factory_worker_list[i].ready_led_flash(0);//four-flash for ready mac input
-                        Dlg_MAC_Input mac_input_dlg = new Dlg_MAC_Input(factory_worker_list[i].status_arg.item_name);						
-                        // Cancelling leaves that port's handle unset, so its worker stays blocked.
-                        if (mac_input_dlg.ShowDialog() == DialogResult.OK)
+                        // A worker that has not reached the wait and has not failed makes this return;
+                        // its own later event repeats the check.
+                        if ((factory_worker_list[i].status_arg.curr_doing.Equals("wait MAC input") != true)
+                            && (factory_worker_list[i].status_arg.run_stat != (int)manager_thread.RUN_TYPE.FAILED))
                         {
-                            // Set the input before releasing the wait, because the worker reads it
-                            // right after WaitOne returns.
-                            factory_worker_list[i].set_mac_input(mac_input_dlg.mac_str_input);
-                            factory_worker_list[i].ready_led_flash(1);//down-flash for closing led
+                            return;// not all theads is ready
+                        }
+                    }
+
+                    // all thread are ready
+                    update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, false);
+                    update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, false);
+                    // Gives each device time to show its waiting flash before the ready flash starts.
+                    Thread.Sleep(2500);
+                    for (i = 0; i < factory_worker_list.Count; i++)
+                    {
+                        if (factory_worker_list[i].status_arg.curr_doing.Equals("wait MAC input") == true)
+                        {
+                            factory_worker_list[i].ready_led_flash(0);//four-flash for ready mac input
+                            Dlg_MAC_Input mac_input_dlg = new Dlg_MAC_Input(factory_worker_list[i].status_arg.item_name);						
+                            // Cancelling releases the wait with no input, so that worker fails its
+                            // eeprom step.
+                            if (mac_input_dlg.ShowDialog() == DialogResult.OK)
+                            {
+                                // Set the input before releasing the wait, because the worker reads it
+                                // right after WaitOne returns.
+                                factory_worker_list[i].set_mac_input(mac_input_dlg.mac_str_input);
+                                factory_worker_list[i].ready_led_flash(1);//down-flash for closing led
+                            }
+                            // The port leaves the wait state before its worker runs on, so a worker
+                            // that reaches the lock later does not ask for it again.
+                            factory_worker_list[i].status_arg.curr_doing = "download:eeprom";
                             weh[i].Set();
                         }
                     }
+                    update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, true);
+                    update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, true);
                 }
-                update_main_ui(Form_Main.UI_TYPE.BTN_START_EN, true);
-                update_main_ui(Form_Main.UI_TYPE.BTN_SET_EN, true);
             }
             catch (Exception ee)
             {
