@@ -139,6 +139,7 @@ namespace Aport212PrdTool
                     Form_myMsg dlg_msg = new Form_myMsg();
                     dlg_msg.show_msg("Save to file Finished.");
                     dlg_msg.ShowDialog();
+                    dlg_msg.Dispose();
 				}
 			}
 			catch (Exception e1) { throw new Exception("Dlg_log:Btn_save:" + e1.Message); }

@@ -103,10 +103,11 @@ namespace Aport212PrdTool
             string mac;
 
             Remote = (EndPoint)new IPEndPoint(IPAddress.Any, 0);
+            Socket UDPsocket = null;
 
             try
             {
-                Socket UDPsocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                UDPsocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 if (remote_ip.Equals("255.255.255.255"))
                 {
                     UDPsocket.EnableBroadcast = true;
@@ -174,6 +175,10 @@ namespace Aport212PrdTool
             }
             catch (Exception ex)
             {
+                if (UDPsocket != null)
+                {
+                    UDPsocket.Close();
+                }
                 throw new Exception("udp_cmd_proc:" + ex.Message);
             }
         }
