@@ -125,6 +125,8 @@ namespace myLibrary.yFiles
             {
                 if (str != null)
                 {
+                    // write_data leaves the file closed, so it is opened again for appending.
+                    if (!fs.CanWrite) { append_open(); }
                     // The stamp goes on its own line above the text, in the current culture's
                     // short date and time format.
                     base.write_line("[" + System.DateTime.Now.ToShortDateString() + " " + System.DateTime.Now.ToShortTimeString() + "]");
@@ -141,9 +143,9 @@ namespace myLibrary.yFiles
             {
                 if (str != null)
                 {
-                    // Opens the file again in append mode for a single write and closes it after;
-                    // the base constructor's stream must already be closed, or the open fails
-                    // because the file is in use.
+                    // Closes the stream that the constructor or write_line left open, then opens
+                    // the file again in append mode for a single write and closes it after.
+                    close();
                     append_open();
                     base.write_data(str);
                     flush();
@@ -178,9 +180,8 @@ namespace myLibrary.yFiles
             {
                 fs = new FileStream(file_name, FileMode.Open, FileAccess.Read, FileShare.Read);
                 swReader = new StreamReader(fs);
-                // pos counts bytes already passed, but IndexOf gives a char index within the
-                // decoded text; the two agree only while every char read so far is one byte, e.g.
-                // ASCII.
+                // pos counts bytes already passed, so after a match it is set from the bytes of
+                // the text that follows the match rather than from IndexOf's char index.
                 swReader.BaseStream.Seek(pos, SeekOrigin.Begin);
 
                 string read_all = swReader.ReadToEnd();
@@ -188,8 +189,8 @@ namespace myLibrary.yFiles
                 if (i >= 0)
                 {
                     // Moves pos just past the match, so the next call starts after it: a match at
-                    // 10 of "abc" from pos 0 leaves pos at 13.
-                    pos += i + search_str.Length;
+                    // 10 of "abc" in ASCII text from pos 0 leaves pos at 13.
+                    pos = (int)fs.Length - swReader.CurrentEncoding.GetByteCount(read_all.Substring(i + search_str.Length));
                     return true;
                 }
                 else { return false; }
@@ -216,14 +217,13 @@ namespace myLibrary.yFiles
                 int i = read_all.IndexOf(search_str);
                 if (i >= 0)
                 {
-                    pos += i + search_str.Length ;
+                    pos = (int)fs.Length - swReader.CurrentEncoding.GetByteCount(read_all.Substring(i + search_str.Length));
                     // Returns the rest of the matching line, starting at the match and stopping
-                    // before the next line break; if no break follows, null is returned even
-                    // though pos has already advanced.
+                    // before the next line break, or at the end of the file if no break follows.
                     string str = read_all.Substring(i);
                     int j = str.IndexOf(Environment.NewLine);
                     if (j != -1) { return str.Substring(0, j); }
-                    return null;
+                    return str;
                 }
                 else { return null; }
 

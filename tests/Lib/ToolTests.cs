@@ -125,6 +125,12 @@ namespace LibTests
             Assert.True(s1.search("Port"));
             Assert.False(s1.search("Port"));
             Assert.Equal("[Console Port]:23", new txt_search(f).search_return("[Console"));
+            File.WriteAllText(dir + "u.txt", "\u00e9 x \u00e9 x", new UTF8Encoding(true));
+            var s2 = new txt_search(dir + "u.txt");
+            Assert.True(s2.search("x"));
+            Assert.True(s2.search("x"));
+            Assert.False(s2.search("x"));
+            Assert.Equal("x \u00e9 x", new txt_search(dir + "u.txt").search_return("x"));   // last line, no break
 
             new txt_replace(f, dir + "b.txt").replace(new Dictionary<string, string> { { "[Console Port]", "[Console Port]:24" } });
             Assert.Equal("[Deivce IP]:127.0.0.1" + nl + "[Console Port]:24" + nl + nl, File.ReadAllText(dir + "b.txt"));
@@ -145,6 +151,19 @@ namespace LibTests
             Assert.StartsWith("[", l[0]);
             Assert.Equal("started", l[1]);
             Assert.Equal("tail", l[2]);
+        }
+
+        [Fact]
+        public void log_txt_write_data_then_write_line()
+        {
+            string f = Util.TempDir() + "run.log";
+            var g = new log_txt(f, false);
+            g.write_data("head");                 // the constructor's stream is still open
+            g.write_line("next");                 // write_data has closed the file
+            g.close();
+            string[] l = File.ReadAllText(f).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.StartsWith("head[", l[0]);
+            Assert.Equal("next", l[1]);
         }
     }
 }
