@@ -104,9 +104,10 @@ namespace myLibrary.galnoNo
         /// </summary>
         public Socket connect(bool no_delay)
         {
+            Socket socket_fd = null;
             try
             {
-                Socket socket_fd = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                socket_fd = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 socket_fd.NoDelay = no_delay;
                 
                 IPAddress ip = IPAddress.Parse(this.remote_ip);
@@ -121,7 +122,10 @@ namespace myLibrary.galnoNo
                 return socket_fd;
             }
             catch (Exception e)
-            { throw new Exception("tcp_proc:connect:" + e.Message); }
+            {
+                if (socket_fd != null) { socket_fd.Close(); }
+                throw new Exception("tcp_proc:connect:" + e.Message);
+            }
         }
 
         public int recv(Socket socket_fd, byte[] rbuf, int rlen)
