@@ -39,8 +39,8 @@ namespace myLibrary.yTool
 					char[] trans_char = new char[j];
 
 					d = Encoding.UTF8.GetDecoder();
-					d.GetChars(trans_byte, 0, j, trans_char, 0);
-					return new string(trans_char);
+					int n = d.GetChars(trans_byte, 0, j, trans_char, 0);
+					return new string(trans_char, 0, n);
 				}
 
 				// Returns null, not an empty string, when len is 0 or every byte is zero.
@@ -139,7 +139,7 @@ namespace myLibrary.yTool
 			try
 			{
 				byte[] trans_byte = System.Text.Encoding.Default.GetBytes(ascii_str);
-				if((offset + max_len) < trans_byte.Length)
+				if(max_len < trans_byte.Length)
 					return -1;
 
 				int i;
@@ -164,7 +164,7 @@ namespace myLibrary.yTool
 			try
 			{
 				byte[] trans_byte = System.Text.Encoding.Default.GetBytes(ascii_str);
-				if((offset + max_len) < trans_byte.Length)
+				if(max_len < trans_byte.Length)
 					return -1;
 
 				long i;

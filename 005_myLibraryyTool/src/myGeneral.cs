@@ -713,6 +713,7 @@ namespace myLibrary.yTool
 				output = p.StandardOutput.ReadToEnd();
 				Console.WriteLine(@"exec:" + output);
 				output = p.StandardError.ReadToEnd();
+				p.Close();
 				Console.WriteLine(@"err len:" + output.Length);
 				// Success is judged only by whether anything was written to stderr. The process
 				// exit code is never read.
@@ -867,9 +868,9 @@ namespace myLibrary.yTool
 		{
 			try
 			{
-				// Splitting on '\r' and '\n' separately turns "\r\n" into an empty entry. Empty
-				// entries and doubled spaces fail is_digital, so such input returns false.
-				string[] hex_line = hex_str.Split(new char[2] {'\r', '\n'});
+				// Empty lines, such as the one between '\r' and '\n' of "\r\n" or after a trailing
+				// line break, are dropped. Doubled spaces fail is_digital, so such input returns false.
+				string[] hex_line = hex_str.Split(new char[2] {'\r', '\n'}, StringSplitOptions.RemoveEmptyEntries);
 				int i, j;
 
 				if(hex_line.Length == 0)

@@ -26,9 +26,12 @@ namespace LibTests
             Assert.Equal("00:11:22:12:34:57", mac);
             Assert.Equal("0A:FF", myConvert.digital2str(new byte[] { 0x0A, 0xFF }, 0, 2, 16, ':', 0));
             Assert.Equal("ab", myConvert.byte2str(new byte[] { 0x61, 0x00, 0x62 }, 0, 3));
+            Assert.Equal("K\u00e4se", myConvert.byte2str(new byte[] { 0x4B, 0xC3, 0xA4, 0x73, 0x65 }, 0, 5));
             byte[] buf = new byte[6];
             Assert.Equal(3, myConvert.ascii_str2byte("S:x", ref buf, 2, 4));
             Assert.Equal((byte)'S', buf[2]);
+            Assert.Equal(-1, myConvert.ascii_str2byte("S:xyz", ref buf, 1, 4));     // 5 bytes do not fit in 4
+            Assert.Equal(-1L, myConvert.ascii_str2byteL("S:xyz", ref buf, 1L, 4L));
             int n = 0;
             Assert.Equal(new byte[] { 0x01, 0x0A, 0xFF }, Util.Sub(myConvert.text_hex_string2byte_array("01 0A\nFF", ref n), 0, 3));
             Assert.Equal(3, n);
@@ -45,6 +48,7 @@ namespace LibTests
             Assert.True(myGeneral.is_digital("1f", 16));
             Assert.False(myGeneral.is_digital("0x1f", 16));
             Assert.True(myGeneral.check_hex_string_input("01 03\n00 0A"));
+            Assert.True(myGeneral.check_hex_string_input("01 03\r\n00 0A\r\n"));
             Assert.False(myGeneral.check_hex_string_input("01 3"));
             Assert.True(myGeneral.check_mac_str("00-11-22-33-44-55", "-"));
             // A partly repeated prefix ("0" before "0\r\n", "FM" before "FMW V") must still match.
