@@ -359,7 +359,8 @@ namespace myLibrary.yTool
 
 			try
 			{
-				string[] hex_line = hex_str.Split(new char[2] {'\r', '\n'});
+				// Empty lines, such as the one between '\r' and '\n' of "\r\n", are dropped.
+				string[] hex_line = hex_str.Split(new char[2] {'\r', '\n'}, StringSplitOptions.RemoveEmptyEntries);
 
 				if(hex_line.Length == 0)
 					return null;

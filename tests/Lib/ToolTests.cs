@@ -35,6 +35,7 @@ namespace LibTests
             int n = 0;
             Assert.Equal(new byte[] { 0x01, 0x0A, 0xFF }, Util.Sub(myConvert.text_hex_string2byte_array("01 0A\nFF", ref n), 0, 3));
             Assert.Equal(3, n);
+            Assert.Equal(new byte[] { 0x01, 0x0A, 0xFF }, Util.Sub(myConvert.text_hex_string2byte_array("01 0A\r\nFF\r\n", ref n), 0, 3));
             Assert.Null(myConvert.text_hex_string2byte_array("01 0G", ref n));
         }
 
