@@ -260,9 +260,12 @@ namespace myLibrary.yProtocol
 
                 po = myConvert.ascii_str2byte(temp_str, ref ascii_data, 0, ascii_data.Length);
 
-                // The LRC is computed over the hex characters from index 1 up to po, not over the
-                // decoded bytes.
-                int tmp_lrc = LRC(ascii_data, 1, po);
+                // The LRC is computed over the binary address and PDU bytes, not over their hex
+                // characters.
+                byte[] lrc_data = new byte[buf_len + 1];
+                lrc_data[0] = addr;
+                Array.Copy(func_data_buf, 0, lrc_data, 1, buf_len);
+                int tmp_lrc = LRC(lrc_data, 0, lrc_data.Length);
                 string tmp_str = tmp_lrc.ToString("X2");
 
                 myConvert.ascii_str2byte(tmp_str, ref ascii_data, po, 2);

@@ -48,8 +48,7 @@ namespace myLibrary.yProtocol
         }
 
         /// <summary>
-        /// In server mode only connect sets this, so replies go to whatever socket was set last,
-        /// not to the peer just read.
+        /// In server mode recv points it at the peer it reads, so replies go to that peer.
         /// </summary>
         System.Net.Sockets.Socket _send_fd;
         public System.Net.Sockets.Socket fd_send
@@ -401,7 +400,7 @@ namespace myLibrary.yProtocol
                         }
                     }
 
-                    // set recv_fd for normal connect
+                    // set recv_fd and send_fd for normal connect
                     for (i = 0; i < accept_fd.Length; i++)
                     {
                         accept_fd_idx++;
@@ -413,6 +412,7 @@ namespace myLibrary.yProtocol
                         if (accept_fd[accept_fd_idx] != null)
                         {
                             _recv_fd = accept_fd[accept_fd_idx];
+                            _send_fd = _recv_fd;
                             break;
                         }
                     }

@@ -49,9 +49,7 @@ namespace LibTests
 
             mb.protocol_type = (int)Modbus.MB_TYPE.ASCII;
             mb.mb_send(1, Request, Request.Length);
-            string a = Encoding.ASCII.GetString(l.ToDev.Read(17));
-            Assert.StartsWith(":010300000002", a);
-            Assert.EndsWith("\r\n", a);
+            Assert.Equal(":010300000002FA\r\n", Encoding.ASCII.GetString(l.ToDev.Read(17)));   // LRC of the bytes 01 03 00 00 00 02
             l.ToHost.Put(":0103020005F5\r\n");
             Assert.Equal(1, mb.mb_recv(ref list));
             Assert.Equal(new byte[] { 0x03, 0x02, 0x00, 0x05 }, ((Modbus.adu_class)list[0]).func_data_buf);
@@ -99,7 +97,7 @@ namespace LibTests
             var m = new Modbus_TCP((int)Modbus_TCP.MB_TCP_TYPE.SLAVE, "127.0.0.1", port.ToString(), s => { });
             m.myLibModbusNoticeEvent += (o, e) => notice = ((myLibModbusNoticeEventArgs)e).mesg_str;
             m.init(true);
-            using (var cli = new TcpClient("127.0.0.1", port))
+            using (var cli = new TcpClient("127.0.0.1", port) { ReceiveTimeout = 5000 })
             {
                 var ns = cli.GetStream();
                 byte[] req = { 0, 7, 0, 0, 0, 6, 0x11, 0x03, 0x00, 0x01, 0x00, 0x01 };
@@ -108,7 +106,6 @@ namespace LibTests
                 Assert.Equal(1, Poll(() => m.recv(ref list)));
                 Assert.Equal(0x11, ((Modbus.adu_class)list[0]).slave_addr);
                 Assert.StartsWith("accept[0]:127.0.0.1@", notice);
-                m.fd_send = m.fd_recv;     // the caller picks the peer to answer
                 Assert.Equal(11, m.send(0x11, new byte[] { 0x03, 0x02, 0x00, 0x2A }, 4));
                 Assert.Equal(new byte[] { 0, 1, 0, 0, 0, 5, 0x11, 0x03, 0x02, 0x00, 0x2A }, ReadN(ns, 11));
             }
