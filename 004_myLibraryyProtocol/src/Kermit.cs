@@ -104,7 +104,7 @@ namespace myLibrary.yProtocol
 
         /// <summary>
         /// Transmit loops while this is true. The break step clears it, and clearing it from
-        /// outside also ends the loop, which then reports "Finished".
+        /// outside before that ends the loop with an exception.
         /// </summary>
         private bool _run_flag = false;
         public bool run_flag
@@ -451,6 +451,12 @@ namespace myLibrary.yProtocol
 
                 }
 
+                // Only the break step ends the loop in SEND_BREAK or WAIT_BREAK_RESP; a cleared run
+                // flag ends it anywhere else.
+                if (step_flag != (int)TX_STATS_TYPE.SEND_BREAK && step_flag != (int)TX_STATS_TYPE.WAIT_BREAK_RESP)
+                {
+                    throw new Exception("stopped (" + step_flag + ")");
+                }
                 report(len, file_size, "Finished");
 
             }

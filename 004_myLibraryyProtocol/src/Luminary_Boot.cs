@@ -411,6 +411,7 @@ namespace myLibrary.yProtocol
             // Packets carry 252 bytes, a multiple of 4.
             int read_len = 252;
             int q;
+            bool file_end = false;
             byte[] Pkg = new byte[252];//原本是256，但結果時不時收到沒寫進flash的情況，只好改成252，剛好4整除
             try
             {
@@ -479,8 +480,14 @@ namespace myLibrary.yProtocol
                     {                        
                         // A read of 0 bytes marks end of file and ends the send loop by clearing
                         // the run flag.
+                        file_end = true;
                         _run_flag = false;
                     }
+                }
+                // A stop ends the loop before the end of the file: no reset then.
+                if (!file_end)
+                {
+                    throw new System.Exception("stopped:" + re_curr);
                 }
                 report(re_curr, re_total, "Finished");
 
@@ -523,11 +530,12 @@ namespace myLibrary.yProtocol
         {
             try
             {
-                _change_flag = true;
+                // The flag is set last, so Transmit never sees it before the patch fields.
                 _change_bytes = cbyte;
                 _change_pkg_offset = pkg_offset;
                 _change_pkg_idx = pkg_idx;
                 _change_len = len;
+                _change_flag = true;
             }
             catch (System.Exception s)
             {

@@ -380,8 +380,8 @@ namespace myLibrary.yProtocol
                         }
                     }
 
-                    // The loop exits with i below 3 only after a matching ACK; a stop during the
-                    // retries also ends with i below 3 and is reported as success.
+                    // The loop exits with i below 3 after a matching ACK or a stop; a stop is
+                    // caught after the outer loop.
                     if (i >= 3)
                     {
                         // if this packet doesn't sent after 3 times, break
@@ -390,6 +390,12 @@ namespace myLibrary.yProtocol
                     }
                 }
 
+                // A stop ends both loops before the last block is acknowledged.
+                if (!_run_flag)
+                {
+                    _status_str = "Send package #" + cnt + " stopped";
+                    return -5;
+                }
                 return 0;
             }
             catch (Exception ex)

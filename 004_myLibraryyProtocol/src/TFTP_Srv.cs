@@ -266,9 +266,10 @@ namespace myLibrary.yProtocol
                             }
 
                             duration = DateTime.Now - startTime;
-			    // The block is resent after 5 seconds without a matching ACK. The transfer fails
-			    // once the retry count is already above 5.
-			    if (duration.TotalSeconds > 5)
+			    // The block is resent after 5 seconds without a matching ACK (a matching ACK has
+			    // just left this state or ended the run). The transfer fails once the retry
+			    // count is already above 5.
+			    if (_sub_run_flag && step_flag == (int)SRV_STATS_TYPE.WAIT_DATA_RESP && duration.TotalSeconds > 5)
 			    {
 				if (retry > 5)
 				{

@@ -202,6 +202,7 @@ namespace myLibrary.yProtocol
                                     Console.Write("READ_FILE\r\n");
                                     step_flag = (int)TX_STATS_TYPE.READ_FILE;
                                     timeout = 15;
+                                    startTime = DateTime.Now;
                                 }
                             }
                             break;
@@ -328,8 +329,8 @@ namespace myLibrary.yProtocol
 
                     // wait timeout ?
                     duration = DateTime.Now - startTime;
-                    // startTime is reset only when a packet or EOT is sent, so the limit counts
-                    // from the last send, not from the last byte received.
+                    // startTime is reset only when 'C' arrives or a packet or EOT is sent, so the
+                    // limit counts from that, not from the last byte received.
                     if (duration.TotalSeconds > timeout)
                     {
                         // Any timeout aborts the transfer; the number in the message is the step
@@ -340,6 +341,12 @@ namespace myLibrary.yProtocol
                     System.Threading.Thread.Sleep(1);
                 }
 
+                // Only the EOT acknowledgment ends the loop in WAIT_END_ACK; stop() ends it
+                // anywhere else.
+                if (step_flag != (int)TX_STATS_TYPE.WAIT_END_ACK)
+                {
+                    throw new Exception("stopped (" + step_flag + ")");
+                }
                 report(rp_cnt, packet_count, "Finished");
             }
             catch (Exception err)
@@ -365,11 +372,12 @@ namespace myLibrary.yProtocol
         {
             try
             {
-                _change_flag = true;
+                // The flag is set last, so Transmit never sees it before the patch fields.
                 _change_bytes = cbyte;
                 _change_pkg_offset = pkg_offset;
                 _change_pkg_idx = pkg_idx;
                 _change_len = len;
+                _change_flag = true;
             }
             catch (Exception err)
             {

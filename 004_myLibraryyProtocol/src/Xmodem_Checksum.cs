@@ -106,6 +106,7 @@ namespace myLibrary.yProtocol
                             {
                                 step_flag = (int)TX_STATS_TYPE.READ_FILE;
                                 timeout_sec = 15;//正式進入傳送
+                                startTime = DateTime.Now;
                             }
                             break;
 
@@ -205,8 +206,8 @@ namespace myLibrary.yProtocol
                             break;
                     }//switch                    
 
-                    // startTime is reset on each send. In WAIT_NAK it is never reset, so the
-                    // receiver has 30 seconds in total to send its first NAK.
+                    // startTime is reset on each send and when the NAK arrives. In WAIT_NAK it is
+                    // never reset, so the receiver has 30 seconds in total to send its first NAK.
                     duration = DateTime.Now - startTime;
                     if (duration.TotalSeconds > timeout_sec)
                     {
@@ -214,6 +215,12 @@ namespace myLibrary.yProtocol
                     }
                     Thread.Sleep(1);
                 }//while (_run_flag)
+                // Only the EOT acknowledgment ends the loop in WAIT_END_ACK; a cleared run flag
+                // ends it anywhere else.
+                if (step_flag != (int)TX_STATS_TYPE.WAIT_END_ACK)
+                {
+                    throw new System.Exception("stopped (" + step_flag + ")");
+                }
                 report(re_curr, re_total, "Finished");
             }
             catch (System.Exception s)

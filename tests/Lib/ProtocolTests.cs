@@ -31,6 +31,32 @@ namespace LibTests
         }
 
         [Fact]
+        public void Xmodem_1K_receiver_starts_late()
+        {
+            string dir = Util.TempDir();
+            byte[] f = Util.RandomFile(dir + "x.bin", 100, 1);
+            var l = new Link();
+            var x = new Xmodem_1K(l.Recv, l.Send, (c, t, m) => { }, l.Clean);
+            Task t = Task.Run(() => x.Transmit(dir + "x.bin", ""));
+            System.Threading.Thread.Sleep(16000);   // the receiver has 30 s to send 'C'
+            Task<byte[]> got = Task.Run(() => XmodemReceiver.Receive(l, true));
+            Done(t, 10);
+            Assert.Equal(f, Util.Sub(got.Result, 0, f.Length));
+        }
+
+        [Fact]
+        public void Xmodem_1K_stop_is_not_finished()
+        {
+            string dir = Util.TempDir();
+            Util.RandomFile(dir + "x.bin", 2100, 1);
+            var l = new Link();
+            Xmodem_1K x = null;
+            x = new Xmodem_1K(l.Recv, l.Send, (c, t, m) => { if (c == 1) x.stop(); }, l.Clean);
+            Task.Run(() => XmodemReceiver.Receive(l, true));
+            Assert.Throws<Exception>(() => x.Transmit(dir + "x.bin", ""));
+        }
+
+        [Fact]
         public void Xmodem_Checksum_delivers_file()
         {
             string dir = Util.TempDir();
@@ -59,6 +85,18 @@ namespace LibTests
             Done(t, 10);
             Assert.Equal("k.bin", name);
             Assert.Equal(f, got);
+        }
+
+        [Fact]
+        public void Kermit_stop_is_not_finished()
+        {
+            string dir = Util.TempDir();
+            Util.RandomFile(dir + "k.bin", 400, 3);
+            var l = new Link();
+            Kermit k = null;
+            k = new Kermit(l.Recv, l.Send, (c, t, m) => { if (m.StartsWith("send file data")) k.run_flag = false; }, l.Clean, "k.bin", dir);
+            Task.Run(() => { string name; KermitReceiver.Receive(l, out name); });
+            Assert.Throws<Exception>(() => k.Transmit());
         }
 
         // The LPC ISP senders patch word 7 of block 0 so that words 0..7 add up to zero.
@@ -121,6 +159,21 @@ namespace LibTests
         }
 
         [Fact]
+        public void Luminary_Boot_stop_sends_no_reset()
+        {
+            string dir = Util.TempDir();
+            Util.RandomFile(dir + "fw.bin", 600, 6);
+            var l = new Link();
+            var dev = new SerialBootDevice(l);
+            Task d = Task.Run(() => dev.Run());
+            Luminary_Boot b = null;
+            b = new Luminary_Boot(l.Recv, l.Send, (c, t, m) => { if (m == "send_data") b.stop(); }, l.Clean, s => { });
+            Assert.Equal(0, b.InitProtocal());
+            Assert.Throws<Exception>(() => b.Transmit(dir + "fw.bin", "merge"));
+            Assert.False(d.IsCompleted);   // the device saw no reset
+        }
+
+        [Fact]
         public void TFTP_Client_puts_file_over_udp_proc()
         {
             string dir = Util.TempDir();
@@ -158,6 +211,27 @@ namespace LibTests
             srv.Close();
             Assert.Contains("up.bin\0octet\0blksize\0" + "512\0tsize\0" + "1024\0", req);
             Assert.Equal(f, got.ToArray());
+        }
+
+        [Fact]
+        public void TFTP_Client_stop_is_not_success()
+        {
+            string dir = Util.TempDir();
+            Util.RandomFile(dir + "up.bin", 2000, 7);
+            TFTP_Client c = null;
+            byte[] reply = null;
+            c = new TFTP_Client(
+                (b, n) => { reply.CopyTo(b, 0); return reply.Length; },
+                (b, n) =>
+                {
+                    // a server: OACK to the write request, an ACK with the number of each data block
+                    reply = b[1] == 2 ? Encoding.ASCII.GetBytes("\0\u0006blksize\0" + "512\0") : new byte[] { 0, 4, b[2], b[3] };
+                    if (b[1] == 3) c.stop();   // the user stops while block 1 is out
+                    return n;
+                },
+                dir + "up.bin", 512);
+            Assert.Equal(0, c.send_request());
+            Assert.NotEqual(0, c.put_file());
         }
 
         [Fact]
