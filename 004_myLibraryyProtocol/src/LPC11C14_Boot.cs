@@ -651,6 +651,7 @@ namespace myLibrary.yProtocol
 
             flash_addr = 0;
 
+            bool file_end = false;
             while (_run_flag)
             {
                 int readLen = mStream.Read(packageData, 0, ctrlSize);
@@ -678,8 +679,14 @@ namespace myLibrary.yProtocol
                     // Clearing the shared run flag ends the loop at end of file. The flag is left
                     // false afterwards, so later command loops on this instance do not run until
                     // it is set true again.
+                    file_end = true;
                     _run_flag = false;
                 }
+            }
+            // A stop ends the loop before the end of the file.
+            if (!file_end)
+            {
+                throw new System.Exception("stopped:" + packageNo);
             }
           }//end try
           catch (System.Exception ex)

@@ -617,6 +617,7 @@ namespace myLibrary.yProtocol
                 // check word again.
                 flash_addr = 0;
 
+                bool file_end = false;
                 while (_run_flag)
                 {
                     int len;
@@ -647,8 +648,14 @@ namespace myLibrary.yProtocol
                     {
                         // At end of file run_flag is cleared, so it has to be set to true again
                         // before another Transmit, or that loop will not run at all.
+                        file_end = true;
                         _run_flag = false;
                     }
+                }
+                // A stop ends the loop before the end of the file.
+                if (!file_end)
+                {
+                    throw new Exception("stopped:" + curr_cnt);
                 }
 
                 #endregion

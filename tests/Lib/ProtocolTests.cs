@@ -141,6 +141,25 @@ namespace LibTests
         }
 
         [Fact]
+        public void LPC_Boot_stop_is_not_finished()
+        {
+            string dir = Util.TempDir();
+            Util.RandomFile(dir + "fw.bin", 1100, 5);
+            var l = new Link();
+            Task.Run(() => new IspDevice(l).Run());
+            LPC1768_Boot b = null;
+            b = new LPC1768_Boot(l.Recv, l.Send, (c, t, m) => { if (m == "send_data") b.stop(); }, l.Clean, s => { });
+            Assert.Equal(0, b.InitProtocal());
+            Assert.Throws<Exception>(() => b.Transmit(dir + "fw.bin", "loader"));
+            var l2 = new Link();
+            Task.Run(() => new IspDevice(l2).Run());
+            LPC11C14_Boot b2 = null;
+            b2 = new LPC11C14_Boot(l2.Recv, l2.Send, (c, t, m) => { if (m == "send_data") b2.stop(); }, l2.Clean, s => { });
+            Assert.Equal(0, b2.InitProtocal());
+            Assert.Throws<Exception>(() => b2.Transmit(dir + "fw.bin", "merge"));
+        }
+
+        [Fact]
         public void Luminary_Boot_programs_flash()
         {
             string dir = Util.TempDir();
