@@ -48,6 +48,9 @@ namespace DormeVan
             handle_update_ui = new callback_update_UI(func_update_UI);
             lock_image = Btn_bp_lock.Image;
             unlock_image = Btn_bp_unlock.Image;
+            // The window handle is made here, before the worker starts, so its InvokeRequired is
+            // true and its Invoke waits for the message loop.
+            CreateHandle();
             db_operate_thread = new Thread(this.system_init);
             db_operate_thread.Start();
         }
