@@ -206,24 +206,8 @@ namespace DormeVan
         {
             try
             {
-                if (socket_fd != null)
-                {
-                    // A dropped link makes these throw; the sockets are still closed below.
-                    if (_status == 1)
-                    {
-                        try
-                        {
-                            socket_fd.Shutdown(SocketShutdown.Both);
-                            socket_fd.Disconnect(false);
-                        }
-                        catch (Exception)
-                        {
-                        }
-                    }
-                    _status = 0;
-                    socket_fd.Close();
-                }
-                socket_fd = null;
+                // The data socket is closed as after a network error, even on a dropped link.
+                close_connect();
                 if (listen_fd != null)
                 {
                     listen_fd.Close();
