@@ -447,27 +447,9 @@ namespace Aport212PrdTool
                 }
                 txt_writer.write_line(str);
 
-                str = "[Factory Test]:";
-                for (int index = 0; index < factoryTestItemlist.Count; index++)
-                {
-                    str += factoryTestItemlist[index].ToString();
-                    if (index != factoryTestItemlist.Count - 1)
-                    {
-                        str += ",";
-                    }
-                }
-                txt_writer.write_line(str);
-
-                str = "[Command]:";
-                for (int index = 0; index < cmdItemlist.Count; index++)
-                {
-                    str += cmdItemlist[index].ToString();
-                    if (index != cmdItemlist.Count - 1)
-                    {
-                        str += ",";
-                    }
-                }
-                txt_writer.write_line(str);
+                // Joined like the host ports, e.g. "[Factory Test]:uart232,eeprom".
+                txt_writer.write_line("[Factory Test]:" + string.Join(",", factoryTestItemlist.ToArray()));
+                txt_writer.write_line("[Command]:" + string.Join(",", cmdItemlist.ToArray()));
                 txt_writer.flush();
                 return (0);
             }
