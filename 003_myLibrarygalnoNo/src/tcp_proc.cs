@@ -144,9 +144,9 @@ namespace myLibrary.galnoNo
             }
             catch (SocketException e)
             {
-                // 0x2733 equals 10035, the would-block code that a non-blocking socket reports
+                // WouldBlock equals 10035, the would-block code that a non-blocking socket reports
                 // when no data is waiting.
-                if (e.ErrorCode == 0x2733) { return 0; }
+                if (e.SocketErrorCode == SocketError.WouldBlock) { return 0; }
                 //在没有数据到来时，编号等于<10035>的异常信号会被发出。
                 throw new Exception("tcp_proc:recv:" + e.Message);
             }
