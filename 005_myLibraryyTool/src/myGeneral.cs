@@ -64,7 +64,6 @@ namespace myLibrary.yTool
 			{
 				string[] split_s;
 				int i;
-				bool hex;
 						
 				// RemoveEmptyEntries merges repeated separators, so "00::11:22:33:44:55" still
 				// splits into six parts. The length of each part is not checked, so "0:1:2:3:4:5"
@@ -75,8 +74,7 @@ namespace myLibrary.yTool
 
 				for(i=0; i<split_s.Length; i++)
 				{
-					hex = is_digital(split_s[i], 16);
-					if(hex == false)
+					if(is_digital(split_s[i], 16) == false)
 						return false;
 				}
 
@@ -666,8 +664,7 @@ namespace myLibrary.yTool
 				String hostname = Dns.GetHostName();
 				IPHostEntry ipinfo = Dns.GetHostEntry(hostname);
 				// The list can include IPv6 addresses as well as IPv4.
-				IPAddress[] ipAddr = ipinfo.AddressList;
-				return ipAddr;
+				return ipinfo.AddressList;
 			}
 			catch(System.Exception e)
 			{
@@ -808,9 +805,7 @@ namespace myLibrary.yTool
 					cmd = cmd + " " + if_addr;
 				}
 
-				int rt = exec_shell(cmd);
-				
-				return rt;
+				return exec_shell(cmd);
 			}
 			catch(System.Exception e)
 			{
