@@ -186,7 +186,7 @@ namespace myLibrary.yProtocol
                 // The reply is sent back without its trailing "OK\r\n", and the whole text with
                 // that tail is then the expected answer.
                 byte[] send_bytes = expect;
-                int send_len = (int)expect.Length - 4;
+                int send_len = expect.Length - 4;
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {
                     rpt_log("sync_baudrate step 2 failed\r\n");
@@ -209,7 +209,7 @@ namespace myLibrary.yProtocol
                 // "12000\r" is sent, and the reply must contain that same text followed by
                 // "OK\r\n", which is how the device echoes it back.
                 byte[] send_bytes = Encoding.Default.GetBytes("12000\rOK\r\n");
-                int send_len = (int)send_bytes.Length - 4;
+                int send_len = send_bytes.Length - 4;
                 if (cmd_process(send_bytes, send_len, send_bytes, send_bytes.Length, 3, 1) != 0)
                 {
                     rpt_log("Send frequency failed\r\n");
@@ -218,7 +218,7 @@ namespace myLibrary.yProtocol
                 send_bytes = Encoding.Default.GetBytes("A 0\r0\r\n");
                 // Only "A 0\r" is sent, which leaves out the last three bytes; the match then
                 // expects the echo followed by the "0\r\n" result.
-                send_len = (int)send_bytes.Length - 3;
+                send_len = send_bytes.Length - 3;
                 if (cmd_process(send_bytes, send_len, send_bytes, send_bytes.Length, 3, 1) != 0)
                 {
                     rpt_log("Echo off failed\r\n");
@@ -240,7 +240,7 @@ namespace myLibrary.yProtocol
                 // From here on echo is off, so each command waits only for the "0\r\n" result and
                 // not for its own echo.
                 byte[] send_bytes = Encoding.Default.GetBytes("U 23130\r");
-                int send_len = (int)send_bytes.Length;
+                int send_len = send_bytes.Length;
                 byte[] expect = Encoding.Default.GetBytes("0\r\n");
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {
@@ -262,7 +262,7 @@ namespace myLibrary.yProtocol
                 // The sector range 0 to 29 is fixed here, so it does not use end_sector_num and
                 // always prepares and erases the same sectors no matter how large the file is.
                 byte[] send_bytes = Encoding.Default.GetBytes("P 0 29\r");
-                int send_len = (int)send_bytes.Length;
+                int send_len = send_bytes.Length;
                 byte[] expect = Encoding.Default.GetBytes("0\r\n");
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {
@@ -282,7 +282,7 @@ namespace myLibrary.yProtocol
             try
             {
                 byte[] send_bytes = Encoding.Default.GetBytes("E 0 29\r");
-                int send_len = (int)send_bytes.Length;
+                int send_len = send_bytes.Length;
                 byte[] expect = Encoding.Default.GetBytes("0\r\n");
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {
@@ -303,7 +303,7 @@ namespace myLibrary.yProtocol
             {
                 byte[] send_bytes = Encoding.Default.GetBytes("W "
                 + add_str + " " + len_str + "\r");
-                int send_len = (int)send_bytes.Length;
+                int send_len = send_bytes.Length;
                 byte[] expect = Encoding.Default.GetBytes("0\r\n");
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {
@@ -326,7 +326,7 @@ namespace myLibrary.yProtocol
                 // equal to the block size used by write_ram and Transmit.
                 byte[] send_bytes = Encoding.Default.GetBytes("C "
                 + flash_address + " " + ram_addr + " 512\r");
-                int send_len = (int)send_bytes.Length;
+                int send_len = send_bytes.Length;
                 byte[] expect = Encoding.Default.GetBytes("0\r\n");
                 if (cmd_process(send_bytes, send_len, expect, expect.Length, 3, 1) != 0)
                 {

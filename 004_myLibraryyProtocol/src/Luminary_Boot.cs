@@ -281,7 +281,7 @@ namespace myLibrary.yProtocol
                 rpt_log("\r\n");
                 // The checksum covers the 9 bytes from index 2 (the command byte plus 8 bytes of
                 // address and size), so it must be computed after those bytes are filled in.
-                cmd[1] = (byte)DataValidation.Checksum(cmd, 2, 9);
+                cmd[1] = DataValidation.Checksum(cmd, 2, 9);
                 cmd[0] = (byte)cmd.Length;
 
                 expect[0] = (byte)0xCC;
@@ -339,7 +339,7 @@ namespace myLibrary.yProtocol
 
                 // The checksum covers the 0x26 command byte plus dlen data bytes, which is dlen +
                 // 1 bytes starting at index 2.
-                cmd[1] = (byte)DataValidation.Checksum(cmd, 2, dlen+1);
+                cmd[1] = DataValidation.Checksum(cmd, 2, dlen+1);
                 cmd[0] = (byte)(dlen + 3);
 
                 expect[0] = (byte)0xCC;

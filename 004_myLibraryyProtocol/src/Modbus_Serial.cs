@@ -107,7 +107,7 @@ namespace myLibrary.yProtocol
                     serial_port.Parity = Parity.Space;
                 }
 
-                serial_port.DataBits = (int)Convert.ToInt16(sDataBits);
+                serial_port.DataBits = Convert.ToInt16(sDataBits);
 
                 // Any stop-bits string other than "2" selects one stop bit.
                 if (sStopBits.Equals("2"))
