@@ -582,7 +582,7 @@ namespace myLibrary.yProtocol
                     }
                     curr_len++;
                     temp = (byte)(fdata[0] & 0x7F);
-                    if (temp < 32 || temp == 0x7F)
+                    if (temp < (int)Kermit_CHAR.ASCII_Space || temp == 0x7F)
                     {
                         package.ByteData[po++] = ((byte)'#');
                         package.ByteData[po++] = (byte)(fdata[0] ^ 0x40);
@@ -643,7 +643,7 @@ namespace myLibrary.yProtocol
             try
             {
                // Maps 0..94 to printable 32..126, so callers must keep x at 94 or below.
-               return (byte)(x + 32);
+               return (byte)(x + (int)Kermit_CHAR.ASCII_Space);
             }
             catch (Exception e)
             {
@@ -705,7 +705,7 @@ namespace myLibrary.yProtocol
             {
                 // A reply must start with SOH and end with CR, with the checksum in the byte
                 // before the CR.
-                if ( (rbuf[0] != 0x01) || (rbuf[rlen-1] != 0x0D) )
+                if ( (rbuf[0] != (byte)Kermit_CHAR.SOH) || (rbuf[rlen-1] != 0x0D) )
                 {
                     return (int)Kermit_Resp.ERR_PACKET;
                 }

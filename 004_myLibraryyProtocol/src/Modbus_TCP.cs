@@ -90,10 +90,10 @@ namespace myLibrary.yProtocol
                     new Modbus.report_log(log_msg));
 
                 // Set the same way in both constructors; its meaning is decided inside Modbus.
-                mb_data_process.protocol_type = 0;
+                mb_data_process.protocol_type = (int)Modbus.MB_TYPE.TCP;
                 tcp_type = type;
 
-                if (tcp_type == 0)
+                if (tcp_type == (int)MB_TCP_TYPE.MASTER)
                 {
                     tcp_func.remote_ip = remote_ip;
                     tcp_func.remote_port = Convert.ToInt32(remote_port);
@@ -121,7 +121,7 @@ namespace myLibrary.yProtocol
                     new Modbus.ck_send(send_process),
                     new Modbus.report_log(log_msg));
 
-                mb_data_process.protocol_type = 0;
+                mb_data_process.protocol_type = (int)Modbus.MB_TYPE.TCP;
                 tcp_type = type;
             }
             catch (Exception err)
@@ -267,7 +267,7 @@ namespace myLibrary.yProtocol
                     tcp_func.close(_recv_fd);
 
                     // The slot is freed so that a later recv can accept a new peer into it.
-                    if (tcp_type == 1)
+                    if (tcp_type == (int)MB_TCP_TYPE.SLAVE)
                     {
                         // accept fd
                         for (int i = 0; i < accept_fd.Length; i++)
@@ -313,7 +313,7 @@ namespace myLibrary.yProtocol
                 this.no_delay = no_delay;
 
                 // connect as client or listen as server
-                if (tcp_type == 0)
+                if (tcp_type == (int)MB_TCP_TYPE.MASTER)
                 {
                     // MASTER
                     client_fd = tcp_func.connect(no_delay);
@@ -378,7 +378,7 @@ namespace myLibrary.yProtocol
                 port_str = "";
 
                 // accept a connect
-                if (tcp_type == 1)
+                if (tcp_type == (int)MB_TCP_TYPE.SLAVE)
                 {
                     // Fills at most one empty slot per call, so with several free slots a new peer
                     // is taken on each recv.

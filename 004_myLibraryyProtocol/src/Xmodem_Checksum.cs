@@ -129,7 +129,7 @@ namespace myLibrary.yProtocol
                                         package.ByteData[i + 3] = 0;
                                     }
                                 }
-                                package.Checksum = DataValidation.Checksum(package.ByteData, 3, 128);//計算checksum
+                                package.Checksum = DataValidation.Checksum(package.ByteData, 3, package.DataLen);//計算checksum
                                 step_flag = (int)TX_STATS_TYPE.SEND_DATA;
                                 re_curr++;//封包計數加 1
                             }
@@ -347,7 +347,7 @@ namespace myLibrary.yProtocol
             {                
                 _ByteData = new byte[132];
 
-                StartByte = 0x01;//至少要包含
+                StartByte = (byte)XMODEM_CHAR.SOH;//至少要包含
                 BlockNo = 0x01;//傳送封包編號
                 NotBlockNo = 0xfe;//反相的封包編號
                 Checksum = 0;//檢查碼
