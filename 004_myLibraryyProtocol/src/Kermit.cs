@@ -710,8 +710,8 @@ namespace myLibrary.yProtocol
                     return (int)Kermit_Resp.ERR_PACKET;
                 }
 
-                byte ccc = chksum1(rbuf, rlen - 2);
-                if (ccc != rbuf[rlen - 2])
+                byte cksum = chksum1(rbuf, rlen - 2);
+                if (cksum != rbuf[rlen - 2])
                 {
                     return (int)Kermit_Resp.ERR_CKSUM;
                 }

@@ -583,7 +583,7 @@ namespace myLibrary.yProtocol
 
                 byte[] snddata = new byte[512];
                 int uulen = 512;
-                long offset;
+                long total_cnt;
 
                 #region open file
                 file_obj = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -595,17 +595,17 @@ namespace myLibrary.yProtocol
 
                 // Works out the number of 512-byte packages by rounding up; for example, 1300
                 // bytes gives 3.
-                offset = file_obj.Length / uulen;
+                total_cnt = file_obj.Length / uulen;
                 if (file_obj.Length % uulen > 0)
                 {
-                    offset++;
+                    total_cnt++;
                 }
-                rpt_log("packageTotalCnt:" + offset + "\r\n");
+                rpt_log("packageTotalCnt:" + total_cnt + "\r\n");
                 #endregion
 
                 #region process
                 Int64 curr_cnt = 0;
-                report(curr_cnt, offset, "Ready");
+                report(curr_cnt, total_cnt, "Ready");
 
                 if (!(filetype.Equals("merge") || filetype.Equals("loader")))
                 {
@@ -642,7 +642,7 @@ namespace myLibrary.yProtocol
                         {
                             throw new Exception("cmd send data failed:" + curr_cnt + ",e:" + retval);
                         }
-                        report(curr_cnt, offset, "send_data");
+                        report(curr_cnt, total_cnt, "send_data");
                     }
                     else
                     {

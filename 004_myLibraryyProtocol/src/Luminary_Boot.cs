@@ -88,7 +88,7 @@ namespace myLibrary.yProtocol
                 byte[] rbuf = new byte[64];
                 byte[] cmd_resp = new byte[128];
                 int index = 0;
-                DateTime now = DateTime.Now;
+                DateTime start = DateTime.Now;
                 TimeSpan duration;
 
                 // Once the window holds 128 bytes the loop ends even before the timeout, so a long
@@ -109,7 +109,7 @@ namespace myLibrary.yProtocol
                     }
                     // The timeout is measured from entry, not from the last byte received, so a
                     // steady trickle of bytes does not extend it.
-                    duration = DateTime.Now - now;
+                    duration = DateTime.Now - start;
                     if (duration.TotalSeconds > timeout_sec)
                     {
                         string debug_log = "Luminary_Boot:recv_response:" + index + "\r\n";
@@ -410,7 +410,7 @@ namespace myLibrary.yProtocol
             Int64 re_total, re_curr, addr;
             // Packets carry 252 bytes, a multiple of 4.
             int read_len = 252;
-            int q;
+            int len;
             bool file_end = false;
             byte[] Pkg = new byte[252];//原本是256，但結果時不時收到沒寫進flash的情況，只好改成252，剛好4整除
             try
@@ -446,8 +446,8 @@ namespace myLibrary.yProtocol
 
                 while (_run_flag)
                 {                    
-                    q = file_strem.Read(Pkg, 0, read_len);                    
-                    if (q > 0)
+                    len = file_strem.Read(Pkg, 0, read_len);                    
+                    if (len > 0)
                     {
                         // A pending patch from ChangeBytes is applied only if its package index
                         // matches the packet about to be sent. The patch is discarded either way,
@@ -470,7 +470,7 @@ namespace myLibrary.yProtocol
                         }
 
                         re_curr++;
-                        if (cmd_send_data(Pkg, q) != 0)
+                        if (cmd_send_data(Pkg, len) != 0)
                         {
                             throw new System.Exception("cmd send data failed:" + re_curr);
                         }

@@ -29,11 +29,11 @@ namespace myLibrary.yProtocol
         /// Used both as the listen backlog and as the number of accept slots, so set it before
         /// init.
         /// </summary>
-        int _Listen_Mac_Cnn = 1;
+        int _listen_max = 1;
         public int listen_max
         {
-            get { return _Listen_Mac_Cnn; }
-            set { _Listen_Mac_Cnn = value; }
+            get { return _listen_max; }
+            set { _listen_max = value; }
         }
 
         /// <summary>
@@ -323,9 +323,9 @@ namespace myLibrary.yProtocol
                 else
                 {
                     // SLAVE
-                    tcp_func.listen(_Listen_Mac_Cnn, _Listen_Mac_Cnn);
+                    tcp_func.listen(_listen_max, _listen_max);
                     // Fixed number of peer slots, all empty until recv accepts peers.
-                    accept_fd = new System.Net.Sockets.Socket[_Listen_Mac_Cnn];
+                    accept_fd = new System.Net.Sockets.Socket[_listen_max];
                 }
 
                 return 0;

@@ -139,21 +139,21 @@ namespace myLibrary.yProtocol
 
                 // file name
                 int index = file_name.LastIndexOf("\\");
-                string date_str = null;
+                string base_name = null;
 
                 // A backslash at index 0 is not treated as a separator, so such a name is sent
                 // with the backslash still in it.
                 if (index > 0)
                 {
-                    date_str = file_name.Substring(index + 1);
+                    base_name = file_name.Substring(index + 1);
                 }
                 else
                 {
-                    date_str = file_name;
+                    base_name = file_name;
                 }
 
                 // A negative length means the text did not fit into the buffer starting at idx.
-                len = myLibrary.yTool.myConvert.ascii_str2byte(date_str, ref sbuf, idx, sbuf.Length);
+                len = myLibrary.yTool.myConvert.ascii_str2byte(base_name, ref sbuf, idx, sbuf.Length);
                 if (len < 0)
                 {
                     gc();

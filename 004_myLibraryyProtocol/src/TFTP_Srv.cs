@@ -138,7 +138,7 @@ namespace myLibrary.yProtocol
             string message;
             Int64 re_total = 0;
             Int64 re_current = 0;                        
-            bool ForceQuit = false;
+            bool last_block = false;
             FileStream read_file = null;
             try
             {                
@@ -208,7 +208,7 @@ namespace myLibrary.yProtocol
                             // arrives, the transfer ends.
                             if(read_len < block_size)
                             {
-                                ForceQuit = true;
+                                last_block = true;
                             }
 			   retry = 0;
                             goto case (int)SRV_STATS_TYPE.SEND_DATA;
@@ -240,7 +240,7 @@ namespace myLibrary.yProtocol
                                     // number moves on. Any other ACK is ignored.
                                     if (srv_recv_len == 4 && cmd_resp[2] == package[2] && cmd_resp[3] == package[3])
                                     {
-                                        if (ForceQuit)
+                                        if (last_block)
                                         {
                                             _sub_run_flag = false;//downlod end
                                         }
