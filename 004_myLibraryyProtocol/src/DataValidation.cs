@@ -41,14 +41,13 @@ namespace myLibrary.yProtocol
                 j = offset;
                 // This runs exactly in_len times and does nothing when in_len is 0 or less, in
                 // which case the result is 0x0000.
-                while ((length = --length) >= 0)
+                while (--length >= 0)
                 {
                     crc_reg ^= (in_data[j++] << 8);
                     crc_reg &= 0xFFFF;
                     for (i = 0; i < 8; i++)
                     {
-                        int check = crc_reg & 0x8000;
-                        if (check != 0)
+                        if ((crc_reg & 0x8000) != 0)
                         {
                             crc_reg = ((crc_reg << 1) ^ 0x1021);
                             crc_reg &= 0xFFFF;
