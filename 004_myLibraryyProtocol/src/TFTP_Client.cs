@@ -68,7 +68,7 @@ namespace myLibrary.yProtocol
         public TFTP_Client(ck_recv recv_func,
             ck_send send_func,
             string filename,
-            int xm_size)
+            int blk_size)
         {
             try
             {
@@ -77,7 +77,7 @@ namespace myLibrary.yProtocol
                 send = send_func;
                 file_name = filename;
                 // Zero here makes the block count in make_request_packet divide by zero.
-                trans_size = xm_size;
+                trans_size = blk_size;
 
                 _run_flag = true;
                 _prg_max = 100;
