@@ -68,7 +68,7 @@ namespace myLibrary.yProtocol
         public TFTP_Client(ck_recv recv_func,
             ck_send send_func,
             string filename,
-            int xm_size)
+            int blk_size)
         {
             try
             {
@@ -77,7 +77,7 @@ namespace myLibrary.yProtocol
                 send = send_func;
                 file_name = filename;
                 // Zero here makes the block count in make_request_packet divide by zero.
-                trans_size = xm_size;
+                trans_size = blk_size;
 
                 _run_flag = true;
                 _prg_max = 100;
@@ -139,21 +139,21 @@ namespace myLibrary.yProtocol
 
                 // file name
                 int index = file_name.LastIndexOf("\\");
-                string date_str = null;
+                string base_name = null;
 
                 // A backslash at index 0 is not treated as a separator, so such a name is sent
                 // with the backslash still in it.
                 if (index > 0)
                 {
-                    date_str = file_name.Substring(index + 1);
+                    base_name = file_name.Substring(index + 1);
                 }
                 else
                 {
-                    date_str = file_name;
+                    base_name = file_name;
                 }
 
                 // A negative length means the text did not fit into the buffer starting at idx.
-                len = myLibrary.yTool.myConvert.ascii_str2byte(date_str, ref sbuf, idx, sbuf.Length);
+                len = myLibrary.yTool.myConvert.ascii_str2byte(base_name, ref sbuf, idx, sbuf.Length);
                 if (len < 0)
                 {
                     gc();
