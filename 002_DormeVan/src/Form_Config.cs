@@ -99,20 +99,18 @@ namespace DormeVan
 		{
 			try
 			{
-				// The codes are compared as raw ints, so the UI_TYPE values must stay 0 to 3 in
-				// this order.
-				if(type == 0)	//UI_TYPE.CFG_DBG_WND
+				if(type == (int)UI_TYPE.CFG_DBG_WND)
 				{
 					string s = (string)argv;
 					show_dbg_msg_callback(0, s);
 				}
-				else if(type == 1)   //UI_TYPE.SHOW_MSG_BOX
+				else if(type == (int)UI_TYPE.SHOW_MSG_BOX)
 				{
 					string s = (string)argv;
 					myMsgBox.show_msg(s);
 					myMsgBox.ShowDialog();
 				}
-				else if(type == 2)  //UI_TYPE.SYS_INIT
+				else if(type == (int)UI_TYPE.SYS_INIT)
 				{
 					// The slave table dialog exists only from this point on. A table button
 					// clicked earlier fails inside CellClick's catch.
@@ -126,7 +124,7 @@ namespace DormeVan
 					dataGridView_dev_settings.Enabled = true;
 					dataGridView_misc.Enabled = true;
 				}
-				else if(type == 3)	//UI_TYPE.FORM_CLOSE
+				else if(type == (int)UI_TYPE.FORM_CLOSE)
 				{
 					Close();
 				}
