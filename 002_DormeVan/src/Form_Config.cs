@@ -752,7 +752,7 @@ namespace DormeVan
 					}
 				}
 				
-				if(dev_settings.type_class == 0)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY)
 				{
 					for(int i = 0; i < dev_settings.uart_cfg.Length; i++)
 					{
@@ -853,7 +853,7 @@ namespace DormeVan
 					}
 				}
 				
-				if(dev_settings.type_class == 5)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
 				{
 					if(dev_settings.blmix_app.org.Length == 0)
 					{
@@ -891,7 +891,7 @@ namespace DormeVan
 						return false;
 				}
 				
-				if(dev_settings.type_class == 4)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
 				{
 					if(dev_settings.mqtt_rm.local_key.Length == 0)
 					{
@@ -1754,7 +1754,7 @@ namespace DormeVan
 				
 				add_text_row(dataGridView_dev_settings, "Basic Settings", "", 0, "", "");
 				add_text_row(dataGridView_dev_settings, "Device Name", dev_settings.Device_Name, 2, "txt_dn", "Device name: 15 bytes most");
-				if(dev_settings.type_class == 4)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
 					add_text_row(dataGridView_dev_settings, "Location", dev_settings.Location, 2, "txt_location", "Location: 32 bytes most");
 				
 				add_text_row(dataGridView_dev_settings, "Lan Settings", "", 0, "", "");
@@ -1768,7 +1768,7 @@ namespace DormeVan
 					add_text_row(dataGridView_dev_settings, "DNS Sec", dev_settings.DNS_Sec, 2, "ip_dns_sec", "Secondary DNS");
 				}
 				
-				if(dev_settings.type_class == 5)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
 				{
 					add_text_row(dataGridView_misc, "Bluemix Settings", "", 0, "", "");
 					add_text_row(dataGridView_misc, "Org", dev_settings.blmix_app.org, 2, "txt_bmorg", "iot organization name");
@@ -1827,7 +1827,7 @@ namespace DormeVan
 					add_text_row(dataGridView_misc, "Web Server Settings", "", 0, "", "");
 					add_combox_row(dataGridView_misc, "Enable", enable_set, dev_settings.WebPortEn, "cmb_web_en", "Web server enable/disable");
 					add_text_row(dataGridView_misc, "Listen Port", dev_settings.WebPort, 2, "pt_web", "web server listen port");
-					if(dev_settings.type_class != 5)
+					if(dev_settings.type_class != (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
 						add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.WebPortIdleTmout, 2, "tm_web_idle", "when idle timeout, connection will be disconnected");
 					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.WebPortAliveTmout, 2, "tm_web_alv", "when alive timeout, connection will be disconnected");
 				}
@@ -1838,9 +1838,9 @@ namespace DormeVan
 				add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.CommandPortIdleTmout, 2, "tm_tcmd_idle", "when idle timeout, connection will be disconnected");
 				add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.CommandPortAliveTmout, 2, "tm_tcmd_alv", "when alive timeout, connection will be disconnected");
 				
-				if(dev_settings.type_class != 2)
+				if(dev_settings.type_class != (int)Device_Settings.CLASS_TYPE.USER_PRG)
 				{
-					if(dev_settings.type_class == 5)
+					if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
 					{
 						// This class only gets the message option row. Forcing flag 1 makes
 						// toggle_cns keep that row visible.
@@ -1874,7 +1874,7 @@ namespace DormeVan
 					add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, 2, "pt_db_msg", "tcp console show message type");
 				}
 				
-				if(dev_settings.type_class == 1)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO)
 				{
 					// Modbus rows are built only for opmode 6 to 8, so other modes of this class
 					// get no rows here.
@@ -1951,12 +1951,12 @@ namespace DormeVan
 						toggle_opmode(dev_settings.uart_cfg[port].opmode, port);
 					}
 				}
-				else if(dev_settings.type_class == 3)
+				else if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_TCP)
 				{
 					add_text_row(dataGridView_dev_settings, "Modbus Settings", "", 0, "", "");
 					add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[0].MBSPort, 2, "pt_u1mslp", "Modbus TCP listen port");
 				}
-				else if(dev_settings.type_class == 4)
+				else if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
 				{
 					add_text_row(dataGridView_dev_settings, "RM Settings", "", 0, "", "");
 					add_text_row(dataGridView_dev_settings, "Pair Status", dev_settings.mqtt_rm.pair_status, 1, "", "paire status");
@@ -2041,7 +2041,7 @@ namespace DormeVan
 				
 				// The per-port alive timeouts go in the second grid, and only for class 0 devices
 				// with operation modes.
-				if(dev_settings.type_class == 0 && dev_settings.include_opmode)
+				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY && dev_settings.include_opmode)
 				{
 					for(int port = 0; port < dev_settings.uart_cfg.Length; port++)
 					{
@@ -2366,7 +2366,7 @@ namespace DormeVan
 							if(item.Equals(opmode_value[i]))
 								dev_settings.uart_cfg[port].opmode = i;
 						}
-						if(dev_settings.type_class == 1)
+						if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO)
 							toggle_mb_io(dev_settings.uart_cfg[port].opmode);
 						else
 							toggle_opmode(dev_settings.uart_cfg[port].opmode, port);
@@ -2387,7 +2387,7 @@ namespace DormeVan
 						dev_settings.uart_cfg[port].flowctl = combo.SelectedIndex;
 						// The 485-only list has XON/XOFF at index 1, but the device code for it is
 						// 2, matching serial_flowctl_set.
-						if(dev_settings.type_class == 1 && dev_settings.uart_cfg[port].flowctl == 1)
+						if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO && dev_settings.uart_cfg[port].flowctl == 1)
 							dev_settings.uart_cfg[port].flowctl += 1;
 						return;
 					}
