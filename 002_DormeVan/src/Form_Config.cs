@@ -297,7 +297,7 @@ namespace DormeVan
 			title_cell.Value = tital;
 			combo_cell.Value = value[0];
 			for(int i = 0; i < value.Count; i++)
-				combo_cell.Items.Add((string)value[i]);
+				combo_cell.Items.Add(value[i]);
 			if(select_value >= 0 && select_value < org_value.Length)
 				combo_cell.Value = org_value[select_value];
 			

@@ -158,7 +158,7 @@ namespace DormeVan
                 DataGridViewTextBoxCell uid_maxCell = new DataGridViewTextBoxCell();
                 // This height overrides the 24-pixel RowTemplate height set in the Designer.
                 ro.Height = 30;
-                ckCell.Value = (Boolean)false;
+                ckCell.Value = false;
                 ipCell.Value = ts.slv_ip;
                 portCell.Value = ts.slv_rport;
                 uid_minCell.Value = ts.slv_uid_min;
