@@ -30,8 +30,8 @@ namespace DormeVan
                 // None keeps the dialog open when validation fails. Only a check_ip result of 0
                 // sets OK and closes it.
                 this.DialogResult = DialogResult.None;
-                String get_ip_str = this.ip_input_search.get_ip_str();
-                if (myGeneral.check_ip(get_ip_str) != 0)
+                String ip_str = this.ip_input_search.get_ip_str();
+                if (myGeneral.check_ip(ip_str) != 0)
                 {
                     Form_myMsg msg_box = new Form_myMsg();
                     msg_box.show_msg("Invalid IP Address");
