@@ -398,7 +398,7 @@ namespace Aport212PrdTool
             {
                 // The saved COM list is only loaded for itface 0; set_mode_class always writes 0,
                 // so the list reloads after any OK.
-                if (mode.itface == 0)
+                if (mode.itface == (int)App_Settings.LD_IF_TYPE.IF_SERIAL)
                 {
                     if (dataGridView_comlist.RowCount > 0)
                     {
@@ -435,17 +435,17 @@ namespace Aport212PrdTool
 
                 // prg_mac 1 means barcode and 2 means auto-increment; any other value leaves the
                 // MAC box unticked and the radio buttons as they were.
-                if (mode.prg_mac == 1 || mode.prg_mac == 2)
+                if (mode.prg_mac == (int)App_Settings.PMAC_TYPE.BARCODE || mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                 {
                     chkBox_pMac.Checked = true;
                     rBtn_barcode.Enabled = true;
                     rBtn_auto.Enabled = true;
 
-                    if (mode.prg_mac == 1)
+                    if (mode.prg_mac == (int)App_Settings.PMAC_TYPE.BARCODE)
                     {
                         rBtn_barcode.Checked = true;
                     }
-                    else if (mode.prg_mac == 2)
+                    else if (mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                     {
                         rBtn_auto.Checked = true;
                     }
@@ -588,7 +588,7 @@ namespace Aport212PrdTool
         {
             try
             {
-                app_set.loader_mode = 1;
+                app_set.loader_mode = (int)App_Settings.LD_MODE_TYPE.DEVICE_LD;
 
                 if (folderBrwDlg_file.ShowDialog() != DialogResult.OK)
                 {
@@ -618,7 +618,7 @@ namespace Aport212PrdTool
         {
             try
             {
-                mode.itface = 0;
+                mode.itface = (int)App_Settings.LD_IF_TYPE.IF_SERIAL;
 
                 mode.itemlist.Clear();
 
@@ -650,16 +650,16 @@ namespace Aport212PrdTool
                     // If neither radio button is checked, prg_mac keeps its previous value.
                     if (rBtn_barcode.Checked)
                     {
-                        mode.prg_mac = 1;
+                        mode.prg_mac = (int)App_Settings.PMAC_TYPE.BARCODE;
                     }
                     else if (rBtn_auto.Checked)
                     {
-                        mode.prg_mac = 2;
+                        mode.prg_mac = (int)App_Settings.PMAC_TYPE.AUTO_INC;
                     }
                 }
                 else
                 {
-                    mode.prg_mac = 0;
+                    mode.prg_mac = (int)App_Settings.PMAC_TYPE.NONE;
                 }
 
                 // The directory is checked again here because it can be typed by hand and because
@@ -704,7 +704,7 @@ namespace Aport212PrdTool
                 DialogResult = DialogResult.None;
                 App_Settings.mode_class curr_mode = null;
 
-                app_set.loader_mode = 1;
+                app_set.loader_mode = (int)App_Settings.LD_MODE_TYPE.DEVICE_LD;
 
                 if (set_mode_class(ref app_set.device_loader) == false)
                 {
@@ -740,7 +740,7 @@ namespace Aport212PrdTool
                 // leaves the new configuration stored on disk.
                 app_set.save_cfg();
 
-                if (curr_mode.prg_mac == 2)
+                if (curr_mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                 {
                     // Auto-increment needs a usable stored MAC: -2 means it does not match and -3
                     // means the range is used up.

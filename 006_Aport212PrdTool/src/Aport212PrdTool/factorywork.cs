@@ -52,15 +52,15 @@ namespace Aport212PrdTool
                 status_arg.work_id = wid;
                 // With a loader_mode other than 0 or 1, app_mode stays null and the itface read
                 // below throws, wrapped as "factorywork:".
-                if(app_cfg.loader_mode==0)
+                if(app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.CPU_LD)
                 {
                     app_mode = app_cfg.cpu_loader;
                 }
-                else if (app_cfg.loader_mode==1)
+                else if (app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.DEVICE_LD)
                 {
                     app_mode = app_cfg.device_loader;
                 }
-                if (app_mode.itface == 0)
+                if (app_mode.itface == (int)App_Settings.LD_IF_TYPE.IF_SERIAL)
                 {
                     // work_id indexes host_COM_list and the manager's weh array, so it must be
                     // below the port count.
@@ -134,12 +134,12 @@ namespace Aport212PrdTool
                 
                 _run_flag = true;
                 _log_str += "Begin:";
-                if (app_mode.itface==0)
+                if (app_mode.itface==(int)App_Settings.LD_IF_TYPE.IF_SERIAL)
                 {
                     download_proc = new serial_download(app_cfg, status_arg.work_id, dl_report_callback, report_log);
                     _log_str += "serial download\r\n";
                 }
-                else if (app_mode.itface == 1)
+                else if (app_mode.itface == (int)App_Settings.LD_IF_TYPE.IF_ETHERNET)
                 {
                     // net_download is created without the callbacks, so progress and log lines
                     // come only from the serial path.
@@ -192,12 +192,12 @@ namespace Aport212PrdTool
                     {
                         // prg_mac 0 leaves the eeprom image as stored; 2 takes the next address
                         // from the stored range; 1 waits for an operator to type one.
-                        if (app_mode.prg_mac != 0)
+                        if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                         {
                             _log_str += "program MAC...";
                             temp = null;
                             mac_byte = null;
-                            if (app_mode.prg_mac == 2)
+                            if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                             {
                                 // assign_mac advances and rewrites the stored range under a shared
                                 // lock, so concurrent workers never get the same address.
@@ -220,7 +220,7 @@ namespace Aport212PrdTool
                                     return;
                                 }
                             }
-                            else if (app_mode.prg_mac == 1)// from manual input
+                            else if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.BARCODE)// from manual input
                             {
                                 // With no handler attached, temp and mac_byte stay null and
                                 // change_bytes below still runs with null.
@@ -483,7 +483,7 @@ namespace Aport212PrdTool
                 FileInfo[] files = di.GetFiles();
                 if (type.Equals("eeprom")==true)
                 {
-                    if (app_mode.prg_mac != 0)
+                    if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                     {
                         target = "factory_eedata";
                     }
@@ -494,7 +494,7 @@ namespace Aport212PrdTool
                 }
                 else if(type.Equals("firmware")==true)
                 {
-                    if(app_cfg.loader_mode==0)
+                    if(app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "fwb";
                     }
@@ -505,7 +505,7 @@ namespace Aport212PrdTool
                 }
                 else if (type.Equals("loader")==true)
                 {
-                    if (app_cfg.loader_mode == 0)
+                    if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "ldb";
                     }
@@ -516,7 +516,7 @@ namespace Aport212PrdTool
                 }
                 else if (type.Equals("merge") == true)
                 {
-                    if (app_cfg.loader_mode == 0)
+                    if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "mgb";
                     }

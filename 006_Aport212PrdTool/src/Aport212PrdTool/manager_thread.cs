@@ -107,15 +107,15 @@ namespace Aport212PrdTool
             try
             {
                 factory_worker_list.Clear();
-                if (app_cfg.loader_mode == 0)
+                if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                 {
                     app_mode = app_cfg.cpu_loader;
                 }
-                else if (app_cfg.loader_mode == 1)
+                else if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.DEVICE_LD)
                 {
                     app_mode = app_cfg.device_loader;
                 }
-                if (app_mode.itface == 0)// do serial
+                if (app_mode.itface == (int)App_Settings.LD_IF_TYPE.IF_SERIAL)// do serial
                 {
                     // Created before the workers, because a worker may wait on its slot as soon as
                     // its thread starts.
@@ -221,7 +221,7 @@ namespace Aport212PrdTool
                     _run_flag = false;
                     // Refreshes the shown next address after a run that may have used up
                     // addresses.
-                    if (app_mode.prg_mac != 0)
+                    if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                     {
                         update_main_ui(Form_Main.UI_TYPE.SHOW_MAC, 0);
                     }

@@ -91,7 +91,7 @@ namespace Aport212PrdTool
                 port = new SerialPort(port_name, 115200, Parity.None, 8, StopBits.One);
                 port.Open();
                 cmd_proc = new commandSet_process(port_recv, port_send, report.Invoke, port_recv_clean);
-                if (app_cfg.loader_mode == 0)
+                if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                 {
                     tx_proto = new LPC1768_Boot(port_recv, port_send, report.Invoke, port_recv_clean, rpt_log.Invoke);
                 }
