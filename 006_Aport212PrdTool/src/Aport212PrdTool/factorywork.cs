@@ -128,7 +128,7 @@ namespace Aport212PrdTool
             try
             {
                 string temp;
-                long i;
+                int i;
                 byte[] mac_byte;
                 int ret = 0;
                 
@@ -174,21 +174,21 @@ namespace Aport212PrdTool
                 // running is ended by download_proc.stop().
                 for (i = 0; i < app_mode.itemlist.Count && _run_flag == true; i++)
                 {
-                    status_arg.curr_doing = "download:" + app_mode.itemlist[(int)i];
-                    _log_str += "[" + i + "]: download:" + app_mode.itemlist[(int)i] + "\r\n";
+                    status_arg.curr_doing = "download:" + app_mode.itemlist[i];
+                    _log_str += "[" + i + "]: download:" + app_mode.itemlist[i] + "\r\n";
                     // Returns only a bare file name; file_dir is prepended at transmit, so
                     // file_dir must end with a path separator.
-                    filename = get_filename(app_mode.itemlist[(int)i].ToString(), app_mode.file_dir);
+                    filename = get_filename(app_mode.itemlist[i].ToString(), app_mode.file_dir);
                     if (filename == null)
                     {
                         _run_flag = false;
-                        status_arg.curr_doing = "no file:" + app_mode.itemlist[(int)i];
+                        status_arg.curr_doing = "no file:" + app_mode.itemlist[i];
                         _log_str += "filename null\r\n";
                         return;
                     }
                     _log_str += "filename:" + filename + "\r\n";
 
-                    if (app_mode.itemlist[(int)i].Equals("eeprom")==true)
+                    if (app_mode.itemlist[i].Equals("eeprom")==true)
                     {
                         // prg_mac 0 leaves the eeprom image as stored; 2 takes the next address
                         // from the stored range; 1 waits for an operator to type one.
@@ -264,12 +264,12 @@ namespace Aport212PrdTool
                             download_proc.change_bytes(mac_byte, 4, 1, 6);// "filename head 4 byte"/"filedata offset-from 1"/len
                         }
                     }
-                    else if (app_mode.itemlist[(int)i].Equals("firmware")==true)
+                    else if (app_mode.itemlist[i].Equals("firmware")==true)
                     {
                         Console.WriteLine("app_mode.itemlist[i] firmware");
                     }
                     _log_str += "transmit...";
-                    download_proc.transmit(app_mode.file_dir + filename, app_mode.itemlist[(int)i].ToString());
+                    download_proc.transmit(app_mode.file_dir + filename, app_mode.itemlist[i].ToString());
                     _log_str += "ok\r\n";
                 } // end of itemlist transmit
 
