@@ -127,7 +127,7 @@ namespace Aport212PrdTool
         {
             try
             {
-                string temp;
+                string mac_str;
                 int i;
                 byte[] mac_byte;
                 int ret = 0;
@@ -195,21 +195,21 @@ namespace Aport212PrdTool
                         if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                         {
                             _log_str += "program MAC...";
-                            temp = null;
+                            mac_str = null;
                             mac_byte = null;
                             if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                             {
                                 // assign_mac advances and rewrites the stored range under a shared
                                 // lock, so concurrent workers never get the same address.
-                                temp = Form_Main.mac_mgr.assign_mac();// from store mac file
-                                if (temp == null)
+                                mac_str = Form_Main.mac_mgr.assign_mac();// from store mac file
+                                if (mac_str == null)
                                 {
                                     _run_flag = false;
                                     status_arg.curr_doing = "get assign mac failed";
                                     _log_str += "get assigned failed\r\n";
                                     return;
                                 }
-                                mac_byte = myConvert.mac_str2byte(temp, ':');// mac hex byte stream
+                                mac_byte = myConvert.mac_str2byte(mac_str, ':');// mac hex byte stream
                                 // A MAC is 6 bytes, for example "00:13:48:00:00:2A" gives 00 13 48
                                 // 00 00 2A.
                                 if (mac_byte.Length != 6)
@@ -222,7 +222,7 @@ namespace Aport212PrdTool
                             }
                             else if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.BARCODE)// from manual input
                             {
-                                // With no handler attached, temp and mac_byte stay null and
+                                // With no handler attached, mac_str and mac_byte stay null and
                                 // change_bytes below still runs with null.
                                 if (fworkWaitMAC != null)
                                 {
@@ -238,16 +238,16 @@ namespace Aport212PrdTool
                                     // cancelled or the run stopped, _mac_input stays null.
                                     manager_thread.weh[status_arg.work_id].WaitOne();
 
-                                    temp = _mac_input;//from manual dialog
-                                    Console.WriteLine("mac input:" + temp);
-                                    if (temp == null)
+                                    mac_str = _mac_input;//from manual dialog
+                                    Console.WriteLine("mac input:" + mac_str);
+                                    if (mac_str == null)
                                     {
                                         _run_flag = false;
                                         status_arg.curr_doing = "get assign mac failed";
                                         _log_str += "get assigned failed\r\n";
                                         return;
                                     }
-                                    mac_byte = myConvert.mac_str2byte(temp, ':');// mac hex byte stream
+                                    mac_byte = myConvert.mac_str2byte(mac_str, ':');// mac hex byte stream
                                     if (mac_byte.Length != 6)
                                     {
                                         _run_flag = false;
@@ -258,7 +258,7 @@ namespace Aport212PrdTool
                                 }
                                 
                             }
-                            _log_str += temp + "\r\n";
+                            _log_str += mac_str + "\r\n";
                             // Patches the 6 MAC bytes into the image: 4 is the head size of the
                             // file, 1 the offset into its data.
                             download_proc.change_bytes(mac_byte, 4, 1, 6);// "filename head 4 byte"/"filedata offset-from 1"/len
