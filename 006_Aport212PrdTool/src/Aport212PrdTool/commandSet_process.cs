@@ -45,7 +45,7 @@ namespace Aport212PrdTool
 
                 int rLen;
                 int rtr_idx = 0;
-                string ss1 = "";
+                string found_line = "";
                 // Clears the receive side before sending, so leftover bytes from an earlier
                 // command cannot match a marker.
                 this.recv_clean();
@@ -65,14 +65,14 @@ namespace Aport212PrdTool
 
                         // The search runs over everything gathered so far, so a marker split
                         // across two reads is still found.
-                        if(myLibrary.yTool.myGeneral.search_string_in_bytes("A:",rBuf,rtr_idx,(byte)0x0D,ref ss1))
+                        if(myLibrary.yTool.myGeneral.search_string_in_bytes("A:",rBuf,rtr_idx,0x0D,ref found_line))
                         {
                             Console.Write("recv A:\r\n");
                             return myLibrary.yTool.myConvert.byte2str(rBuf, 0,rtr_idx);
                         }
                         // An error reply is returned as a string just like an accept, so callers
                         // must inspect the text to tell them apart.
-                        if (myLibrary.yTool.myGeneral.search_string_in_bytes("E:", rBuf, rtr_idx, (byte)0x0D, ref ss1))
+                        if (myLibrary.yTool.myGeneral.search_string_in_bytes("E:", rBuf, rtr_idx, 0x0D, ref found_line))
                         {
                             
                             Console.Write("recv E:\r\n");
@@ -88,13 +88,12 @@ namespace Aport212PrdTool
                 if (rtr_idx > 0)
                 {
                     Console.Write("recv_idx:" + rtr_idx + "\r\n");
-                    string aa = "";
+                    string hex_dump = "";
                     for (int idx1 = 0; idx1 < rtr_idx; idx1++)
                     {
-                        aa += rBuf[idx1].ToString("X") + ",";
+                        hex_dump += rBuf[idx1].ToString("X") + ",";
                     }
-                    Console.Write(aa+"\r\n");
-                    string ss = myLibrary.yTool.myConvert.byte2str(rBuf, 0, rtr_idx);
+                    Console.Write(hex_dump+"\r\n");
                 }
                 return null;
             }

@@ -102,7 +102,7 @@ namespace Aport212PrdTool
             int resp_len;
             string mac;
 
-            Remote = (EndPoint)new IPEndPoint(IPAddress.Any, 0);
+            Remote = new IPEndPoint(IPAddress.Any, 0);
             Socket UDPsocket = null;
 
             try
@@ -130,12 +130,12 @@ namespace Aport212PrdTool
                 // that as the end of the current attempt.
                 UDPsocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 1000);
 
-                IPEndPoint _iep = new IPEndPoint(IPAddress.Parse(remote_ip), 5000);
+                IPEndPoint dest_ep = new IPEndPoint(IPAddress.Parse(remote_ip), 5000);
                 byte[] cmd = { 0x55, 0x01, 0xAA };
 
                 for (int idx = 0; idx < 3; idx++)
                 {
-                    UDPsocket.SendTo(cmd, _iep);
+                    UDPsocket.SendTo(cmd, dest_ep);
 
                     while (_stop_flag == false)
                     {
@@ -194,7 +194,6 @@ namespace Aport212PrdTool
             int tmp_idx;
             int tmp_len;
             bool flag_loop;
-            String tmp = "";
             try
             {
                 if ((resp[0] != 0xAA) || (resp[resp_len - 1] != 0x55))
@@ -230,8 +229,7 @@ namespace Aport212PrdTool
 
                         if (tmp_len == 6)//MAC length=6
                         {
-                            tmp = myLibrary.yTool.myConvert.digital2str(resp, tmp_idx, tmp_len, 16,':',0x00);
-                            return tmp;
+                            return myLibrary.yTool.myConvert.digital2str(resp, tmp_idx, tmp_len, 16,':',0x00);
                         }
                         else
                         {
