@@ -138,8 +138,6 @@ namespace Aport212PrdTool
         /// </summary>
         void generic_update_UI(UI_TYPE type, object argv)
         {
-            string err_string;
-
             try
             {
                 if (this.InvokeRequired)
@@ -153,8 +151,7 @@ namespace Aport212PrdTool
             }
             catch (Exception err)
             {
-                err_string = "generic_update_UI Exception: " + err.Message + "\r\n";
-                MessageBox.Show(err_string);
+                MessageBox.Show("generic_update_UI Exception: " + err.Message + "\r\n");
             }
 
             return;
