@@ -52,15 +52,15 @@ namespace Aport212PrdTool
                 status_arg.work_id = wid;
                 // With a loader_mode other than 0 or 1, app_mode stays null and the itface read
                 // below throws, wrapped as "factorywork:".
-                if(app_cfg.loader_mode==0)
+                if(app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.CPU_LD)
                 {
                     app_mode = app_cfg.cpu_loader;
                 }
-                else if (app_cfg.loader_mode==1)
+                else if (app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.DEVICE_LD)
                 {
                     app_mode = app_cfg.device_loader;
                 }
-                if (app_mode.itface == 0)
+                if (app_mode.itface == (int)App_Settings.LD_IF_TYPE.IF_SERIAL)
                 {
                     // work_id indexes host_COM_list and the manager's weh array, so it must be
                     // below the port count.
@@ -127,19 +127,19 @@ namespace Aport212PrdTool
         {
             try
             {
-                string temp;
-                long i;
+                string mac_str;
+                int i;
                 byte[] mac_byte;
                 int ret = 0;
                 
                 _run_flag = true;
                 _log_str += "Begin:";
-                if (app_mode.itface==0)
+                if (app_mode.itface==(int)App_Settings.LD_IF_TYPE.IF_SERIAL)
                 {
                     download_proc = new serial_download(app_cfg, status_arg.work_id, dl_report_callback, report_log);
                     _log_str += "serial download\r\n";
                 }
-                else if (app_mode.itface == 1)
+                else if (app_mode.itface == (int)App_Settings.LD_IF_TYPE.IF_ETHERNET)
                 {
                     // net_download is created without the callbacks, so progress and log lines
                     // come only from the serial path.
@@ -174,42 +174,42 @@ namespace Aport212PrdTool
                 // running is ended by download_proc.stop().
                 for (i = 0; i < app_mode.itemlist.Count && _run_flag == true; i++)
                 {
-                    status_arg.curr_doing = "download:" + app_mode.itemlist[(int)i];
-                    _log_str += "[" + i + "]: download:" + app_mode.itemlist[(int)i] + "\r\n";
+                    status_arg.curr_doing = "download:" + app_mode.itemlist[i];
+                    _log_str += "[" + i + "]: download:" + app_mode.itemlist[i] + "\r\n";
                     // Returns only a bare file name; file_dir is prepended at transmit, so
                     // file_dir must end with a path separator.
-                    filename = get_filename(app_mode.itemlist[(int)i].ToString(), app_mode.file_dir);
+                    filename = get_filename(app_mode.itemlist[i].ToString(), app_mode.file_dir);
                     if (filename == null)
                     {
                         _run_flag = false;
-                        status_arg.curr_doing = "no file:" + app_mode.itemlist[(int)i];
+                        status_arg.curr_doing = "no file:" + app_mode.itemlist[i];
                         _log_str += "filename null\r\n";
                         return;
                     }
                     _log_str += "filename:" + filename + "\r\n";
 
-                    if (app_mode.itemlist[(int)i].Equals("eeprom")==true)
+                    if (app_mode.itemlist[i].Equals("eeprom")==true)
                     {
                         // prg_mac 0 leaves the eeprom image as stored; 2 takes the next address
                         // from the stored range; 1 waits for an operator to type one.
-                        if (app_mode.prg_mac != 0)
+                        if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                         {
                             _log_str += "program MAC...";
-                            temp = null;
+                            mac_str = null;
                             mac_byte = null;
-                            if (app_mode.prg_mac == 2)
+                            if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.AUTO_INC)
                             {
                                 // assign_mac advances and rewrites the stored range under a shared
                                 // lock, so concurrent workers never get the same address.
-                                temp = Form_Main.mac_mgr.assign_mac();// from store mac file
-                                if (temp == null)
+                                mac_str = Form_Main.mac_mgr.assign_mac();// from store mac file
+                                if (mac_str == null)
                                 {
                                     _run_flag = false;
                                     status_arg.curr_doing = "get assign mac failed";
                                     _log_str += "get assigned failed\r\n";
                                     return;
                                 }
-                                mac_byte = myConvert.mac_str2byte(temp, ':');// mac hex byte stream
+                                mac_byte = myConvert.mac_str2byte(mac_str, ':');// mac hex byte stream
                                 // A MAC is 6 bytes, for example "00:13:48:00:00:2A" gives 00 13 48
                                 // 00 00 2A.
                                 if (mac_byte.Length != 6)
@@ -220,9 +220,9 @@ namespace Aport212PrdTool
                                     return;
                                 }
                             }
-                            else if (app_mode.prg_mac == 1)// from manual input
+                            else if (app_mode.prg_mac == (int)App_Settings.PMAC_TYPE.BARCODE)// from manual input
                             {
-                                // With no handler attached, temp and mac_byte stay null and
+                                // With no handler attached, mac_str and mac_byte stay null and
                                 // change_bytes below still runs with null.
                                 if (fworkWaitMAC != null)
                                 {
@@ -238,16 +238,16 @@ namespace Aport212PrdTool
                                     // cancelled or the run stopped, _mac_input stays null.
                                     manager_thread.weh[status_arg.work_id].WaitOne();
 
-                                    temp = _mac_input;//from manual dialog
-                                    Console.WriteLine("mac input:" + temp);
-                                    if (temp == null)
+                                    mac_str = _mac_input;//from manual dialog
+                                    Console.WriteLine("mac input:" + mac_str);
+                                    if (mac_str == null)
                                     {
                                         _run_flag = false;
                                         status_arg.curr_doing = "get assign mac failed";
                                         _log_str += "get assigned failed\r\n";
                                         return;
                                     }
-                                    mac_byte = myConvert.mac_str2byte(temp, ':');// mac hex byte stream
+                                    mac_byte = myConvert.mac_str2byte(mac_str, ':');// mac hex byte stream
                                     if (mac_byte.Length != 6)
                                     {
                                         _run_flag = false;
@@ -258,18 +258,18 @@ namespace Aport212PrdTool
                                 }
                                 
                             }
-                            _log_str += temp + "\r\n";
+                            _log_str += mac_str + "\r\n";
                             // Patches the 6 MAC bytes into the image: 4 is the head size of the
                             // file, 1 the offset into its data.
                             download_proc.change_bytes(mac_byte, 4, 1, 6);// "filename head 4 byte"/"filedata offset-from 1"/len
                         }
                     }
-                    else if (app_mode.itemlist[(int)i].Equals("firmware")==true)
+                    else if (app_mode.itemlist[i].Equals("firmware")==true)
                     {
                         Console.WriteLine("app_mode.itemlist[i] firmware");
                     }
                     _log_str += "transmit...";
-                    download_proc.transmit(app_mode.file_dir + filename, app_mode.itemlist[(int)i].ToString());
+                    download_proc.transmit(app_mode.file_dir + filename, app_mode.itemlist[i].ToString());
                     _log_str += "ok\r\n";
                 } // end of itemlist transmit
 
@@ -483,7 +483,7 @@ namespace Aport212PrdTool
                 FileInfo[] files = di.GetFiles();
                 if (type.Equals("eeprom")==true)
                 {
-                    if (app_mode.prg_mac != 0)
+                    if (app_mode.prg_mac != (int)App_Settings.PMAC_TYPE.NONE)
                     {
                         target = "factory_eedata";
                     }
@@ -494,7 +494,7 @@ namespace Aport212PrdTool
                 }
                 else if(type.Equals("firmware")==true)
                 {
-                    if(app_cfg.loader_mode==0)
+                    if(app_cfg.loader_mode==(int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "fwb";
                     }
@@ -505,7 +505,7 @@ namespace Aport212PrdTool
                 }
                 else if (type.Equals("loader")==true)
                 {
-                    if (app_cfg.loader_mode == 0)
+                    if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "ldb";
                     }
@@ -516,7 +516,7 @@ namespace Aport212PrdTool
                 }
                 else if (type.Equals("merge") == true)
                 {
-                    if (app_cfg.loader_mode == 0)
+                    if (app_cfg.loader_mode == (int)App_Settings.LD_MODE_TYPE.CPU_LD)
                     {
                         target = "mgb";
                     }
