@@ -333,27 +333,27 @@ namespace DormeVan
                     Console.WriteLine("opmode:" + d_set.support_opmode);
                     if (value.IndexOf("0+1+2") >= 0)
                     {
-                        d_set.type_class = 0;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.MB_GATEWAY;
                     }
                     else if (value.IndexOf("6+7+8") >= 0)
                     {
-                        d_set.type_class = 1;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.MB_IO;
                     }
                     else if (value.IndexOf("9") >= 0)
                     {
-                        d_set.type_class = 2;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.USER_PRG;
                     }
                     else if(value.Equals("6"))
                     {
-                        d_set.type_class = 3;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.MB_TCP;
                     }
                     else if(value.Equals("a"))
                     {
-                        d_set.type_class = 4;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.MQTT_RM;
                     }
                     else if(value.Equals("b"))
                     {
-                        d_set.type_class = 5;
+                        d_set.type_class = (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX;
                         Console.WriteLine("MQTT_BLUEMIX");
                     }
                 }
@@ -1527,7 +1527,7 @@ namespace DormeVan
                     _prg_value += 2;
                 }       // end of get MQTT setting
 
-                if(d_set.type_class == 4)
+                if(d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
                 {
                     cmd_arr[0] = "G:all_mqtt_rm=\r\n";
                     // convert string to byte array
@@ -1559,7 +1559,7 @@ namespace DormeVan
                     _prg_value += 2;
                 }       // end of get MQTT remote master setting
 
-                if(d_set.type_class == 5)
+                if(d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                 {
                     // BLUEMIX
                     // G:all_bmix=
@@ -2655,7 +2655,7 @@ namespace DormeVan
                     }
                 }
 
-                if (d_set.type_class == 0)
+                if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY)
                 {
                     // uart configuration
                     for (int i = 0; i < d_set.uart_cfg.Length; i++)
@@ -2700,8 +2700,8 @@ namespace DormeVan
                             cmd_str += "&pt_u" + (i + 1) + "rp=" + d_set.uart_cfg[i].client.rport;
                         }
                     }   // end of for loop
-                }   // end of if (d_set.type_class == 0)
-                else if (d_set.type_class == 4)
+                }   // end of if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY)
+                else if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
                 {
                     // Remote Master
                     // uart configuration
@@ -2718,8 +2718,8 @@ namespace DormeVan
                         cmd_str += "&dc_u" + (i + 1) + "dp=" + d_set.uart_cfg[i].DP_Dc;
                         cmd_str += "&ck_u" + (i + 1) + "dpcfg=" + d_set.uart_cfg[i].dpcfg;
                     }
-                }   // end of if (d_set.type_class == 4)
-                else if (d_set.type_class == 1)
+                }   // end of if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
+                else if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO)
                 {
                     cmd_str += "&cmb_u" + (1) + "op=" + d_set.uart_cfg[0].opmode;
                     if (d_set.uart_cfg[0].opmode == 7 ||
@@ -2742,11 +2742,11 @@ namespace DormeVan
                         pp1 = pp1 + (d_set.do_power_on_value[i] << i);
                     }
                     cmd_str += "&u8_povp=" + pp1;
-                }   // end of if (d_set.type_class == 1)
-                else if (d_set.type_class == 3)
+                }   // end of if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO)
+                else if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_TCP)
                 {
                     cmd_str += "&pt_u" + (1) + "mslp=" + d_set.uart_cfg[0].MBSPort;
-                }   // end of if (d_set.type_class == 3)
+                }   // end of if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_TCP)
                 cmd_str += "\r\n";
 
                 if (send_cmd_set_1(cmd_str) != 0)
@@ -2757,7 +2757,7 @@ namespace DormeVan
                 if (d_set.WebPortEn == 1)
                 {
                     cmd_str += "&pt_web=" + d_set.WebPort;
-                    if(d_set.type_class != 5)
+                    if(d_set.type_class != (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                         cmd_str += "&tm_web_idle=" + d_set.WebPortIdleTmout;
                     cmd_str += "&tm_web_alv=" + d_set.WebPortAliveTmout;
                 }
@@ -2770,9 +2770,9 @@ namespace DormeVan
                     cmd_str += "&tm_tcmd_alv=" + d_set.CommandPortAliveTmout;
                 }
 
-                if (d_set.type_class != 2)
+                if (d_set.type_class != (int)Device_Settings.CLASS_TYPE.USER_PRG)
                 {
-                    if (d_set.type_class == 5)
+                    if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                     {
                         cmd_str += "&pt_db_msg=" + d_set.ConsoleMsgOpt;
                     }
@@ -2804,7 +2804,7 @@ namespace DormeVan
                     cmd_str += "&ip_ft_nm" + i + "=" + d_set.ft_ip[i].netmask;
                 }
 
-                if (d_set.type_class == 0)
+                if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY)
                 {
                     for (int i = 0; i < d_set.uart_cfg.Length; i++)
                     {
@@ -2818,7 +2818,7 @@ namespace DormeVan
                 if (send_cmd_set_1(cmd_str) != 0)
                     return -1;
 
-                if (d_set.type_class == 0)
+                if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MB_GATEWAY)
                 {
                     // MODBUS table
                     // ip_ux_n: u=1~2, n=0~31
@@ -2896,7 +2896,7 @@ namespace DormeVan
                     }
                     cmd_str = cmd_str + "&u8_povp=" + dbm;
 
-                    if (d_set.type_class == 5)
+                    if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                     {
                         cmd_str += "&txt_bmvp=";
                         for (int i=0;i<d_set.spt_hw.digital_output;i++)
@@ -2923,7 +2923,7 @@ namespace DormeVan
                         return -1;
                 }
 
-                if(d_set.type_class == 4)
+                if(d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
                 {
                     cmd_str = "S:";
                     cmd_str = cmd_str + "txt_mqtt_rm_local_key=" + d_set.mqtt_rm.local_key;
@@ -2938,7 +2938,7 @@ namespace DormeVan
                         return -1;
                 }
 
-                if(d_set.type_class == 5)
+                if(d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                 {
                     cmd_str = "S:";
                     cmd_str = cmd_str + "txt_bmorg=" + d_set.blmix_app.org;
@@ -3117,7 +3117,7 @@ namespace DormeVan
                 if (d_set.spt_hw.digital_output > 0)
                 {
                     cmd_str = "S:";
-                    if (d_set.type_class == 5)
+                    if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                     {
                         cmd_str += "&txt_bmvp=";
                         for (int i = 0; i < d_set.spt_hw.digital_output; i++)
