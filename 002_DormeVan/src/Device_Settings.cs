@@ -78,7 +78,7 @@ namespace DormeVan
         /// <summary>
         /// Sized 6, matching MYDEFINE.SENALARM_MAX.
         /// </summary>
-        public alarm_sensor_class[] alarm_sensor_list = new alarm_sensor_class[6];
+        public alarm_sensor_class[] alarm_sensor_list = new alarm_sensor_class[(int)MYDEFINE.SENALARM_MAX];
         public alarm_di_class[] alarm_di_list = new alarm_di_class[16];
         public alarm_ai_class[] alarm_ai_list = new alarm_ai_class[16];
         public alarm_tc_class[] alarm_tc_list = new alarm_tc_class[16];
