@@ -1204,22 +1204,22 @@ namespace DormeVan
             string value = null;
             string bmt_token = "";
 
-            string s1;
+            string resp_text;
 
             string[] tok_arr;
-            int tmp;
+            int eq_pos;
             int res;
 
             // skip 'A:' and '\r\n', start from [2]
 
             try
             {
-                s1 = myConvert.byte2str(resp_buf, 2, len - 4);
+                resp_text = myConvert.byte2str(resp_buf, 2, len - 4);
 
-                tok_arr = s1.ToString().Split('&');
+                tok_arr = resp_text.Split('&');
                 if (tok_arr.Length <= 0)
                 {
-                    _error_msg = "response: " + s1;
+                    _error_msg = "response: " + resp_text;
                     return -10;
                 }
 
@@ -1228,8 +1228,8 @@ namespace DormeVan
                     if (tok_arr[i] == "" || tok_arr[i] == null)
                         continue;
 
-                    tmp = tok_arr[i].IndexOf("=");
-                    if (tmp == -1)
+                    eq_pos = tok_arr[i].IndexOf("=");
+                    if (eq_pos == -1)
                     {
                         // blue mix token
                         if (bmt_token.Length > 0)
@@ -1247,10 +1247,10 @@ namespace DormeVan
                         bmt_token = "";
                     }
 
-                    name = tok_arr[i].Substring(0, tmp);
+                    name = tok_arr[i].Substring(0, eq_pos);
 
-                    if (tmp < tok_arr[i].Length)
-                        value = tok_arr[i].Substring(tmp + 1);
+                    if (eq_pos < tok_arr[i].Length)
+                        value = tok_arr[i].Substring(eq_pos + 1);
 
                     if (name.Equals("txt_bmtoken"))
                     {
@@ -1382,10 +1382,10 @@ namespace DormeVan
                         if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                         {
                             // Get configurations
-                            int len = parse_resp(recv_buf, rlen);
-                            if (len < 0)
-                                return len;
-                            if (len == 2)   // need login
+                            int ret = parse_resp(recv_buf, rlen);
+                            if (ret < 0)
+                                return ret;
+                            if (ret == 2)   // need login
                                 break;
                         }
                         else
@@ -1419,9 +1419,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len != 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret != 0)
+                            return ret;
                     }
                     else
                     {
@@ -1452,9 +1452,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1484,9 +1484,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1516,9 +1516,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1548,9 +1548,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1582,9 +1582,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1612,9 +1612,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -1643,9 +1643,9 @@ namespace DormeVan
                         if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                         {
                             // Get configurations
-                            int len = parse_resp(recv_buf, rlen);
-                            if (len < 0)
-                                return len;
+                            int ret = parse_resp(recv_buf, rlen);
+                            if (ret < 0)
+                                return ret;
                         }
                         else
                         {
@@ -1675,9 +1675,9 @@ namespace DormeVan
                         if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                         {
                             // Get configurations
-                            int len = parse_resp(recv_buf, rlen);
-                            if (len < 0)
-                                return len;
+                            int ret = parse_resp(recv_buf, rlen);
+                            if (ret < 0)
+                                return ret;
                         }
                         else
                         {
@@ -1708,9 +1708,9 @@ namespace DormeVan
                         if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                         {
                             // Get configurations
-                            int len = parse_resp(recv_buf, rlen);
-                            if (len < 0)
-                                return len;
+                            int ret = parse_resp(recv_buf, rlen);
+                            if (ret < 0)
+                                return ret;
                         }
                         else
                         {
@@ -1740,9 +1740,9 @@ namespace DormeVan
                         if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                         {
                             // Get configurations
-                            int len = parse_resp(recv_buf, rlen);
-                            if (len < 0)
-                                return len;
+                            int ret = parse_resp(recv_buf, rlen);
+                            if (ret < 0)
+                                return ret;
                         }
                         else
                         {
@@ -1772,9 +1772,9 @@ namespace DormeVan
                     if (recv_buf[0] == 'A' && recv_buf[1] == ':')
                     {
                         // Get configurations
-                        int len = parse_resp(recv_buf, rlen);
-                        if (len < 0)
-                            return len;
+                        int ret = parse_resp(recv_buf, rlen);
+                        if (ret < 0)
+                            return ret;
                     }
                     else
                     {
@@ -2621,7 +2621,7 @@ namespace DormeVan
         public int save_cmd_set_1()
         {
             string cmd_str = null;
-            string str2 = null;
+            string tbl_str = null;
             int pp1 = 0;
 
             try
@@ -2826,10 +2826,10 @@ namespace DormeVan
                     for (int i = 0; i < 7; i++)
                     {
                         cmd_str = "S:";
-                        str2 = cmd_mb_tbl(i);
-                        if (str2 == "")
+                        tbl_str = cmd_mb_tbl(i);
+                        if (tbl_str == "")
                             break;
-                        cmd_str = cmd_str + str2 + "\r\n";
+                        cmd_str = cmd_str + tbl_str + "\r\n";
 
                         if (send_cmd_set_1(cmd_str) != 0)
                             return -1;
