@@ -143,10 +143,10 @@ namespace DormeVan
         /// </summary>
         public int recv_process(ref byte[] rbuf, int maxlen, ref int rlen)
         {
-            byte[] frameBuf = new byte[256];
+            byte[] read_buf = new byte[256];
 
-            int len = 0;
-            int rlen1 = 0;
+            int frame_cnt = 0;
+            int frame_data_len = 0;
 
             try
             {
@@ -156,15 +156,15 @@ namespace DormeVan
                     return -1;
                 }
 
-                int rlen2 = serial_port.Read(frameBuf, 0, frameBuf.Length);
+                int read_len = serial_port.Read(read_buf, 0, read_buf.Length);
 
-                if (rlen2 > 0)
+                if (read_len > 0)
                 {
                     dbg_str = serial_port.PortName+" recv: ";
-                    for (int i = 0; i < rlen2; i++ )
+                    for (int i = 0; i < read_len; i++ )
                     {
-                        data_buf[data_buf_idx++] = (Byte)frameBuf[i];
-                        dbg_str += frameBuf[i].ToString("X2") + ", ";
+                        data_buf[data_buf_idx++] = read_buf[i];
+                        dbg_str += read_buf[i].ToString("X2") + ", ";
                         
                         // Overflow drops the whole partial frame, including the byte just stored,
                         // and stops scanning this read; the remaining bytes of this read are
@@ -181,7 +181,7 @@ namespace DormeVan
                         switch (frame_flag)
                         {
                             case 0:
-                                if (frameBuf[i] == 0x0D)
+                                if (read_buf[i] == 0x0D)
                                 {
                                     frame_flag = 1;
                                 }
@@ -191,15 +191,15 @@ namespace DormeVan
                             default:
                                 continue;
                         }
-                        if (frameBuf[i] == 0x0A) 
+                        if (read_buf[i] == 0x0A) 
                         {
                             // Each completed frame, including its ':' and CR LF, follows the
                             // ones before it in rbuf; one that would pass maxlen is dropped.
-                            if (rlen1 + data_buf_idx <= maxlen)
+                            if (frame_data_len + data_buf_idx <= maxlen)
                             {
-                                Array.Copy(data_buf, 0, rbuf, rlen1, data_buf_idx);
-                                rlen1 += data_buf_idx;
-                                len++;
+                                Array.Copy(data_buf, 0, rbuf, frame_data_len, data_buf_idx);
+                                frame_data_len += data_buf_idx;
+                                frame_cnt++;
                             }
 
                             buf_init();
@@ -208,11 +208,11 @@ namespace DormeVan
                         // the next CR.
                         frame_flag = 0;
                     }
-                    dbg_str = dbg_str += "\r\n";
+                    dbg_str += "\r\n";
                     change_main_ui_callback(0, dbg_str);
                 }
-                rlen = rlen1;
-                return len;
+                rlen = frame_data_len;
+                return frame_cnt;
             }
             catch (TimeoutException)
             {

@@ -104,7 +104,7 @@ namespace DormeVan
         /// </summary>
         public int recv_process(ref byte[] rbuf, int maxlen, ref int rlen)
         {
-            int len = 0;
+            int frame_cnt = 0;
 
             try
             {
@@ -116,10 +116,10 @@ namespace DormeVan
                 rlen = tcp_func.recv(rbuf, maxlen);
                 if (rlen > 0)
                 {
-                    len++;
+                    frame_cnt++;
                 }
 
-                return len;
+                return frame_cnt;
             }
             catch (System.Exception ex)
             {
@@ -143,9 +143,9 @@ namespace DormeVan
                 pro_buf[len++] = 0x00;
                 // The length field counts the bytes that follow it, one per non-empty entry. For
                 // example, "01 03 00 00 00 02" gives a length of 6.
-                int tmp_len = Array.FindAll(cmd_buf, s => s != "" && s != null).Length;
-                pro_buf[len++] = (byte)((tmp_len & 0xFF00) >> 8);
-                pro_buf[len++] = (byte)(tmp_len & 0x00FF);
+                int mbap_len = Array.FindAll(cmd_buf, s => s != "" && s != null).Length;
+                pro_buf[len++] = (byte)((mbap_len & 0xFF00) >> 8);
+                pro_buf[len++] = (byte)(mbap_len & 0x00FF);
 
                 for (int i = 0; i < cmd_buf.Length; i++)
                 {
