@@ -1,9 +1,6 @@
 using System;
 using System.IO.Ports;
 
-using publicData = DormeVan.publicData;
-using myClass = myLibrary.yTool.myGeneral;
-
 namespace DormeVan
 {
     /// <summary>
@@ -233,7 +230,7 @@ namespace DormeVan
                 else if (com_cfg.Parity.Equals("SPACE"))
                     serial_port.Parity = Parity.Space;
 
-                serial_port.DataBits = (Int16)Convert.ToInt16(com_cfg.DataBits);
+                serial_port.DataBits = Convert.ToInt16(com_cfg.DataBits);
 
                 if (com_cfg.StopBits.Equals("2"))
                     serial_port.StopBits = StopBits.Two;

@@ -1,7 +1,5 @@
 using System;
 
-using myClass = myLibrary.yTool.myGeneral;
-
 namespace DormeVan
 {
     /// <summary>
