@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using myClass = myLibrary.yTool.myGeneral;
+using myGeneral = myLibrary.yTool.myGeneral;
 using myConvert = myLibrary.yTool.myConvert;
 
 namespace DormeVan
@@ -46,7 +46,7 @@ namespace DormeVan
                     return 0;
 
                 // Only IPv4 addresses are used, because the socket is created for InterNetwork.
-                IPAddress[] ipAddr = myClass.get_system_ip();
+                IPAddress[] ipAddr = myGeneral.get_system_ip();
                 for (int i = 0; i < ipAddr.Length; i++)
                 {
                     if (ipAddr[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
@@ -56,8 +56,8 @@ namespace DormeVan
                     // this local address before each pass. A broadcast target needs neither step.
                     if (ip_str.Equals("255.255.255.255") == false)
                     {
-                        myClass.delete_route(ip_str);
-                        myClass.add_route(ip_str, ipAddr[i].ToString());
+                        myGeneral.delete_route(ip_str);
+                        myGeneral.add_route(ip_str, ipAddr[i].ToString());
                     }
 
                     udp_cmd_proc(ip_str, ipAddr[i]);
@@ -78,7 +78,7 @@ namespace DormeVan
                 try
                 {
                     if (ip_str.Equals("255.255.255.255") == false)
-                        myClass.delete_route(ip_str);
+                        myGeneral.delete_route(ip_str);
                 }
                 catch { }
                 throw ex;
@@ -183,7 +183,6 @@ namespace DormeVan
         {
             int i, len;
             bool go_flag;
-            string dbg_str = "";
             if (resp_len == 0 || resp[0] != 0xAA || resp[resp_len - 1] != 0x55)
                 return false;
             // The sender's address is the IP by default, and a 4-byte tag 2 record replaces it.
@@ -214,8 +213,7 @@ namespace DormeVan
                         // it.
                         if (len == 6)
                         {
-                            dbg_str = myConvert.digital2str(resp, i, len, 16, '-', 0);
-                            dev_info.MAC = dbg_str;
+                            dev_info.MAC = myConvert.digital2str(resp, i, len, 16, '-', 0);
                         }
                         i += len;
                         break;
@@ -236,8 +234,7 @@ namespace DormeVan
                         i++;
                         if (len == 4)
                         {
-                            dbg_str = myConvert.digital2str(resp, i, len, 10, '.', 0);
-                            dev_info.IP = dbg_str;
+                            dev_info.IP = myConvert.digital2str(resp, i, len, 10, '.', 0);
                         }
                         i += len;
                         break;
@@ -258,8 +255,7 @@ namespace DormeVan
                         i++;
                         if (len == 4)
                         {
-                            dbg_str = myConvert.digital2str(resp, i, len, 10, '.', 0);
-                            dev_info.Netmask  = dbg_str;
+                            dev_info.Netmask = myConvert.digital2str(resp, i, len, 10, '.', 0);
                         }
                         i += len;
                         break;
@@ -280,8 +276,7 @@ namespace DormeVan
                         i++;
                         if (len == 4)
                         {
-                            dbg_str = myConvert.digital2str(resp, i, len, 10, '.', 0);
-                            dev_info.Gateway = dbg_str;
+                            dev_info.Gateway = myConvert.digital2str(resp, i, len, 10, '.', 0);
                         }
                         i += len;
                         break;
