@@ -140,7 +140,7 @@ namespace DormeVan
         int convert_file(String filefullname, int file_idx)
         {
             FileStream fs_in = null;
-            long pos = 0, pos1 = 0;
+            long pos = 0, body_pos = 0;
             byte[] idx_buf = new byte[32];
 
             try
@@ -155,7 +155,7 @@ namespace DormeVan
                 String relativeFileName =
                     filefullname.Substring(_src_dir.Length - 1).Replace("\\", "/");
 
-                msg.Remove(0, msg.Length); ;
+                msg.Remove(0, msg.Length);
 
                 msg.Append("convert:" + relativeFileName);
 
@@ -169,7 +169,7 @@ namespace DormeVan
                 myConvert.ascii_str2byte(relativeFileName, ref buf, 0, relativeFileName.Length);
                 pos = relativeFileName.Length;
                 buf[pos++] = 0x00;
-                pos1 = pos;
+                body_pos = pos;
 
                 System.Text.StringBuilder sb = new System.Text.StringBuilder("HTTP/1.1 200 OK\r\n");
                 sb.Append("Last-Modified: "); // Wed, 26 Jul 2006 11:59:35 GMT
@@ -178,7 +178,7 @@ namespace DormeVan
                 sb.Append("\r\nAccept-Ranges: bytes\r\n");
 
                 String fileType;
-                int help = 0;
+                int no_http_header = 0;
                 int dot_pos = relativeFileName.LastIndexOf('.');
                 if (dot_pos == -1)
                 {
@@ -218,7 +218,7 @@ namespace DormeVan
                 else if (fileType.Equals("plain") == true)
                 {
                     // Files with a ".plain" extension are stored with no HTTP header at all.
-                    help = 1;
+                    no_http_header = 1;
                 }
                 else
                 {
@@ -229,7 +229,7 @@ namespace DormeVan
                 sb.Append(Convert.ToString(fs_in.Length) + "\r\n");
                 sb.Append("connection: Keep-Alive\r\n\r\n");
 
-                if (help != 1)
+                if (no_http_header != 1)
                 {
                     myConvert.ascii_str2byteL(sb.ToString(), ref buf, pos, sb.Length);
                     pos += sb.Length;
@@ -250,15 +250,15 @@ namespace DormeVan
 
                 // Body offset is the data start plus the name and its NUL; the body length covers
                 // the HTTP header and the content.
-                idx_buf[i++] = (Byte)(((fsIdx + pos1) >> 24) & 0xFF);
-                idx_buf[i++] = (Byte)(((fsIdx + pos1) >> 16) & 0xFF);
-                idx_buf[i++] = (Byte)(((fsIdx + pos1) >> 8) & 0xFF);
-                idx_buf[i++] = (Byte)((fsIdx + pos1) & 0xFF);
+                idx_buf[i++] = (Byte)(((fsIdx + body_pos) >> 24) & 0xFF);
+                idx_buf[i++] = (Byte)(((fsIdx + body_pos) >> 16) & 0xFF);
+                idx_buf[i++] = (Byte)(((fsIdx + body_pos) >> 8) & 0xFF);
+                idx_buf[i++] = (Byte)((fsIdx + body_pos) & 0xFF);
 
-                idx_buf[i++] = (Byte)(((pos - pos1) >> 24) & 0xFF);
-                idx_buf[i++] = (Byte)(((pos - pos1) >> 16) & 0xFF);
-                idx_buf[i++] = (Byte)(((pos - pos1) >> 8) & 0xFF);
-                idx_buf[i++] = (Byte)((pos - pos1) & 0xFF);
+                idx_buf[i++] = (Byte)(((pos - body_pos) >> 24) & 0xFF);
+                idx_buf[i++] = (Byte)(((pos - body_pos) >> 16) & 0xFF);
+                idx_buf[i++] = (Byte)(((pos - body_pos) >> 8) & 0xFF);
+                idx_buf[i++] = (Byte)((pos - body_pos) & 0xFF);
 
                 fsIdx += pos;
 
