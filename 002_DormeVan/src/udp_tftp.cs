@@ -234,7 +234,7 @@ namespace DormeVan
 
             int slen = 0;
             int rlen;
-            bool run_flag = true;
+            bool more_blocks = true;
             int j;
             int retry;
 
@@ -245,7 +245,7 @@ namespace DormeVan
                 sbuf[0] = 0x00;
                 sbuf[1] = 0x03; // Data (DATA)
 
-                while (_run_flag && run_flag != false)
+                while (_run_flag && more_blocks != false)
                 {
                     ++block_no;
 
@@ -258,7 +258,7 @@ namespace DormeVan
                     // multiple sends a header-only packet, which ends the transfer.
                     if ((slen = file_stream.Read(sbuf, 4, 0x0400)) < 0x0400)
                     {
-                        run_flag = false;
+                        more_blocks = false;
                     }
                     slen += 4;
 
