@@ -63,7 +63,7 @@ namespace DormeVan
             dt_devList.Rows.Add(dev_count + 1, d_info.Model_Name, d_info.IP, d_info.MAC, d_info.Netmask, d_info.Gateway, d_info.Device_Name,
                 d_info.PasswordFlag ? "Yes" : "No", d_info.ID, d_info.CommandPort, d_info.CommandEnable, d_info.CommandSet,
                 d_info.supportUserWeb ? "Yes" : "No", "0x" + d_info.WebBase.ToString("X8"), d_info.copy(), null);
-            show_dbg_msg_callback(0, "add device: " + d_info.MAC + "\r\n");
+            show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, "add device: " + d_info.MAC + "\r\n");
             return true;
         }
 

@@ -35,7 +35,7 @@ namespace DormeVan
                 if (ip_str == null || ip_str.Equals(""))
                     return 0;
 
-                show_dbg_msg_callback(0, "Search...\r\n");
+                show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, "Search...\r\n");
 
                 _stop_flag = false;
 
@@ -67,7 +67,7 @@ namespace DormeVan
                     
                 }
 
-                show_dbg_msg_callback(0, "Search end\r\n");
+                show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, "Search end\r\n");
 
                 return 0;
             }
@@ -115,7 +115,7 @@ namespace DormeVan
                 if (sys_ip != null)
                 {
                     dbg_str = "Bind:" + sys_ip.ToString() + "\r\n";
-                    show_dbg_msg_callback(0, dbg_str);
+                    show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, dbg_str);
                     // Binds to local port 2000 on the chosen address so replies come back on that
                     // interface.
                     IPEndPoint bind_ep = new IPEndPoint(sys_ip, 2000);
@@ -144,7 +144,7 @@ namespace DormeVan
                             dev_info.clear();
                             if (parse_resp(resp, resp_len, (IPEndPoint)ripep) == true)
                             {
-                                show_dbg_msg_callback(6, dev_info);
+                                show_dbg_msg_callback((int)Form_Search.UI_TYPE.ADD_LIST, dev_info);
                                 if (udp_client.EnableBroadcast == false)
                                     break;
 
