@@ -287,7 +287,7 @@ namespace DormeVan
             {
                 if ((e.KeyChar >= 97) && (e.KeyChar <= 102))
                 {
-                    e.KeyChar = (char)((int)e.KeyChar - 32);
+                    e.KeyChar = (char)(e.KeyChar - 32);
                 }
             }
             else
@@ -787,7 +787,7 @@ namespace DormeVan
                     return;
                 }
 
-                t_num = pinstr.ToString().Split(' ');
+                t_num = pinstr.Split(' ');
 
                 // An empty prefix splits into a single token and is rejected here.
                 if (t_num.Length < 2)
@@ -1105,7 +1105,7 @@ namespace DormeVan
                     else if (pos == 1)
                     {
                         pos = 0;
-                        data_tmp[data_len++] += (byte)ch;
+                        data_tmp[data_len++] += ch;
                     }
                 }
 
@@ -1148,7 +1148,7 @@ namespace DormeVan
             {
                 return;
             }
-            t_num = (s.ToString()).Split(' ');
+            t_num = s.Split(' ');
             if ((t_num == null) || (t_num.Length < 2))
             {
                 return;

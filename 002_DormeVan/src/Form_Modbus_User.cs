@@ -355,7 +355,7 @@ namespace DormeVan
             exec_start_thread.Start();
         }
 
-        Form_Modbus_User.dg_exec_proc exec_process = null;
+        dg_exec_proc exec_process = null;
         System.Threading.Thread exec_start_thread = null;
         System.Threading.Thread exec_thread = null;
         bool _run_flag = false;
@@ -554,7 +554,7 @@ namespace DormeVan
                         // token aborts the whole send, with nothing transmitted.
                         if (argv[k].Length != 2)
                         {
-                            dbg_str = "Invalid command: " + argv[k].ToString();
+                            dbg_str = "Invalid command: " + argv[k];
                             show_dbg_msg_callback(1, dbg_str);
                             return;
                         }
@@ -564,7 +564,7 @@ namespace DormeVan
                         }
                         catch (Exception)
                         {
-                            dbg_str = "Invalid command: " + argv[k].ToString();
+                            dbg_str = "Invalid command: " + argv[k];
                             show_dbg_msg_callback(1, dbg_str);
                             return;
                         }
@@ -828,7 +828,7 @@ namespace DormeVan
             {
                 return;
             }
-            tSplit = s.ToString().Split(' ');
+            tSplit = s.Split(' ');
             // show_recvdata ends every byte with a space, so even a one-byte frame "01 " splits
             // into two entries and passes this check. The empty entries are skipped below.
             if (tSplit == null || tSplit.Length < 2)

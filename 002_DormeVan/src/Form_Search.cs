@@ -436,7 +436,7 @@ namespace DormeVan
 				if ((e.RowIndex < 0) || (e.RowIndex > dev_list.dev_count))
 					return;
 
-				this.dev_list.select_idx = (int)(e.RowIndex);
+				this.dev_list.select_idx = e.RowIndex;
 				config_device();
 			}
 			catch (Exception ee)
@@ -454,24 +454,24 @@ namespace DormeVan
 					return;
 
 				// A click enables all three device actions for the clicked row.
-				dev_list.select_idx = (int)(e.RowIndex);
+				dev_list.select_idx = e.RowIndex;
 
 				if (this.btn_search_config.Enabled == false)
 				{
 					this.btn_search_config.Enabled = true;
-					dev_list.select_idx = (int)(e.RowIndex);
+					dev_list.select_idx = e.RowIndex;
 				}
 
 				if (this.btn_web_cvt.Enabled == false)
 				{
 					this.btn_web_cvt.Enabled = true;
-					dev_list.select_idx = (int)(e.RowIndex);
+					dev_list.select_idx = e.RowIndex;
 				}
 
 				if (this.btn_reset_default.Enabled == false)
 				{
 					this.btn_reset_default.Enabled = true;
-					dev_list.select_idx = (int)(e.RowIndex);
+					dev_list.select_idx = e.RowIndex;
 				}
 			}
 			catch (Exception ee)
