@@ -13,8 +13,8 @@ namespace DormeVan
     public partial class Form_Modbus : Form
     {
         /// <summary>
-        /// These values are the type codes func_update_UI tests as plain numbers, so their order
-        /// must not change.
+        /// These values are the type codes passed to generic_update_UI. The protocol objects pass
+        /// MB_DBG_WND as a plain 0, so the order must not change.
         /// </summary>
         public enum UI_TYPE
         {
@@ -90,19 +90,19 @@ namespace DormeVan
         }
 
         /// <summary>
-        /// argv must match the type: a string for 0 and 1, a bool for 2, and an int for 6. A wrong
-        /// type throws and is reported as debug text.
+        /// argv must match the type: a string for MB_DBG_WND and RECV_TXT, a bool for SEND_BTN,
+        /// and an int for PRG_BAR. A wrong type throws and is reported as debug text.
         /// </summary>
         private void func_update_UI(int type, object argv)
         {
             try
             {
-                if (type == 0)//debug显示区
+                if (type == (int)UI_TYPE.MB_DBG_WND)//debug显示区
                 {
                     string rstr = (string)argv;
                     exec_msg.AppendText(rstr);
                 }
-                else if (type == 1)//接收区
+                else if (type == (int)UI_TYPE.RECV_TXT)//接收区
                 {
                     //显示到接收区
                     string rstr = (string)argv;
@@ -117,7 +117,7 @@ namespace DormeVan
                         protocol_analyzer(rstr);//显示数据
                     }
                 }
-                else if (type == 2)//按钮状态（send）
+                else if (type == (int)UI_TYPE.SEND_BTN)//按钮状态（send）
                 {
                     bool flag = (bool)argv;
                     btn_send.Enabled = flag;
@@ -126,7 +126,7 @@ namespace DormeVan
                         btn_send.Focus();
                     }
                 }
-                else if (type == 4)
+                else if (type == (int)UI_TYPE.CONNECT)
                 {
                     // Send stays disabled while connecting. start() enables it through SEND_BTN
                     // once start_process has returned.
@@ -134,13 +134,13 @@ namespace DormeVan
                     progressBar_cnn.Value = 10;
                     btn_send.Enabled = false;
                 }
-                else if (type == 5)
+                else if (type == (int)UI_TYPE.DISCNN)
                 {
                     btn_connect.Text = "Connect";
                     progressBar_cnn.Value = 0;
                     btn_send.Enabled = true;
                 }
-                else if (type == 6)
+                else if (type == (int)UI_TYPE.PRG_BAR)
                 {
                     // 0 advances one step of 3 and wraps after reaching 200. For example, a full
                     // sweep is 67 ticks of 500 ms, about 33 s. 1 fills the bar and 2 empties it.
@@ -171,7 +171,7 @@ namespace DormeVan
             catch (Exception e)
             {
                 dbg_str = "Form_Modbus func_update_UI Exception: " + e.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -231,7 +231,7 @@ namespace DormeVan
                 catch (Exception ex)
                 {
                     dbg_str = "GetPortNames exception: " + ex.Message + "\r\n";
-                    show_dbg_msg_callback(0, dbg_str);
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.DBG_WND, dbg_str);
                 }
                 panel_tcp.Visible = false;
                 panel_serial.Visible = true;
@@ -432,7 +432,7 @@ namespace DormeVan
                 // '_' means a field is not completely filled.
                 if (mTextBox_uid.Text.IndexOf('_') >= 0)
                 {
-                    show_dbg_msg_callback(1, "Unit ID invalid");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Unit ID invalid");
                     return;
                 }
 
@@ -444,14 +444,14 @@ namespace DormeVan
                         if (mTextBox_f1_start_addr.Text.IndexOf('_') >= 0 ||
                             mTextBox_f1_qty.Text.IndexOf('_') >= 0)
                         {
-                            show_dbg_msg_callback(1, "Starting Address or Quantity invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Starting Address or Quantity invalid");
                             return;
                         }
                         break;
                     case 3:
                         if (mTextBox_f5_addr.Text.IndexOf('_') >= 0)
                         {
-                            show_dbg_msg_callback(1, "Output Address invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Output Address invalid");
                             return;
                         }
                         break;
@@ -459,13 +459,13 @@ namespace DormeVan
                         if (mTextBox_f15_addr.Text.IndexOf('_') >= 0 ||
                             mTextBox_f15_qty.Text.IndexOf('_') >= 0 )
                         {
-                            show_dbg_msg_callback(1, "Starting Address or Quantity invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Starting Address or Quantity invalid");
                             return;
                         }
                         if (mTextBox_f15_bytecnt.Text.IndexOf('_') >= 0 ||
                             mTextBox_f15_value.Text.IndexOf('_') >= 0)
                         {
-                            show_dbg_msg_callback(1, "Byte Count or Output Value invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Byte Count or Output Value invalid");
                             return;
                         }
                         break;
@@ -507,7 +507,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "btn_adu_Click Exception: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -537,13 +537,13 @@ namespace DormeVan
                         // An empty string from get_ip_str is treated as an invalid address.
                         if (ip_str.Equals(""))
                         {
-                            show_dbg_msg_callback(1, "Remote IP invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Remote IP invalid");
                             return;
                         }
 
                         if (textBox_rport.Text.Equals(""))
                         {
-                            show_dbg_msg_callback(1, "Remote Port invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Remote Port invalid");
                             return;
                         }
                         tcpclient_cfg.RemoteIP = ip_str;
@@ -585,7 +585,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "btn_adu_Click Exception: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
             finally
             {
@@ -620,15 +620,15 @@ namespace DormeVan
 
                 if (rstr != null && rstr.Length > 0)
                 {
-                    generic_update_UI(1, rstr);
+                    generic_update_UI((int)UI_TYPE.RECV_TXT, rstr);
                     dbg_str = "recv: " + rstr + "\r\n";
-                    generic_update_UI(0, dbg_str);
+                    generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
                 }
             }
             catch (Exception ex)
             {
                 dbg_str = "show_recvdata: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -657,7 +657,7 @@ namespace DormeVan
                 _cnn_flag = true;
 
                 generic_update_UI((int)UI_TYPE.CONNECT, 0);
-                generic_update_UI(0, "Start...\r\n");
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, "Start...\r\n");
 
                 exec_process = new dg_exec_proc(mb_obj.start_process);
 
@@ -681,7 +681,7 @@ namespace DormeVan
                     return;
                 _cnn_flag = false;
 
-                generic_update_UI(0, "Ready\r\n");
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, "Ready\r\n");
                 generic_update_UI((int)UI_TYPE.SEND_BTN, true);
                 generic_update_UI((int)UI_TYPE.PRG_BAR, 1);
 
@@ -716,12 +716,12 @@ namespace DormeVan
                 // failures go to the debug area instead.
                 if (_cnn_flag == true)
                 {
-                    show_dbg_msg_callback(1, "Connect failed");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Connect failed");
                 }
                 else
                 {
                     dbg_str = "Form_Modbus start: " + ee.Message + "\r\n";
-                    generic_update_UI(0, dbg_str);
+                    generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
                 }
             }
             finally
@@ -739,7 +739,7 @@ namespace DormeVan
             // A status of 0 is treated as not connected.
             if (mb_obj == null || mb_obj.get_status() == 0)
             {
-                show_dbg_msg_callback(1, "Please Connect first.");
+                show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Please Connect first.");
                 return;
             }
 
@@ -747,7 +747,7 @@ namespace DormeVan
             // step with the mask in the designer.
             if (maskedTxt_send.Text.Equals("__ __ __ __ __ __ __ __ __ __ __ __ __ __ __ __"))
             {
-                show_dbg_msg_callback(1, "Invalid command.");
+                show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                 return;
             }
 
@@ -783,7 +783,7 @@ namespace DormeVan
                 index = pinstr.IndexOf("_");
                 if (index != -1)//判定是否还含有"_"
                 {
-                    show_dbg_msg_callback(1, "Invalid command.");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                     return;
                 }
 
@@ -792,7 +792,7 @@ namespace DormeVan
                 // An empty prefix splits into a single token and is rejected here.
                 if (t_num.Length < 2)
                 {
-                    show_dbg_msg_callback(1, "Invalid command.");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                     return;
                 }
 
@@ -805,7 +805,7 @@ namespace DormeVan
                     send_str += txData[i].ToString("X2") + ",";
                 }
                 send_str += "\r\n";
-                generic_update_UI(0, send_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, send_str);
                 mb_obj.send_process(txData, send_len);
             }
             catch (Exception ex)
@@ -813,7 +813,7 @@ namespace DormeVan
                 // A failed send also drops the connection.
                 stop();
                 dbg_str = "Form_Modbus send data: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
             finally
             {
@@ -830,7 +830,7 @@ namespace DormeVan
         {
             try
             {
-                generic_update_UI(0, "Stoped\r\n");
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, "Stoped\r\n");
                 _run_flag = false;
                 _cnn_flag = false;
                 mb_obj.stop_process();
@@ -839,7 +839,7 @@ namespace DormeVan
             catch (Exception e)
             {
                 dbg_str = "stop: " + e.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -1018,7 +1018,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "protocol_analyzer_tcp: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -1051,7 +1051,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "protocol_analyzer_ascii: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -1125,7 +1125,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "protocol_analyzer_ascii: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -1259,7 +1259,7 @@ namespace DormeVan
             if (_run_flag == true)
             {
                 stop();
-                show_dbg_msg_callback(1, "Leaving modbus test.");
+                show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Leaving modbus test.");
             }
         }
     }

@@ -14,8 +14,8 @@ namespace DormeVan
     public partial class Form_Modbus_User : Form
     {
         /// <summary>
-        /// These values are the type codes passed to generic_update_UI. 0 is also written as a
-        /// literal for debug text.
+        /// These values are the type codes passed to generic_update_UI. The protocol objects pass
+        /// MB_DBG_WND as a plain 0, so the order must not change.
         /// </summary>
         public enum UI_TYPE
         {
@@ -93,7 +93,7 @@ namespace DormeVan
             try
             {
                 // Debug text is dropped, not buffered, while the console is hidden.
-                if (type == 0)
+                if (type == (int)UI_TYPE.MB_DBG_WND)
                 {
                     if (dbg_console.Visible)
                     {
@@ -164,7 +164,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "Form_Modbus func_update_UI Exception: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
         }
 
@@ -206,7 +206,7 @@ namespace DormeVan
             if (mb_obj == mb_tcp)
             {
                 dbg_str = "s.Length: " + s.Length;
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
                 /* in non-typical cases handle sticking packages */
                 if (s.Length > 24)
                 {
@@ -222,7 +222,7 @@ namespace DormeVan
                             len = s.Length - i;
                         }
                         dbg_str = "i: " + i + ", len: " + len;
-                        generic_update_UI(0, dbg_str);
+                        generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
                         dataGridView_recv.Rows.Add(s.Substring(i, len));
                         i += len;
                     }
@@ -260,7 +260,7 @@ namespace DormeVan
                 catch (Exception ex)
                 {
                     dbg_str = "GetPortNames exception: " + ex.Message + "\r\n";
-                    show_dbg_msg_callback(0, dbg_str);
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.DBG_WND, dbg_str);
                 }
                 panel_tcp.Visible = false;
                 panel_serial.Visible = true;
@@ -288,12 +288,12 @@ namespace DormeVan
                         string ip_str = rip_input.get_ip_str();
                         if (ip_str.Equals(""))
                         {
-                            show_dbg_msg_callback(1, "Remote IP invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Remote IP invalid");
                             return;
                         }
                         if (textBox_rport.Text.Equals(""))
                         {
-                            show_dbg_msg_callback(1, "Remote Port invalid");
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Remote Port invalid");
                             return;
                         }
                         tcpclient_cfg.RemoteIP = ip_str;
@@ -330,7 +330,7 @@ namespace DormeVan
             catch (Exception ex)
             {
                 dbg_str = "btn_adu_Click Exception: " + ex.Message + "\r\n";
-                generic_update_UI(0, dbg_str);
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, dbg_str);
             }
             finally
             {
@@ -368,7 +368,7 @@ namespace DormeVan
                 _run_flag = false;
                 _cnn_flag = true;
                 generic_update_UI((int)UI_TYPE.CONNECT, 0);
-                generic_update_UI(0, "Start...\r\n");
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, "Start...\r\n");
 
                 /* start_process process */
                 exec_process = mb_obj.start_process;
@@ -390,7 +390,7 @@ namespace DormeVan
                     return;
                 }
                 _cnn_flag = false;
-                generic_update_UI(0, "Ready\r\n");
+                generic_update_UI((int)UI_TYPE.MB_DBG_WND, "Ready\r\n");
                 generic_update_UI((int)UI_TYPE.SEND_BTN, true);
 
                 generic_update_UI((int)UI_TYPE.PRG_BAR, 1);
@@ -420,7 +420,7 @@ namespace DormeVan
                 // is cleared once start_process returns.
                 if (_cnn_flag)
                 {
-                    show_dbg_msg_callback(1, "Connect failed");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Connect failed");
                 }
                 else
                 {
@@ -511,7 +511,7 @@ namespace DormeVan
         {
             if (Txt_send.Text.Length == 0)
             {
-                show_dbg_msg_callback(1, "Invalid command.");
+                show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                 return;
             }
 
@@ -536,7 +536,7 @@ namespace DormeVan
                 argv2 = Txt_send.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 if (argv2 == null || argv2.Length == 0)
                 {
-                    show_dbg_msg_callback(1, "Invalid command.");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                     return;
                 }
 
@@ -555,7 +555,7 @@ namespace DormeVan
                         if (argv[k].Length != 2)
                         {
                             dbg_str = "Invalid command: " + argv[k];
-                            show_dbg_msg_callback(1, dbg_str);
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, dbg_str);
                             return;
                         }
                         try
@@ -565,7 +565,7 @@ namespace DormeVan
                         catch (Exception)
                         {
                             dbg_str = "Invalid command: " + argv[k];
-                            show_dbg_msg_callback(1, dbg_str);
+                            show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, dbg_str);
                             return;
                         }
                         wbuf[j++] = argv[k];
@@ -574,7 +574,7 @@ namespace DormeVan
 
                 if (j <= 0)
                 {
-                    show_dbg_msg_callback(1, "Invalid command");
+                    show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command");
                     return;
                 }
                 argv = new string[j + 1];
