@@ -38,11 +38,11 @@ namespace DormeVan
                     myMsgBox.ShowDialog();
                     return;
                 }             
-                log_file_process process_form = new log_file_process(ref d_set);
-                process_form.filename = this.txtBox_log.Text;
+                log_file_process log_proc = new log_file_process(ref d_set);
+                log_proc.filename = this.txtBox_log.Text;
                 // 0 is the Save Log request and 1 the Clear All Log request.
-                process_form.cmd_type = 0;
-                Form_waitMsg wait_form = new Form_waitMsg(process_form);
+                log_proc.cmd_type = 0;
+                Form_waitMsg wait_form = new Form_waitMsg(log_proc);
                 // Modal: result_str is only read after the wait form has closed.
                 wait_form.ShowDialog();                
                 this.myMsgBox.show_msg(wait_form.result_str);
@@ -60,9 +60,9 @@ namespace DormeVan
         {
             try
             {                
-                log_file_process process_form = new log_file_process(ref d_set);               
-                process_form.cmd_type = 1;
-                Form_waitMsg wait_form = new Form_waitMsg(process_form);
+                log_file_process log_proc = new log_file_process(ref d_set);               
+                log_proc.cmd_type = 1;
+                Form_waitMsg wait_form = new Form_waitMsg(log_proc);
                 wait_form.ShowDialog();
                 this.myMsgBox.show_msg(wait_form.result_str);
                 this.myMsgBox.ShowDialog();

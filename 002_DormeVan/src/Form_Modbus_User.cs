@@ -525,7 +525,7 @@ namespace DormeVan
             byte[] sbuf = new byte[1024];
             string[] wbuf = new string[1024];
             string[] argv = null;
-            string[] argv2;
+            string[] lines;
 
             try
             {
@@ -533,17 +533,17 @@ namespace DormeVan
 
                 // Multiline TextBox lines end in "\r\n" (Windows) or "\n" (Mono). Blank lines and
                 // repeated spaces are dropped.
-                argv2 = Txt_send.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-                if (argv2 == null || argv2.Length == 0)
+                lines = Txt_send.Text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                if (lines == null || lines.Length == 0)
                 {
                     show_dbg_msg_callback((int)Form_Main.UI_TYPE.SHOW_MSG_BOX, "Invalid command.");
                     return;
                 }
 
                 int j = 0;
-                for (int i = 0; i < argv2.Length; i++)
+                for (int i = 0; i < lines.Length; i++)
                 {
-                    argv = argv2[i].Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+                    argv = lines[i].Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                     if (argv == null || argv.Length == 0)
                     {
                         continue;
@@ -744,7 +744,7 @@ namespace DormeVan
 
         void protocol_analyzer_ascii(byte[] sbuf, int len)
         {
-            int val;
+            int pos;
             string str = "";
             byte tmp_val;
             byte[] tmp_sbuf = new byte[256];
@@ -763,7 +763,7 @@ namespace DormeVan
                     return;
                 }
 
-                val = 0;
+                pos = 0;
                 // Decoding starts after ':' and stops before the last two characters. Each pair of
                 // hex digits becomes one byte, so "0183" gives 0x01 0x83. Any other character
                 // drops a pending half byte.
@@ -783,17 +783,17 @@ namespace DormeVan
                     }
                     else
                     {
-                        val = 0;
+                        pos = 0;
                         continue;
                     }
-                    if (val == 0)
+                    if (pos == 0)
                     {
-                        val++;
+                        pos++;
                         tmp_sbuf[idx] = (byte)((tmp_val << 4) & 0xF0);
                     }
-                    else if(val == 1)
+                    else if(pos == 1)
                     {
-                        val = 0;
+                        pos = 0;
                         tmp_sbuf[idx++] += tmp_val;
                     }
                 }
