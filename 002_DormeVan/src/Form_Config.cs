@@ -22,8 +22,8 @@ namespace DormeVan
 	public class Form_Config : Form
 	{
 		/// <summary>
-		/// Row kinds for add_text_row's text_type: 0 is a green read-only section title, 1 is a
-		/// read-only value and 2 is an editable value.
+		/// Row kinds for add_text_row's text_type: TITAL is a green read-only section title,
+		/// READ_ONLY a read-only value and READ_WRITE an editable value.
 		/// </summary>
 		enum ROW_TXT_TYPE
 		{
@@ -34,7 +34,7 @@ namespace DormeVan
 		
 		
 		/// <summary>
-		/// Passed back with type 7 when the form closes.
+		/// Passed back with Form_Search.UI_TYPE.CLOSE_CFG when the form closes.
 		/// </summary>
 		private int	list_idx = -1; // list idx
 		private string _error_msg = "";
@@ -91,7 +91,7 @@ namespace DormeVan
 			catch (Exception ex)
 			{
 				dbg_str = "Form_Config generic_update_UI Exception: " + ex.Message + "\r\n";
-				show_dbg_msg_callback(0, dbg_str);
+				show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, dbg_str);
 			}
 		}
 		
@@ -102,7 +102,7 @@ namespace DormeVan
 				if(type == (int)UI_TYPE.CFG_DBG_WND)
 				{
 					string s = (string)argv;
-					show_dbg_msg_callback(0, s);
+					show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, s);
 				}
 				else if(type == (int)UI_TYPE.SHOW_MSG_BOX)
 				{
@@ -132,14 +132,14 @@ namespace DormeVan
 			catch (Exception ex)
 			{
 				dbg_str = "Form_Config func_update_UI type: " + type + ", Exception: " + ex.Message + "\r\n";
-				show_dbg_msg_callback(0, dbg_str);
+				show_dbg_msg_callback((int)Form_Search.UI_TYPE.SCH_DBG_WND, dbg_str);
 			}
 		}
 
 		private string dbg_str;
 		/// <summary>
-		/// Type codes used in this file: 0 for debug text, 1 for operator messages and validation
-		/// failures, and 7 with list_idx when the form closes.
+		/// Takes Form_Search.UI_TYPE codes: SCH_DBG_WND for debug text, SHOW_MSG_BOX for operator
+		/// messages and validation failures, and CLOSE_CFG with list_idx when the form closes.
 		/// </summary>
 		public delegate void show_dbg_msg(int type, object argv);
 		private show_dbg_msg show_dbg_msg_callback;
@@ -218,7 +218,7 @@ namespace DormeVan
 		/// treat the row, and get_rowidx finds rows by it. Column 1's tag is the help text shown on
 		/// row entry. An empty key marks a row that is never saved.
 		/// </summary>
-		void add_text_row(DataGridView dgv, string tital, string value, int text_type, string tag, string detail_exp)
+		void add_text_row(DataGridView dgv, string tital, string value, ROW_TXT_TYPE text_type, string tag, string detail_exp)
 		{
 			DataGridViewRow row = new DataGridViewRow();
 			DataGridViewTextBoxCell title_cell = new DataGridViewTextBoxCell();
@@ -231,13 +231,13 @@ namespace DormeVan
 			value_cell.Value = value;
 			row.Cells.Add(value_cell);
 			
-			if(text_type == (int)ROW_TXT_TYPE.TITAL)
+			if(text_type == ROW_TXT_TYPE.TITAL)
 			{
 				value_cell.ReadOnly = true;
 				row.DefaultCellStyle.BackColor = Color.LightGreen;
 				row.Height = 18;
 			}
-			else if(text_type == (int)ROW_TXT_TYPE.READ_ONLY)
+			else if(text_type == ROW_TXT_TYPE.READ_ONLY)
 			{
 				value_cell.ReadOnly = true;
 			}
@@ -738,7 +738,7 @@ namespace DormeVan
 				{
 					if(!check_item(dataGridView_dev_settings, row))
 					{
-						show_dbg_msg_callback(1, "Basic Settings:\r\n" + dataGridView_dev_settings.Rows[row].Cells[0].Value.ToString() + ":\r\n" + exec_proc.msg + " [Row:" + (row + 1) + "]");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Basic Settings:\r\n" + dataGridView_dev_settings.Rows[row].Cells[0].Value.ToString() + ":\r\n" + exec_proc.msg + " [Row:" + (row + 1) + "]");
 						return false;
 					}
 				}
@@ -747,7 +747,7 @@ namespace DormeVan
 				{
 					if(!check_item(dataGridView_misc, row))
 					{
-						show_dbg_msg_callback(1, "Advanced Options:\r\n" + dataGridView_misc.Rows[row].Cells[0].Value.ToString() + ":\r\n" + exec_proc.msg + " [Row:" + (row + 1) + "]");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Advanced Options:\r\n" + dataGridView_misc.Rows[row].Cells[0].Value.ToString() + ":\r\n" + exec_proc.msg + " [Row:" + (row + 1) + "]");
 						return false;
 					}
 				}
@@ -761,12 +761,12 @@ namespace DormeVan
 						{
 							if(dev_settings.uart_cfg[i].DP_Ms.Equals(""))
 							{
-								show_dbg_msg_callback(1, "Interval Timeout ms blank");
+								show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Interval Timeout ms blank");
 								return false;
 							}
 							if(value == 0)
 							{
-								show_dbg_msg_callback(1, "Interval Timeout ms\r\nshould be (1~65535)");
+								show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Interval Timeout ms\r\nshould be (1~65535)");
 								return false;
 							}
 						}
@@ -774,7 +774,7 @@ namespace DormeVan
 						// zero checks apply only when it is checked.
 						if(value > 65535)
 						{
-							show_dbg_msg_callback(1, "Interval Timeout ms\r\nshould be (1~65535)");
+							show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Interval Timeout ms\r\nshould be (1~65535)");
 							return false;
 						}
 						
@@ -783,18 +783,18 @@ namespace DormeVan
 						{
 							if(dev_settings.uart_cfg[i].DP_Fl.Equals(""))
 							{
-								show_dbg_msg_callback(1, "Force Length blank");
+								show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Force Length blank");
 								return false;
 							}
 							if(value == 0)
 							{
-								show_dbg_msg_callback(1, "Force Length\r\nshould be (1~1024)");
+								show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Force Length\r\nshould be (1~1024)");
 								return false;
 							}
 						}
 						if(value > 1024)
 						{
-							show_dbg_msg_callback(1, "Force Length\r\nshould be (1~1024)");
+							show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Force Length\r\nshould be (1~1024)");
 							return false;
 						}
 						Console.WriteLine("DP_Fl:" + value);
@@ -811,7 +811,7 @@ namespace DormeVan
 							// is refused.
 							if(resp_tm < interval_tm)
 							{
-								show_dbg_msg_callback(1, "Response Timeout ms < Interval Timeout ms");
+								show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Response Timeout ms < Interval Timeout ms");
 								return false;
 							}
 						}
@@ -822,7 +822,7 @@ namespace DormeVan
 				{
 					if(dev_settings.mqtt_app.rip.Equals("0.0.0.0"))
 					{
-						show_dbg_msg_callback(1, "MQTT Remote IP can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "MQTT Remote IP can't be blank");
 						return false;
 					}
 					int ping_sec = Convert.ToInt32(dev_settings.mqtt_app.ping_timeout_sec);
@@ -830,25 +830,25 @@ namespace DormeVan
 					// exceed alive. For example, ping 60 with alive 30 is refused.
 					if(ping_sec == 0 || ping_sec > 240)
 					{
-						show_dbg_msg_callback(1, "MQTT PingReq should be 1~240");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "MQTT PingReq should be 1~240");
 						return false;
 					}
 					int alive_sec = Convert.ToInt32(dev_settings.mqtt_app.alive_timeout_sec);
 					if(alive_sec == 0)
 					{
-						show_dbg_msg_callback(1, "MQTT Alive should't be 0");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "MQTT Alive should't be 0");
 						return false;
 					}
 					if(ping_sec > alive_sec)
 					{
-						show_dbg_msg_callback(1, "MQTT PingReq > Alive");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "MQTT PingReq > Alive");
 						return false;
 					}
 					value = Convert.ToInt32(dev_settings.mqtt_app.report_interval_sec);
 					// Report interval must be 1 to 65520.
 					if(value == 0 || value > 65520)
 					{
-						show_dbg_msg_callback(1, "MQTT Report should be 1~65520");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "MQTT Report should be 1~65520");
 						return false;
 					}
 				}
@@ -857,29 +857,29 @@ namespace DormeVan
 				{
 					if(dev_settings.blmix_app.org.Length == 0)
 					{
-						show_dbg_msg_callback(1, "Bluemix org blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Bluemix org blank");
 						return false;
 					}
 					if(dev_settings.blmix_app.type.Length == 0)
 					{
-						show_dbg_msg_callback(1, "Bluemix device type blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Bluemix device type blank");
 						return false;
 					}
 					if(dev_settings.blmix_app.token.Length == 0)
 					{
-						show_dbg_msg_callback(1, "Bluemix device token blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Bluemix device token blank");
 						return false;
 					}
 					value = Convert.ToInt32(dev_settings.blmix_app.alive_timeout_sec);
 					if(value == 0)
 					{
-						show_dbg_msg_callback(1, "Bluemix Alive should't be 0");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Bluemix Alive should't be 0");
 						return false;
 					}
 					value = Convert.ToInt32(dev_settings.blmix_app.report_interval_sec);
 					if(value == 0 || value > 65520)
 					{
-						show_dbg_msg_callback(1, "Bluemix Report should be 1~65520");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Bluemix Report should be 1~65520");
 						return false;
 					}
 					// The alarm and DO command grids are read into dev_settings only after the
@@ -895,69 +895,69 @@ namespace DormeVan
 				{
 					if(dev_settings.mqtt_rm.local_key.Length == 0)
 					{
-						show_dbg_msg_callback(1, "local key can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "local key can't be blank");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.local_topic.Length == 0)
 					{
-						show_dbg_msg_callback(1, "local topic can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "local topic can't be blank");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_key.Length == 0)
 					{
-						show_dbg_msg_callback(1, "remote key can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "remote key can't be blank");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_topic.Length == 0)
 					{
-						show_dbg_msg_callback(1, "remote topic can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "remote topic can't be blank");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_mac.Length == 0)
 					{
-						show_dbg_msg_callback(1, "remote mac can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "remote mac can't be blank");
 						return false;
 					}
 					if(dev_settings.Location.Length == 0)
 					{
-						show_dbg_msg_callback(1, "Location can't be blank");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Location can't be blank");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.local_key.Length > 32)
 					{
-						show_dbg_msg_callback(1, "32 bytes most in local key");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "32 bytes most in local key");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.local_topic.Length > 32)
 					{
-						show_dbg_msg_callback(1, "32 bytes most in local topic");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "32 bytes most in local topic");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_key.Length > 32)
 					{
-						show_dbg_msg_callback(1, "32 bytes most in remote key");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "32 bytes most in remote key");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_topic.Length > 32)
 					{
-						show_dbg_msg_callback(1, "32 bytes most in remote topic");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "32 bytes most in remote topic");
 						return false;
 					}
 					if(dev_settings.mqtt_rm.remote_mac.Length > 12)
 					{
-						show_dbg_msg_callback(1, "12 bytes most in remote mac");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "12 bytes most in remote mac");
 						return false;
 					}
 					if(dev_settings.Location.Length > 32)
 					{
-						show_dbg_msg_callback(1, "32 bytes most in Location");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "32 bytes most in Location");
 						return false;
 					}
 				}
 				
 				if(dev_settings.supportNTP && dev_settings.ntp_app.enable == 1 && dev_settings.ntp_app.server.Equals(""))
 				{
-					show_dbg_msg_callback(1, "NTP Server can't be blank");
+					show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "NTP Server can't be blank");
 					return false;
 				}
 				return true;
@@ -1745,37 +1745,37 @@ namespace DormeVan
 				
 				make_opmode_list();
 				
-				add_text_row(dataGridView_dev_settings, "Information", "", 0, "", "");
-				add_text_row(dataGridView_dev_settings, "Firmware Version", dev_settings.frm_version, 1, "", "Firmware Version: Read only");
+				add_text_row(dataGridView_dev_settings, "Information", "", ROW_TXT_TYPE.TITAL, "", "");
+				add_text_row(dataGridView_dev_settings, "Firmware Version", dev_settings.frm_version, ROW_TXT_TYPE.READ_ONLY, "", "Firmware Version: Read only");
 				if(!dev_settings.ap_version.Equals(""))
-					add_text_row(dataGridView_dev_settings, "AP Version", dev_settings.ap_version, 1, "", "AP Version: Read only");
-				add_text_row(dataGridView_dev_settings, "Model Name", dev_settings.Model_Name, 1, "", "Device Model Name: Read only");
-				add_text_row(dataGridView_dev_settings, "MAC", dev_settings.MAC, 1, "", "Device MAC Address: Read only");
+					add_text_row(dataGridView_dev_settings, "AP Version", dev_settings.ap_version, ROW_TXT_TYPE.READ_ONLY, "", "AP Version: Read only");
+				add_text_row(dataGridView_dev_settings, "Model Name", dev_settings.Model_Name, ROW_TXT_TYPE.READ_ONLY, "", "Device Model Name: Read only");
+				add_text_row(dataGridView_dev_settings, "MAC", dev_settings.MAC, ROW_TXT_TYPE.READ_ONLY, "", "Device MAC Address: Read only");
 				
-				add_text_row(dataGridView_dev_settings, "Basic Settings", "", 0, "", "");
-				add_text_row(dataGridView_dev_settings, "Device Name", dev_settings.Device_Name, 2, "txt_dn", "Device name: 15 bytes most");
+				add_text_row(dataGridView_dev_settings, "Basic Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+				add_text_row(dataGridView_dev_settings, "Device Name", dev_settings.Device_Name, ROW_TXT_TYPE.READ_WRITE, "txt_dn", "Device name: 15 bytes most");
 				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
-					add_text_row(dataGridView_dev_settings, "Location", dev_settings.Location, 2, "txt_location", "Location: 32 bytes most");
+					add_text_row(dataGridView_dev_settings, "Location", dev_settings.Location, ROW_TXT_TYPE.READ_WRITE, "txt_location", "Location: 32 bytes most");
 				
-				add_text_row(dataGridView_dev_settings, "Lan Settings", "", 0, "", "");
+				add_text_row(dataGridView_dev_settings, "Lan Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 				add_combox_row(dataGridView_dev_settings, "IP Configure", ipcfg_set, dev_settings.ip_cfg, "cmb_ipcfg", "IP Configure: Static IP or By DHCP");
-				add_text_row(dataGridView_dev_settings, "IP Address", dev_settings.IP, 2, "ip_ip", "IP Address");
-				add_text_row(dataGridView_dev_settings, "Netmask", dev_settings.Netmask, 2, "ip_nm", "Netmask");
-				add_text_row(dataGridView_dev_settings, "Gateway", dev_settings.Gateway, 2, "ip_gw", "Gateway");
+				add_text_row(dataGridView_dev_settings, "IP Address", dev_settings.IP, ROW_TXT_TYPE.READ_WRITE, "ip_ip", "IP Address");
+				add_text_row(dataGridView_dev_settings, "Netmask", dev_settings.Netmask, ROW_TXT_TYPE.READ_WRITE, "ip_nm", "Netmask");
+				add_text_row(dataGridView_dev_settings, "Gateway", dev_settings.Gateway, ROW_TXT_TYPE.READ_WRITE, "ip_gw", "Gateway");
 				if(dev_settings.dns_support)
 				{
-					add_text_row(dataGridView_dev_settings, "DNS Pri", dev_settings.DNS_Pri, 2, "ip_dns_pri", "Primary DNS");
-					add_text_row(dataGridView_dev_settings, "DNS Sec", dev_settings.DNS_Sec, 2, "ip_dns_sec", "Secondary DNS");
+					add_text_row(dataGridView_dev_settings, "DNS Pri", dev_settings.DNS_Pri, ROW_TXT_TYPE.READ_WRITE, "ip_dns_pri", "Primary DNS");
+					add_text_row(dataGridView_dev_settings, "DNS Sec", dev_settings.DNS_Sec, ROW_TXT_TYPE.READ_WRITE, "ip_dns_sec", "Secondary DNS");
 				}
 				
 				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
 				{
-					add_text_row(dataGridView_misc, "Bluemix Settings", "", 0, "", "");
-					add_text_row(dataGridView_misc, "Org", dev_settings.blmix_app.org, 2, "txt_bmorg", "iot organization name");
-					add_text_row(dataGridView_misc, "Device Type", dev_settings.blmix_app.type, 2, "txt_bmtype", "iot device type");
-					add_text_row(dataGridView_misc, "Token String", dev_settings.blmix_app.token, 2, "txt_bmtoken", "iot device token");
-					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.blmix_app.alive_timeout_sec, 2, "tm_bm_alive", "when alive timeout, connection will be disconnected");
-					add_text_row(dataGridView_misc, "Report Interval sec", dev_settings.blmix_app.report_interval_sec, 2, "tm_bm_rpt", "send monitor data periodically");
+					add_text_row(dataGridView_misc, "Bluemix Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+					add_text_row(dataGridView_misc, "Org", dev_settings.blmix_app.org, ROW_TXT_TYPE.READ_WRITE, "txt_bmorg", "iot organization name");
+					add_text_row(dataGridView_misc, "Device Type", dev_settings.blmix_app.type, ROW_TXT_TYPE.READ_WRITE, "txt_bmtype", "iot device type");
+					add_text_row(dataGridView_misc, "Token String", dev_settings.blmix_app.token, ROW_TXT_TYPE.READ_WRITE, "txt_bmtoken", "iot device token");
+					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.blmix_app.alive_timeout_sec, ROW_TXT_TYPE.READ_WRITE, "tm_bm_alive", "when alive timeout, connection will be disconnected");
+					add_text_row(dataGridView_misc, "Report Interval sec", dev_settings.blmix_app.report_interval_sec, ROW_TXT_TYPE.READ_WRITE, "tm_bm_rpt", "send monitor data periodically");
 					
 					if(dev_settings.Model_Name.IndexOf("RIO-2010") >= 0)
 					{
@@ -1804,39 +1804,39 @@ namespace DormeVan
 				
 				if(dev_settings.supportMQTT)
 				{
-					add_text_row(dataGridView_misc, "MQTT Client Settings", "", 0, "", "");
+					add_text_row(dataGridView_misc, "MQTT Client Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 					add_combox_row(dataGridView_misc, "Enable", enable_set, dev_settings.mqtt_app.enable, "cmb_mqtt_en", "MQTT Client enable/disable");
-					add_text_row(dataGridView_misc, "Remote IP", dev_settings.mqtt_app.rip, 2, "ip_mqtt", "MQTT Server IP address");
-					add_text_row(dataGridView_misc, "Remote Port", dev_settings.mqtt_app.rport, 2, "pt_mqtt", "MQTT Server listen port");
-					add_text_row(dataGridView_misc, "PingReq Interval sec", dev_settings.mqtt_app.ping_timeout_sec, 2, "u8_mqtt_ping", "when idle, send ping request to keep alive");
-					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.mqtt_app.alive_timeout_sec, 2, "tm_mqtt_alive", "when alive timeout, connection will be disconnected");
-					add_text_row(dataGridView_misc, "Report Interval sec", dev_settings.mqtt_app.report_interval_sec, 2, "tm_mqtt_rpt", "send monitor data periodically");
+					add_text_row(dataGridView_misc, "Remote IP", dev_settings.mqtt_app.rip, ROW_TXT_TYPE.READ_WRITE, "ip_mqtt", "MQTT Server IP address");
+					add_text_row(dataGridView_misc, "Remote Port", dev_settings.mqtt_app.rport, ROW_TXT_TYPE.READ_WRITE, "pt_mqtt", "MQTT Server listen port");
+					add_text_row(dataGridView_misc, "PingReq Interval sec", dev_settings.mqtt_app.ping_timeout_sec, ROW_TXT_TYPE.READ_WRITE, "u8_mqtt_ping", "when idle, send ping request to keep alive");
+					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.mqtt_app.alive_timeout_sec, ROW_TXT_TYPE.READ_WRITE, "tm_mqtt_alive", "when alive timeout, connection will be disconnected");
+					add_text_row(dataGridView_misc, "Report Interval sec", dev_settings.mqtt_app.report_interval_sec, ROW_TXT_TYPE.READ_WRITE, "tm_mqtt_rpt", "send monitor data periodically");
 				}
 				
 				if(dev_settings.supportNTP)
 				{
-					add_text_row(dataGridView_misc, "NTP Settings", "", 0, "", "");
+					add_text_row(dataGridView_misc, "NTP Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 					add_combox_row(dataGridView_misc, "Enable", enable_set, dev_settings.ntp_app.enable, "cmb_ntp_en", "NTP Sync time enable/disable");
-					add_text_row(dataGridView_misc, "Server", dev_settings.ntp_app.server, 2, "txt_ntp_srv", "Server name");
+					add_text_row(dataGridView_misc, "Server", dev_settings.ntp_app.server, ROW_TXT_TYPE.READ_WRITE, "txt_ntp_srv", "Server name");
 					add_combox_row(dataGridView_misc, "Sync hour", hour_set, dev_settings.ntp_app.sync_time, "cmb_ntp_hh", "");
 					add_combox_row(dataGridView_misc, "Time Zone", timezone_set, dev_settings.ntp_app.timezone, "cmb_timezone", "");
 				}
 				
 				if(dev_settings.include_web)
 				{
-					add_text_row(dataGridView_misc, "Web Server Settings", "", 0, "", "");
+					add_text_row(dataGridView_misc, "Web Server Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 					add_combox_row(dataGridView_misc, "Enable", enable_set, dev_settings.WebPortEn, "cmb_web_en", "Web server enable/disable");
-					add_text_row(dataGridView_misc, "Listen Port", dev_settings.WebPort, 2, "pt_web", "web server listen port");
+					add_text_row(dataGridView_misc, "Listen Port", dev_settings.WebPort, ROW_TXT_TYPE.READ_WRITE, "pt_web", "web server listen port");
 					if(dev_settings.type_class != (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
-						add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.WebPortIdleTmout, 2, "tm_web_idle", "when idle timeout, connection will be disconnected");
-					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.WebPortAliveTmout, 2, "tm_web_alv", "when alive timeout, connection will be disconnected");
+						add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.WebPortIdleTmout, ROW_TXT_TYPE.READ_WRITE, "tm_web_idle", "when idle timeout, connection will be disconnected");
+					add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.WebPortAliveTmout, ROW_TXT_TYPE.READ_WRITE, "tm_web_alv", "when alive timeout, connection will be disconnected");
 				}
 				
-				add_text_row(dataGridView_misc, "TCP Command", "", 0, "", "");
+				add_text_row(dataGridView_misc, "TCP Command", "", ROW_TXT_TYPE.TITAL, "", "");
 				add_combox_row(dataGridView_misc, "Enable", enable_set, dev_settings.CommandPortEn, "cmb_tcmd_en", "tcp command enable/disable");
-				add_text_row(dataGridView_misc, "Listen Port", dev_settings.CommandPort, 2, "pt_cmd", "tcp command listen port");
-				add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.CommandPortIdleTmout, 2, "tm_tcmd_idle", "when idle timeout, connection will be disconnected");
-				add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.CommandPortAliveTmout, 2, "tm_tcmd_alv", "when alive timeout, connection will be disconnected");
+				add_text_row(dataGridView_misc, "Listen Port", dev_settings.CommandPort, ROW_TXT_TYPE.READ_WRITE, "pt_cmd", "tcp command listen port");
+				add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.CommandPortIdleTmout, ROW_TXT_TYPE.READ_WRITE, "tm_tcmd_idle", "when idle timeout, connection will be disconnected");
+				add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.CommandPortAliveTmout, ROW_TXT_TYPE.READ_WRITE, "tm_tcmd_alv", "when alive timeout, connection will be disconnected");
 				
 				if(dev_settings.type_class != (int)Device_Settings.CLASS_TYPE.USER_PRG)
 				{
@@ -1845,12 +1845,12 @@ namespace DormeVan
 						// This class only gets the message option row. Forcing flag 1 makes
 						// toggle_cns keep that row visible.
 						dev_settings.ConsolePortEn = 1;
-						add_text_row(dataGridView_misc, "Console Settings", "", 0, "", "");
-						add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, 2, "pt_db_msg", "tcp console show message type");
+						add_text_row(dataGridView_misc, "Console Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+						add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, ROW_TXT_TYPE.READ_WRITE, "pt_db_msg", "tcp console show message type");
 					}
 					else
 					{
-						add_text_row(dataGridView_misc, "Console Settings", "", 0, "", "");
+						add_text_row(dataGridView_misc, "Console Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 						add_combox_row(dataGridView_misc, "Serial Message Enable", enable_set, dev_settings.ConsolePortEn & 1, "cmb_scns_en", "serial console message enable/disable");
 						// The TCP choice is derived from the flags, with flag 4 taking priority
 						// over flag 2. For example, ConsolePortEn 6 shows "Debug Message Enable"
@@ -1862,16 +1862,16 @@ namespace DormeVan
 						else
 							sel = 0;
 						add_combox_row(dataGridView_misc, "TCP Enable", cns_enable_set, sel, "cmb_tcns_en", "tcp console enable/disable");
-						add_text_row(dataGridView_misc, "Listen Port", dev_settings.ConsolePort, 2, "pt_tcns", "tcp console listen port");
-						add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.ConsolePortIdleTmout, 2, "tm_tcns_idle", "when idle timeout, connection will be disconnected");
-						add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.ConsolePortAliveTmout, 2, "tm_tcns_alv", "when alive timeout, connection will be disconnected");
-						add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, 2, "pt_db_msg", "tcp console show message type");
+						add_text_row(dataGridView_misc, "Listen Port", dev_settings.ConsolePort, ROW_TXT_TYPE.READ_WRITE, "pt_tcns", "tcp console listen port");
+						add_text_row(dataGridView_misc, "Idle Timeout sec", dev_settings.ConsolePortIdleTmout, ROW_TXT_TYPE.READ_WRITE, "tm_tcns_idle", "when idle timeout, connection will be disconnected");
+						add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.ConsolePortAliveTmout, ROW_TXT_TYPE.READ_WRITE, "tm_tcns_alv", "when alive timeout, connection will be disconnected");
+						add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, ROW_TXT_TYPE.READ_WRITE, "pt_db_msg", "tcp console show message type");
 					}
 				}
 				else
 				{
-					add_text_row(dataGridView_misc, "Console Settings", "", 0, "", "");
-					add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, 2, "pt_db_msg", "tcp console show message type");
+					add_text_row(dataGridView_misc, "Console Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+					add_text_row(dataGridView_misc, "Message Option", dev_settings.ConsoleMsgOpt, ROW_TXT_TYPE.READ_WRITE, "pt_db_msg", "tcp console show message type");
 				}
 				
 				if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_IO)
@@ -1880,11 +1880,11 @@ namespace DormeVan
 					// get no rows here.
 					if(dev_settings.uart_cfg[0].opmode >= 6 && dev_settings.uart_cfg[0].opmode <= 8)
 					{
-						add_text_row(dataGridView_dev_settings, "Modbus Settings", "", 0, "", "");
+						add_text_row(dataGridView_dev_settings, "Modbus Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 						add_comboxgrp_row(dataGridView_dev_settings, "Protocol", opmode_set_list, opmode_value, dev_settings.uart_cfg[0].opmode, "cmb_u1op", "Modbus protocol");
-						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[0].MBSPort, 2, "pt_u1mslp", "Modbus TCP listen port");
-						add_text_row(dataGridView_dev_settings, "Address", dev_settings.uart_cfg[0].mb_address, 2, "u8_mb_addr", "Modbus Serial Address");
-						add_text_row(dataGridView_dev_settings, "UART interface", "RS-485", 1, "mb_io_485", "UART interface");
+						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[0].MBSPort, ROW_TXT_TYPE.READ_WRITE, "pt_u1mslp", "Modbus TCP listen port");
+						add_text_row(dataGridView_dev_settings, "Address", dev_settings.uart_cfg[0].mb_address, ROW_TXT_TYPE.READ_WRITE, "u8_mb_addr", "Modbus Serial Address");
+						add_text_row(dataGridView_dev_settings, "UART interface", "RS-485", ROW_TXT_TYPE.READ_ONLY, "mb_io_485", "UART interface");
 						sel = get_idx(serial_baud_set, dev_settings.uart_cfg[0].baudrate);
 						add_combox_row(dataGridView_dev_settings, "Baud Rate", serial_baud_set, sel, "br_u1", "Baudrate");
 						add_combox_row(dataGridView_dev_settings, "Parity", serial_parity_set, dev_settings.uart_cfg[0].parity, "cmb_u1pt", "Parity");
@@ -1901,7 +1901,7 @@ namespace DormeVan
 						add_combox_row(dataGridView_dev_settings, "Flow Control", serial_flowctl_set_485, sel, "cmb_u1fc", "Flow Control");
 						toggle_mb_io(dev_settings.uart_cfg[0].opmode);
 						
-						add_text_row(dataGridView_dev_settings, "DO Power on Value", "", 0, "", "");
+						add_text_row(dataGridView_dev_settings, "DO Power on Value", "", ROW_TXT_TYPE.TITAL, "", "");
 						// The power-on value rows use u8_pov_ tags, so check_item skips them.
 						// cmb_select_chg stores the chosen index into do_power_on_value.
 						for(int i = 0; i < dev_settings.do_sum; i++)
@@ -1914,7 +1914,7 @@ namespace DormeVan
 					{
 						int port_no = port + 1;
 						
-						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Settings", "", 0, "", "");
+						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 						if(port == 0)
 							add_combox_row(dataGridView_dev_settings, "Interface", serial_interface_set0, dev_settings.uart_cfg[port].mode, "cmb_u" + port_no + "if", "Serial port interface");
 						else
@@ -1926,24 +1926,24 @@ namespace DormeVan
 						add_combox_row(dataGridView_dev_settings, "Stop Bits", serial_stopbits_set, dev_settings.uart_cfg[port].stopbits - 1, "sb_u" + port_no, "Stopbits");
 						add_combox_row(dataGridView_dev_settings, "Flow Control", serial_flowctl_set, dev_settings.uart_cfg[port].flowctl, "cmb_u" + port_no + "fc", "Flow Control");
 						
-						add_text_row(dataGridView_dev_settings, "UART" + port_no + " OP Mode", "", 0, "", "");
+						add_text_row(dataGridView_dev_settings, "UART" + port_no + " OP Mode", "", ROW_TXT_TYPE.TITAL, "", "");
 						add_comboxgrp_row(dataGridView_dev_settings, "Operation", opmode_set_list, opmode_value, dev_settings.uart_cfg[port].opmode, "cmb_u" + port_no + "op", "Serial port Operation");
-						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[port].MBSPort, 2, "pt_u" + port_no + "mslp", "Modbus gateway listen port");
-						add_text_row(dataGridView_dev_settings, "UID Min", dev_settings.uart_cfg[port].MBS_Uid_Min, 2, "u8_u" + port_no + "msids", "Modbus TCP UID Range");
-						add_text_row(dataGridView_dev_settings, "UID Max", dev_settings.uart_cfg[port].MBS_Uid_Max, 2, "u8_u" + port_no + "mside", "Modbus TCP UID Range");
-						add_text_row(dataGridView_dev_settings, "Address Offset", dev_settings.uart_cfg[port].MBS_Uid_Ofs, 2, "u8_u" + port_no + "msido", "TCP UID + Offset = Modbus serial Address");
-						add_text_row(dataGridView_dev_settings, "Response Timeout ms", dev_settings.uart_cfg[port].MBS_Resp_Tm, 2, "br_u" + port_no + "m", "Modbus serial response timeout");
+						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[port].MBSPort, ROW_TXT_TYPE.READ_WRITE, "pt_u" + port_no + "mslp", "Modbus gateway listen port");
+						add_text_row(dataGridView_dev_settings, "UID Min", dev_settings.uart_cfg[port].MBS_Uid_Min, ROW_TXT_TYPE.READ_WRITE, "u8_u" + port_no + "msids", "Modbus TCP UID Range");
+						add_text_row(dataGridView_dev_settings, "UID Max", dev_settings.uart_cfg[port].MBS_Uid_Max, ROW_TXT_TYPE.READ_WRITE, "u8_u" + port_no + "mside", "Modbus TCP UID Range");
+						add_text_row(dataGridView_dev_settings, "Address Offset", dev_settings.uart_cfg[port].MBS_Uid_Ofs, ROW_TXT_TYPE.READ_WRITE, "u8_u" + port_no + "msido", "TCP UID + Offset = Modbus serial Address");
+						add_text_row(dataGridView_dev_settings, "Response Timeout ms", dev_settings.uart_cfg[port].MBS_Resp_Tm, ROW_TXT_TYPE.READ_WRITE, "br_u" + port_no + "m", "Modbus serial response timeout");
 						add_combox_row(dataGridView_dev_settings, "TCP Exception", enable_set, dev_settings.uart_cfg[port].MB_TCP_Excp, "cmb_u" + port_no + "mep", "Modbus tcp exception enable/disable");
 						add_button_row(dataGridView_dev_settings, dev_settings.uart_cfg[port].mbm_tslv_count + " Slaves", "Edit TCP Slave Table", "u" + port_no + " MBM SlvTbl", "Modbus TCP Slave Table");
 						add_combox_row(dataGridView_dev_settings, "Serial Exception", enable_set, dev_settings.uart_cfg[port].MB_Serial_Excp, "cmb_u" + port_no + "msep", "Modbus serial exception enable/disable");
-						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[port].ListenPort, 2, "pt_u" + port_no + "lp", "S2E Tcp server listen port");
-						add_text_row(dataGridView_dev_settings, "Remote IP", dev_settings.uart_cfg[port].client.rip, 2, "ip_u" + port_no + "rip", "S2E Tcp client remote IP address");
-						add_text_row(dataGridView_dev_settings, "Remote Port", dev_settings.uart_cfg[port].client.rport, 2, "pt_u" + port_no + "rp", "S2E Tcp client remote port");
+						add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[port].ListenPort, ROW_TXT_TYPE.READ_WRITE, "pt_u" + port_no + "lp", "S2E Tcp server listen port");
+						add_text_row(dataGridView_dev_settings, "Remote IP", dev_settings.uart_cfg[port].client.rip, ROW_TXT_TYPE.READ_WRITE, "ip_u" + port_no + "rip", "S2E Tcp client remote IP address");
+						add_text_row(dataGridView_dev_settings, "Remote Port", dev_settings.uart_cfg[port].client.rport, ROW_TXT_TYPE.READ_WRITE, "pt_u" + port_no + "rp", "S2E Tcp client remote port");
 						add_combox_row(dataGridView_dev_settings, "Connect When", tc_cw_set, dev_settings.uart_cfg[port].client.connectWhen, "cmb_u" + port_no + "tccw", "S2E Tcp client connect when");
-						add_text_row(dataGridView_dev_settings, "Idle Timeout sec", dev_settings.uart_cfg[port].IdleTm, 2, "tm_u" + port_no + "idle", "when idle timeout, connection will be disconnected");
+						add_text_row(dataGridView_dev_settings, "Idle Timeout sec", dev_settings.uart_cfg[port].IdleTm, ROW_TXT_TYPE.READ_WRITE, "tm_u" + port_no + "idle", "when idle timeout, connection will be disconnected");
 						
 						// The title row is tagged "uN title" so datapacking_panel can hide it.
-						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Data Packing", "", 0, "u" + port_no + " title", "");
+						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Data Packing", "", ROW_TXT_TYPE.TITAL, "u" + port_no + " title", "");
 						add_ckbox_row(dataGridView_dev_settings, "Interval Timeout ms", dev_settings.uart_cfg[port].dpcfg & 1, dev_settings.uart_cfg[port].DP_Ms, "tm_u" + port_no + "dpms", "Serial char interval timeout");
 						add_ckbox_row(dataGridView_dev_settings, "Force Length(1~1024)", (dev_settings.uart_cfg[port].dpcfg >> 1) & 1, dev_settings.uart_cfg[port].DP_Fl, "fl_u" + port_no + "dp", "length for when send data to ethernet");
 						add_ckbox_row(dataGridView_dev_settings, "Delimiter char(e.g. 0d0a)", (dev_settings.uart_cfg[port].dpcfg >> 2) & 1, dev_settings.uart_cfg[port].DP_Dc, "dc_u" + port_no + "dp", "char for when send data to ethernet");
@@ -1953,24 +1953,24 @@ namespace DormeVan
 				}
 				else if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MB_TCP)
 				{
-					add_text_row(dataGridView_dev_settings, "Modbus Settings", "", 0, "", "");
-					add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[0].MBSPort, 2, "pt_u1mslp", "Modbus TCP listen port");
+					add_text_row(dataGridView_dev_settings, "Modbus Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+					add_text_row(dataGridView_dev_settings, "Listen Port", dev_settings.uart_cfg[0].MBSPort, ROW_TXT_TYPE.READ_WRITE, "pt_u1mslp", "Modbus TCP listen port");
 				}
 				else if(dev_settings.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_RM)
 				{
-					add_text_row(dataGridView_dev_settings, "RM Settings", "", 0, "", "");
-					add_text_row(dataGridView_dev_settings, "Pair Status", dev_settings.mqtt_rm.pair_status, 1, "", "paire status");
-					add_text_row(dataGridView_dev_settings, "Local Key", dev_settings.mqtt_rm.local_key, 2, "txt_mqtt_rm_local_key", "local key");
-					add_text_row(dataGridView_dev_settings, "Local Topic", dev_settings.mqtt_rm.local_topic, 2, "txt_mqtt_rm_local_topic", "local topic");
-					add_text_row(dataGridView_dev_settings, "Remote Key", dev_settings.mqtt_rm.remote_key, 2, "txt_mqtt_rm_remote_key", "remote key");
-					add_text_row(dataGridView_dev_settings, "Remote Topic", dev_settings.mqtt_rm.remote_topic, 2, "txt_mqtt_rm_remote_topic", "remote topic");
-					add_text_row(dataGridView_dev_settings, "Remote MAC", dev_settings.mqtt_rm.remote_mac, 2, "txt_mqtt_rm_mac", "remote mac");
+					add_text_row(dataGridView_dev_settings, "RM Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+					add_text_row(dataGridView_dev_settings, "Pair Status", dev_settings.mqtt_rm.pair_status, ROW_TXT_TYPE.READ_ONLY, "", "paire status");
+					add_text_row(dataGridView_dev_settings, "Local Key", dev_settings.mqtt_rm.local_key, ROW_TXT_TYPE.READ_WRITE, "txt_mqtt_rm_local_key", "local key");
+					add_text_row(dataGridView_dev_settings, "Local Topic", dev_settings.mqtt_rm.local_topic, ROW_TXT_TYPE.READ_WRITE, "txt_mqtt_rm_local_topic", "local topic");
+					add_text_row(dataGridView_dev_settings, "Remote Key", dev_settings.mqtt_rm.remote_key, ROW_TXT_TYPE.READ_WRITE, "txt_mqtt_rm_remote_key", "remote key");
+					add_text_row(dataGridView_dev_settings, "Remote Topic", dev_settings.mqtt_rm.remote_topic, ROW_TXT_TYPE.READ_WRITE, "txt_mqtt_rm_remote_topic", "remote topic");
+					add_text_row(dataGridView_dev_settings, "Remote MAC", dev_settings.mqtt_rm.remote_mac, ROW_TXT_TYPE.READ_WRITE, "txt_mqtt_rm_mac", "remote mac");
 					
 					for(int port = 0; port < dev_settings.uart_cfg.Length; port++)
 					{
 						int port_no = port + 1;
 						
-						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Settings", "", 0, "", "");
+						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 						if(port == 0)
 							add_combox_row(dataGridView_dev_settings, "Interface", serial_interface_set0, dev_settings.uart_cfg[port].mode, "cmb_u" + port_no + "if", "Serial port interface");
 						else
@@ -1982,7 +1982,7 @@ namespace DormeVan
 						add_combox_row(dataGridView_dev_settings, "Stop Bits", serial_stopbits_set, dev_settings.uart_cfg[port].stopbits - 1, "sb_u" + port_no, "Stopbits");
 						add_combox_row(dataGridView_dev_settings, "Flow Control", serial_flowctl_set, dev_settings.uart_cfg[port].flowctl, "cmb_u" + port_no + "fc", "Flow Control");
 						
-						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Data Packing", "", 0, "u" + port_no + " title", "");
+						add_text_row(dataGridView_dev_settings, "UART" + port_no + " Data Packing", "", ROW_TXT_TYPE.TITAL, "u" + port_no + " title", "");
 						add_ckbox_row(dataGridView_dev_settings, "Interval Timeout ms", dev_settings.uart_cfg[port].dpcfg & 1, dev_settings.uart_cfg[port].DP_Ms, "tm_u" + port_no + "dpms", "Serial char interval timeout");
 						add_ckbox_row(dataGridView_dev_settings, "Force Length(1~1024)", (dev_settings.uart_cfg[port].dpcfg >> 1) & 1, dev_settings.uart_cfg[port].DP_Fl, "fl_u" + port_no + "dp", "length for when send data to ethernet");
 						add_ckbox_row(dataGridView_dev_settings, "Delimiter char(e.g. 0d0a)", (dev_settings.uart_cfg[port].dpcfg >> 2) & 1, dev_settings.uart_cfg[port].DP_Dc, "dc_u" + port_no + "dp", "char for when send data to ethernet");
@@ -1991,7 +1991,7 @@ namespace DormeVan
 				
 				if(dev_settings.spt_hw.analog_input > 0)
 				{
-					add_text_row(dataGridView_dev_settings, "Analog Input", "", 0, "", "");
+					add_text_row(dataGridView_dev_settings, "Analog Input", "", ROW_TXT_TYPE.TITAL, "", "");
 					for(int i = 0; i < dev_settings.spt_hw.analog_input; i++)
 					{
 						add_combox_row(dataGridView_dev_settings, "AI#" + (i + 1), enable_set, dev_settings.io_ai[i].enable, "ai_en_" + i, "AI enable/disable");
@@ -2007,7 +2007,7 @@ namespace DormeVan
 				
 				if(dev_settings.spt_hw.tc_input > 0)
 				{
-					add_text_row(dataGridView_dev_settings, "TC Input", "", 0, "", "");
+					add_text_row(dataGridView_dev_settings, "TC Input", "", ROW_TXT_TYPE.TITAL, "", "");
 					for(int i = 0; i < dev_settings.spt_hw.tc_input; i++)
 					{
 						add_combox_row(dataGridView_dev_settings, "TC#" + (i + 1), enable_set, dev_settings.io_tc[i].enable, "tc_en_" + i, "TC enable/disable");
@@ -2020,23 +2020,23 @@ namespace DormeVan
 				
 				if(dev_settings.spt_hw.digital_output > 0)
 				{
-					add_text_row(dataGridView_dev_settings, "DO Power on Value", "", 0, "", "");
+					add_text_row(dataGridView_dev_settings, "DO Power on Value", "", ROW_TXT_TYPE.TITAL, "", "");
 					for(int i = 0; i < dev_settings.spt_hw.digital_output; i++)
 						add_combox_row(dataGridView_dev_settings, "DO#" + i, HighLow_set, dev_settings.do_power_on_value[i], "u8_pov_" + i, "DO Power on Value");
 				}
 				
 				if(dev_settings.include_filter_ip)
 				{
-					add_text_row(dataGridView_misc, "Accessible IP Settings", "", 0, "", "");
+					add_text_row(dataGridView_misc, "Accessible IP Settings", "", ROW_TXT_TYPE.TITAL, "", "");
 					for(int i = 0; i < dev_settings.ft_ip.Length; i++)
 					{
-						add_text_row(dataGridView_misc, "[" + i + "]  IP Address", dev_settings.ft_ip[i].ip, 2, "ip_ft_ip" + i, "IP Range that can access the device");
-						add_text_row(dataGridView_misc, "[" + i + "]  Netmask", dev_settings.ft_ip[i].netmask, 2, "ip_ft_nm" + i, "IP Range that can access the device");
+						add_text_row(dataGridView_misc, "[" + i + "]  IP Address", dev_settings.ft_ip[i].ip, ROW_TXT_TYPE.READ_WRITE, "ip_ft_ip" + i, "IP Range that can access the device");
+						add_text_row(dataGridView_misc, "[" + i + "]  Netmask", dev_settings.ft_ip[i].netmask, ROW_TXT_TYPE.READ_WRITE, "ip_ft_nm" + i, "IP Range that can access the device");
 					}
 				}
 				
-				add_text_row(dataGridView_misc, "DHCP Options", "", 0, "", "");
-				add_text_row(dataGridView_misc, "LinkDown Renew sec", dev_settings.DhcpLdrnTmout, 2, "tm_dhcp_ldrn", "link down timeout and then renew");
+				add_text_row(dataGridView_misc, "DHCP Options", "", ROW_TXT_TYPE.TITAL, "", "");
+				add_text_row(dataGridView_misc, "LinkDown Renew sec", dev_settings.DhcpLdrnTmout, ROW_TXT_TYPE.READ_WRITE, "tm_dhcp_ldrn", "link down timeout and then renew");
 				add_combox_row(dataGridView_misc, "Continue Discover", onoff_set, dev_settings.DhcpCtuDscEn, "cmb_dhcp_ctu_dsc_en", "After get IP failed, continue discover?");
 				
 				// The per-port alive timeouts go in the second grid, and only for class 0 devices
@@ -2045,8 +2045,8 @@ namespace DormeVan
 				{
 					for(int port = 0; port < dev_settings.uart_cfg.Length; port++)
 					{
-						add_text_row(dataGridView_misc, "UART" + (port + 1) + " Settings", "", 0, "", "");
-						add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.uart_cfg[port].AliveTm, 2, "tm_u" + (port + 1) + "alv", "when alive timeout, connection will be disconnected");
+						add_text_row(dataGridView_misc, "UART" + (port + 1) + " Settings", "", ROW_TXT_TYPE.TITAL, "", "");
+						add_text_row(dataGridView_misc, "Alive Timeout sec", dev_settings.uart_cfg[port].AliveTm, ROW_TXT_TYPE.READ_WRITE, "tm_u" + (port + 1) + "alv", "when alive timeout, connection will be disconnected");
 					}
 				}
 				
@@ -2084,7 +2084,7 @@ namespace DormeVan
 		{
 			// Hands list_idx back through type 7 so the owner can tell which device entry this
 			// window belonged to.
-			show_dbg_msg_callback(7, list_idx);
+			show_dbg_msg_callback((int)Form_Search.UI_TYPE.CLOSE_CFG, list_idx);
 		}
 		
 		void upgrade_frm(string file_name)
@@ -2126,13 +2126,13 @@ namespace DormeVan
 					// Either check accepts the file. Only the first one fills in file_type.
 					if(!myGeneral.check_brivevia_upg_file(file_name, ref file_type) && !myGeneral.check_brivevia_file_type(file_name, 2))
 					{
-						show_dbg_msg_callback(1, "The file is unknown");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "The file is unknown");
 						return;
 					}
 					// A user web file is refused when the device lacks user web support.
 					if(file_type.Equals("User Web file") && !dev_settings.supportUserWeb)
 					{
-						show_dbg_msg_callback(1, "Device don't support user web.");
+						show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Device don't support user web.");
 						return;
 					}
 					
@@ -2422,7 +2422,7 @@ namespace DormeVan
 				// The new password is only kept in dev_settings and goes to the device on the next
 				// save.
 				dev_settings.NewPassword = passwd_dlg.get_input();
-				show_dbg_msg_callback(1, "Please [Save to Device]\r\nto save your new password.");
+				show_dbg_msg_callback((int)Form_Search.UI_TYPE.SHOW_MSG_BOX, "Please [Save to Device]\r\nto save your new password.");
 			}
 		}
 		
