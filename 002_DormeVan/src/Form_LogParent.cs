@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using myClass = myLibrary.yForms;
+using myLibrary.yForms;
 namespace DormeVan
 {
     public partial class Form_LogParent : Form
@@ -9,7 +9,7 @@ namespace DormeVan
         /// <summary>
         /// One message box instance is reused for every prompt this window shows.
         /// </summary>
-        myClass.Form_myMsg myMsgBox = new myClass.Form_myMsg();
+        Form_myMsg myMsgBox = new Form_myMsg();
 
         App_Settings app_cfg = new App_Settings();
 

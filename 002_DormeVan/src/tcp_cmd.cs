@@ -2839,22 +2839,22 @@ namespace DormeVan
                 // IO module settings - Analog Input
                 if (d_set.spt_hw.analog_input > 0)
                 {
-                    int ech = 0;
-                    int epa = 0;
+                    int en_mask = 0;
+                    int pl_mask = 0;
 
                     cmd_str = "S:";
                     for (int i = 0; i < d_set.spt_hw.analog_input && i < d_set.io_ai.Length; i++)
                     {
-                        ech = ech + (d_set.io_ai[i].enable << i);
-                        epa = epa + (d_set.io_ai[i].polar << i);
+                        en_mask = en_mask + (d_set.io_ai[i].enable << i);
+                        pl_mask = pl_mask + (d_set.io_ai[i].polar << i);
 
                         cmd_str = cmd_str + "&ai_range_" + i + "=" + d_set.io_ai[i].range;
                     }
 
                     // input ch enable/disable
-                    cmd_str = cmd_str + "&ai_en=" + ech;
+                    cmd_str = cmd_str + "&ai_en=" + en_mask;
                     // input polar/unipolar
-                    cmd_str = cmd_str + "&ai_pl=" + epa;
+                    cmd_str = cmd_str + "&ai_pl=" + pl_mask;
 
                     cmd_str += "\r\n";
 
@@ -2865,18 +2865,18 @@ namespace DormeVan
                 // IO module settings - Temperature
                 if (d_set.spt_hw.tc_input > 0)
                 {
-                    int ech = 0;
+                    int en_mask = 0;
 
                     cmd_str = "S:";
                     for (int i = 0; i < d_set.spt_hw.tc_input && i < d_set.io_tc.Length; i++)
                     {
-                        ech = ech + (d_set.io_tc[i].enable << i);
+                        en_mask = en_mask + (d_set.io_tc[i].enable << i);
 
                         cmd_str = cmd_str + "&tc_srate_" + i + "=" + d_set.io_tc[i].sample_rate;
                     }
 
                     // input ch enable/disable
-                    cmd_str = cmd_str + "&tc_en=" + ech;
+                    cmd_str = cmd_str + "&tc_en=" + en_mask;
                     // unit
                     cmd_str = cmd_str + "&tc_unit=" + d_set.io_tc_unit;
 
@@ -2888,13 +2888,13 @@ namespace DormeVan
 
                 if (d_set.spt_hw.digital_output > 0)
                 {
-                    int dbm = 0;
+                    int povp_mask = 0;
                     cmd_str = "S:";
                     for (int i = 0; i < d_set.spt_hw.digital_output; i++)
                     {
-                        dbm = dbm + (d_set.do_power_on_value[i] << i);
+                        povp_mask = povp_mask + (d_set.do_power_on_value[i] << i);
                     }
-                    cmd_str = cmd_str + "&u8_povp=" + dbm;
+                    cmd_str = cmd_str + "&u8_povp=" + povp_mask;
 
                     if (d_set.type_class == (int)Device_Settings.CLASS_TYPE.MQTT_BLUEMIX)
                     {
