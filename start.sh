@@ -27,13 +27,13 @@ DormeVan)
     $inns python3 stubs/device/device.py --ip 10.77.0.1 --bind 0.0.0.0 --tftp-dir /tmp/devlab-tftp \
         --serial /dev/ttyUSB1 --serial-mode rtu &
     pids="$pids $!"
-    dir=002_DormeVan/bin/Debug/net48
+    dir=DormeVan/bin/Debug/net48
     ;;
 Aport212PrdTool)
     $inns python3 stubs/serial_device/serial_device.py --port /dev/ttyUSB1 \
-        --eeprom 006_Aport212PrdTool/images/Aport212_user_eedata.bin &
+        --eeprom Aport212PrdTool/images/Aport212_user_eedata.bin &
     pids="$pids $!"
-    dir=006_Aport212PrdTool/bin/Debug/net48
+    dir=Aport212PrdTool/bin/Debug/net48
     ;;
 *)
     echo "usage: start.sh DormeVan | Aport212PrdTool" >&2

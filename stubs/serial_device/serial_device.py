@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for an Aport-212 board on the far end of a host serial port (the factory jig of
-006_Aport212PrdTool), on the other end of a pty pair made by stubs/serial/ports.sh.
+Aport212PrdTool), on the other end of a pty pair made by stubs/serial/ports.sh.
 
 It does what the board does for the tool's serial_download:
 - its download loader: an XMODEM-1K receiver (polls with 'C', STX/SOH frames, CRC16 0x1021,
