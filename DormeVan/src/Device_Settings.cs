@@ -75,9 +75,6 @@ namespace DormeVan
         public mqtt_rm_class mqtt_rm = new mqtt_rm_class();
         public bluemix_class blmix_app = new bluemix_class();
 
-        /// <summary>
-        /// Sized 6, matching MYDEFINE.SENALARM_MAX.
-        /// </summary>
         public alarm_sensor_class[] alarm_sensor_list = new alarm_sensor_class[(int)MYDEFINE.SENALARM_MAX];
         public alarm_di_class[] alarm_di_list = new alarm_di_class[16];
         public alarm_ai_class[] alarm_ai_list = new alarm_ai_class[16];

@@ -1,8 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using myGeneral = myLibrary.yTool.myGeneral;
-using myConvert = myLibrary.yTool.myConvert;
+using myLibrary.yTool;
 
 namespace DormeVan
 {
