@@ -107,6 +107,7 @@ namespace AportTests
         static factorywork Work(App_Settings cfg)
         {
             factorywork fw = new factorywork(cfg, 0);
+            fw.start();
             for (int i = 0; i < 600 && !fw.stop_flag; i++)
                 Thread.Sleep(100);
             return fw;

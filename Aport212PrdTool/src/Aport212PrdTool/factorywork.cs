@@ -70,11 +70,8 @@ namespace Aport212PrdTool
                     }
                     status_arg.item_name = app_cfg.host_COM_list[status_arg.work_id].ToString();
                 }
-                // The thread starts inside the constructor, so the manager attaches fworkFinish
-                // and fworkWaitMAC only afterwards; a very fast failure can finish before any
-                // handler is attached.
+                // start() runs it, once the owner has attached fworkFinish and fworkWaitMAC.
                 fw_thread = new Thread(do_work);
-                fw_thread.Start();
                 Console.Write("factorywork:" + status_arg.work_id + ",pool?" + fw_thread.IsThreadPoolThread
                     + ",back?" + fw_thread.IsBackground + "\r\n");
             }
@@ -82,6 +79,11 @@ namespace Aport212PrdTool
             {
                 throw new Exception("factorywork:" + e.Message);
             }
+        }
+
+        public void start()
+        {
+            fw_thread.Start();
         }
 
         /// <summary>

@@ -131,6 +131,7 @@ namespace Aport212PrdTool
                         fwork.fworkWaitMAC += new EventHandler(mthread_event_waitMAC);
                         factory_worker_list.Add(fwork);
                         update_main_ui(Form_Main.UI_TYPE.GRID_ADD, fwork.status_arg.item_name);
+                        fwork.start();
                     }
                 }
                 Console.Write("factory_worker_list:" + factory_worker_list.Count + "\r\n");
