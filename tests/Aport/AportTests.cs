@@ -230,6 +230,7 @@ namespace AportTests
                 return dlg.DialogResult;
             }));
             Assert.Equal(DialogResult.None, type("00:13:48:AB:CD"));
+            Assert.Equal(DialogResult.None, type("00:13:48:ZZ:CD:EF"));
             Assert.Equal(DialogResult.OK, type("00:13:48:ab:cd:ef"));
             for (int i = 0; i < 600 && mgr.run_flag; i++)
                 Thread.Sleep(100);

@@ -85,7 +85,9 @@ namespace Aport212PrdTool
 		{
 			try
 			{
-				byte[] mac = myConvert.mac_str2byte(this.txtBox_mac.Text.Trim(), ':');
+				string mac_text = this.txtBox_mac.Text.Trim();
+				// check_mac_str first: mac_str2byte throws on a two-character part that is not hex.
+				byte[] mac = myGeneral.check_mac_str(mac_text, ":") ? myConvert.mac_str2byte(mac_text, ':') : null;
 				if (mac == null)
 				{
 					this.txtBox_mac.SelectAll();
